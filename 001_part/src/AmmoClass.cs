@@ -1,0 +1,10 @@
+public enum AmmoClass
+{
+	Undefined,
+	LowCaliber,
+	MediumCaliber,
+	HighCaliber,
+	Shotgun,
+	PureEnergy,
+	Rocket
+}

@@ -1,0 +1,8 @@
+using System;
+
+[Serializable]
+public struct AreaUnlockProgress
+{
+	public string areaKey;
+	public int maxUnlockedStage;
+}

@@ -1,0 +1,14 @@
+public enum BotCombatState
+{
+  Idle,
+  AmmoHunt,
+  EnemyHunt,
+  PlanePursuit,
+  PlaneDogfight,
+  LifelineApproach,
+  StrafeRun,
+  Evade,
+  DefendAllyShield,
+  Flee,
+  Reposition
+}

@@ -1,0 +1,6 @@
+public enum CellStatus : byte
+{
+	Blocked,
+	Free,
+	Mixed
+}

@@ -1,0 +1,7 @@
+public enum DestructibleType
+{
+	Undefined,
+	Controller,
+	Lifeline,
+	Emplacement
+}

@@ -1,0 +1,8 @@
+public enum EmplacementType
+{
+	Turret,
+	Barrier,
+	Trap,
+	Utility,
+	Other
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+using Unity.Netcode;
+
+public enum EndWinCondition
+{
+	ReachLevelCap,
+	BossDefeated,
+}

@@ -1,0 +1,6 @@
+public enum EnemyClass
+{
+  Grunt,
+  Elite,
+  Boss
+}

@@ -1,0 +1,6 @@
+public enum HUDMarkerType
+{
+	Undefined,
+	Damageable,
+	PickUp
+}

@@ -1,0 +1,12 @@
+public enum HealthModificationType
+{
+	Damage,
+	Heal,
+	MaxHPIncrease,
+	MaxHPDecrease,
+	SetHP,
+	ShieldRegen,
+	MaxShieldIncrease,
+	MaxShieldDecrease,
+	TrueDamage
+}

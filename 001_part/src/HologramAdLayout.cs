@@ -1,0 +1,5 @@
+public enum HologramAdLayout
+{
+	Landscape,
+	Portrait,
+}

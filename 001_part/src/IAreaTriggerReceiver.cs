@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public interface IAreaTriggerReceiver
+{
+  void HandleAreaTriggerEnter(Collider other);
+  void HandleAreaTriggerExit(Collider other);
+}

@@ -1,0 +1,5 @@
+public interface IPathProgressProvider
+{
+  float PathDistance { get; }
+  float NormalizedPathProgress { get; }
+}

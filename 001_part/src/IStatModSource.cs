@@ -1,0 +1,4 @@
+public interface IStatModSource
+{
+  string SourceId { get; }
+}

@@ -1,0 +1,5 @@
+public interface ITeamEntity
+{
+  Team EntityTeam { get; }
+  Controller Owner { get; }
+}

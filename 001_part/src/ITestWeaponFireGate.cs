@@ -1,0 +1,4 @@
+public interface ITestWeaponFireGate
+{
+	bool CanFireWeapon(TestWeapon weapon);
+}

@@ -1,0 +1,4 @@
+public interface IWeaponFireGate
+{
+	bool CanFireWeapon(Weapon weapon);
+}

@@ -1,0 +1,6 @@
+public enum InputMap
+{
+  Base,
+  UI,
+  PlaneSelection
+}

@@ -1,0 +1,6 @@
+public enum KnockbackStrength
+{
+    Light,
+    Medium,
+    Heavy
+}

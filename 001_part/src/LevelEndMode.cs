@@ -1,0 +1,5 @@
+public enum LevelEndMode
+{
+	TubeCapTrigger,
+	BossArena
+}

@@ -1,0 +1,5 @@
+public enum LoadingMode
+{
+	Local,
+	Network
+}

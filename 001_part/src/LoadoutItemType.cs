@@ -1,0 +1,5 @@
+public enum LoadoutItemType
+{
+	Plane,
+	Weapon
+}

@@ -1,0 +1,5 @@
+public enum MobilityType
+{
+  Escort,
+  Hunter
+}

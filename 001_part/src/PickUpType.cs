@@ -1,0 +1,10 @@
+public enum PickUpType
+{
+	Undefined,
+	Ammo,
+	HP,
+	Overshield,
+	Resonance,
+	Aether,
+	Weapon
+}

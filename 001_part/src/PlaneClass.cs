@@ -1,0 +1,9 @@
+public enum PlaneClass
+{
+	Undefined,
+	Engineer,
+	Scout,
+	Gunner,
+	Bomber,
+	Specialist
+}

@@ -1,0 +1,7 @@
+public enum PlaneGeneration
+{
+	Undefined,
+	First,
+	Second,
+	Third
+}

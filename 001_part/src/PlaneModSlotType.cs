@@ -1,0 +1,8 @@
+public enum PlaneModSlotType
+{
+  Engine,
+  Frame,
+  Storage,
+  System,
+  Signature
+}

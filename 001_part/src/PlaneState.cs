@@ -1,0 +1,8 @@
+public enum PlaneState
+{
+	Flight,
+	Boost,
+	ADS,
+	BarrelRoll,
+	AutoLevel
+}

@@ -1,0 +1,11 @@
+public enum PlayerScoreSortKey
+{
+	Kills,
+	Assists,
+	Deaths,
+	DamageDone,
+	DamageReceived,
+	HealingDone,
+	HealingReceived,
+	LifelinesDestroyed
+}

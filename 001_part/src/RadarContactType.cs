@@ -1,0 +1,7 @@
+public enum RadarContactType
+{
+  Controller,
+  Lifeline,
+  Missile,
+  ArcadeEnemy
+}

@@ -1,0 +1,7 @@
+public enum RunPhase
+{
+	Countdown,
+	TubeRun,
+	BossFight,
+	Completed
+}

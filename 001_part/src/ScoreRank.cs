@@ -1,0 +1,9 @@
+public enum ScoreRank
+{
+	None,
+	OneStar,
+	TwoStars,
+	ThreeStars,
+	FourStars,
+	FiveStars
+}

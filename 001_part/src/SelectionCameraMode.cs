@@ -1,0 +1,6 @@
+public enum SelectionCameraMode
+{
+  Orbit,
+  FreeLook,
+  Transition
+}

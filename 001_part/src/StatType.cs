@@ -1,0 +1,16 @@
+public enum StatType
+{
+	Heal,
+	DamageDealt,
+	Speed,
+	FireRate,
+	Cooldown,
+	Range,
+	ResonanceMax,
+	ResonanceDrain,
+	ResonanceCharge,
+	ResonanceSpeed,
+	DamageTaken,
+	EnergyRecovery,
+	MaxHP
+}

@@ -1,0 +1,8 @@
+public enum Team
+{
+	Undefined,
+	Red,
+	Blue,
+	Green,
+	Yellow
+}

@@ -1,0 +1,8 @@
+public enum TubeType
+{
+	Straight,
+	TurnLeft,
+	TurnRight,
+	TurnUp,
+	TurnDown
+}

@@ -1,0 +1,28 @@
+using UnityEngine;
+using UnityEngine.UI;
+
+[ExecuteAlways]
+[RequireComponent(typeof(RawImage))]
+public class UIRawImageScroller : MonoBehaviour
+{
+    [SerializeField] private Vector2 scrollSpeed = new Vector2(0.1f, 0.1f);
+
+    private RawImage rawImage;
+
+    void Awake()
+    {
+        rawImage = GetComponent<RawImage>();
+    }
+
+    void Update()
+    {
+        if (!rawImage) return;
+
+        Material mat = rawImage.material;
+        if (!mat) return;
+
+        Vector2 offset = mat.GetTextureOffset("_MainTex");
+        offset += scrollSpeed * Time.deltaTime;
+        mat.SetTextureOffset("_MainTex", offset);
+    }
+}

@@ -1,0 +1,6 @@
+public enum VegetationSpawnFrameMode
+{
+	Transform,
+	TubeCurve,
+	SurfaceMesh
+}

@@ -1,0 +1,6 @@
+public enum WeaponReadiness
+{
+    FullyReady,
+    UsableButCautious,
+    NotReady
+}

@@ -1,0 +1,11 @@
+using System;
+using UnityEngine;
+
+[Serializable]
+public struct WeightedPickupEntry
+{
+	public PickUpData pickupData;
+
+	[Range(0f, 1f)]
+	public float normalizedWeight;
+}

@@ -1,0 +1,15 @@
+public enum WingFlapMode
+{
+	None,
+	IdleHover,
+	Accelerating,
+	Decelerating,
+	Supersonic,
+	Climb,
+	Dive,
+	HardTurnLeft,
+	HardTurnRight,
+	RollLeft,
+	RollRight,
+	BarrelRoll
+}

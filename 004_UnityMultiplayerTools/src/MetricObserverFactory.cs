@@ -1,0 +1,9 @@
+using Unity.Multiplayer.Tools.NetStats;
+
+namespace Unity.Multiplayer.Tools
+{
+    internal static class MetricObserverFactory
+    {
+        internal static IMetricObserver Construct() => new MetricObserver();
+    }
+}
