@@ -1,0 +1,150 @@
+using UnityEngine.Scripting;
+using System;
+using System.Collections.Generic;
+using System.Runtime.Serialization;
+using Unity.Services.CloudSave.Internal.Http;
+
+namespace Unity.Services.CloudSave.Internal.Models
+{
+    /// <summary>
+    /// A validation error body for a batch, listing the fields that failed (type "problems/batch-validation").
+    /// </summary>
+    [UnityEngine.Scripting.Preserve]
+    [DataContract(Name = "BatchValidationErrorResponse")]
+    internal class BatchValidationErrorResponse
+    {
+        /// <summary>
+        /// Initializes a new instance of the <see cref="BatchValidationErrorResponse" /> class.
+        /// </summary>
+        /// <param name="type">The kind of problem, for example "problems/basic" (required).</param>
+        /// <param name="title">A short summary of the problem (required).</param>
+        /// <param name="status">The HTTP status of the answer (required).</param>
+        /// <param name="code">The service's error code (required).</param>
+        /// <param name="detail">A description of this occurrence of the problem (required).</param>
+        /// <param name="instance">A reference to this occurrence of the problem.</param>
+        /// <param name="errors">The failures, one per field and key (required).</param>
+        [UnityEngine.Scripting.Preserve]
+        public BatchValidationErrorResponse(string type, string title, int status, int code, string detail, List<BatchValidationErrorBody> errors, string instance = default)
+        {
+            this.Type = type;
+            this.Title = title;
+            this.Status = status;
+            this.Code = code;
+            this.Detail = detail;
+            this.Instance = instance;
+            this.Errors = errors;
+        }
+
+        /// <summary>
+        /// The kind of problem, for example "problems/basic".
+        /// </summary>
+        /// <value>The kind of problem, for example "problems/basic".</value>
+        [DataMember(Name = "type", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public string Type { get; }
+
+        /// <summary>
+        /// A short summary of the problem.
+        /// </summary>
+        /// <value>A short summary of the problem.</value>
+        [DataMember(Name = "title", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public string Title { get; }
+
+        /// <summary>
+        /// The HTTP status of the answer.
+        /// </summary>
+        /// <value>The HTTP status of the answer.</value>
+        [DataMember(Name = "status", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public int Status { get; }
+
+        /// <summary>
+        /// The service's error code.
+        /// </summary>
+        /// <value>The service's error code.</value>
+        [DataMember(Name = "code", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public int Code { get; }
+
+        /// <summary>
+        /// A description of this occurrence of the problem.
+        /// </summary>
+        /// <value>A description of this occurrence of the problem.</value>
+        [DataMember(Name = "detail", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public string Detail { get; }
+
+        /// <summary>
+        /// A reference to this occurrence of the problem.
+        /// </summary>
+        /// <value>A reference to this occurrence of the problem.</value>
+        [DataMember(Name = "instance", EmitDefaultValue = false)]
+        [UnityEngine.Scripting.Preserve]
+        public string Instance { get; }
+
+        /// <summary>
+        /// The failures, one per field and key.
+        /// </summary>
+        /// <value>The failures, one per field and key.</value>
+        [DataMember(Name = "errors", IsRequired = true, EmitDefaultValue = true)]
+        [UnityEngine.Scripting.Preserve]
+        public List<BatchValidationErrorBody> Errors { get; }
+
+        /// <summary>
+        /// Returns the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        internal string SerializeAsPathParam()
+        {
+             string parameterString = "";
+             if (this.Type != null)
+                 parameterString += "type" + "," + this.Type + ",";
+             if (this.Title != null)
+                 parameterString += "title" + "," + this.Title + ",";
+             parameterString += "status" + "," + this.Status + ",";
+             parameterString += "code" + "," + this.Code + ",";
+             if (this.Detail != null)
+                 parameterString += "detail" + "," + this.Detail + ",";
+             if (this.Instance != null)
+                 parameterString += "instance" + "," + this.Instance + ",";
+             if (this.Errors != null)
+                 parameterString += "errors" + "," + this.Errors;
+             return parameterString;
+        }
+
+        /// <summary>
+        /// Gets the string presentation of the object
+        /// </summary>
+        /// <returns>String presentation of the object</returns>
+        internal Dictionary<string, string> GetAsQueryParam()
+        {
+            Dictionary<string, string> parameterList = new Dictionary<string, string>();
+            if (Type != null)
+            {
+                 string typeAsQueryParam = this.Type.ToString();
+                 parameterList.Add("type", typeAsQueryParam);
+            }
+            if (Title != null)
+            {
+                 string titleAsQueryParam = this.Title.ToString();
+                 parameterList.Add("title", titleAsQueryParam);
+            }
+            string statusAsQueryParam = this.Status.ToString();
+            parameterList.Add("status", statusAsQueryParam);
+            string codeAsQueryParam = this.Code.ToString();
+            parameterList.Add("code", codeAsQueryParam);
+            if (Detail != null)
+            {
+                 string detailAsQueryParam = this.Detail.ToString();
+                 parameterList.Add("detail", detailAsQueryParam);
+            }
+            if (Instance != null)
+            {
+                 string instanceAsQueryParam = this.Instance.ToString();
+                 parameterList.Add("instance", instanceAsQueryParam);
+            }
+            return parameterList;
+        }
+    }
+}
