@@ -1,0 +1,18 @@
+// The host: the console program that plays Unity's part (DESIGN.md "Content and scenes").
+// `services [options]` runs the service libraries' example; scenes come with the host issue.
+using System;
+using System.Linq;
+
+namespace Host
+{
+    public static class Program
+    {
+        public static int Main(string[] args)
+        {
+            if (args.Length > 0 && args[0] == "services")
+                return ServicesExample.Run(args.Skip(1).ToArray());
+            Console.WriteLine("scene host not yet available");
+            return 1;
+        }
+    }
+}
