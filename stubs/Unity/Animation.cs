@@ -1,0 +1,5 @@
+// Stand-in for Unity's engine (animation), not the real engine.
+namespace UnityEngine
+{
+    public class Animator : Behaviour { }
+}

@@ -1,0 +1,13 @@
+// Stand-in for Unity's engine (small leftovers of UnityEngine), not the real engine.
+using System;
+
+namespace UnityEngine
+{
+    /// <summary>Thrown when a component that the code needs is missing.</summary>
+    public class MissingComponentException : SystemException
+    {
+        public MissingComponentException() : base("A component is missing.") { }
+        public MissingComponentException(string message) : base(message) { }
+        public MissingComponentException(string message, Exception innerException) : base(message, innerException) { }
+    }
+}
