@@ -140,7 +140,7 @@ public sealed class AerialAdCarrier : MonoBehaviour
         {
             if (!adDisplay) continue;
             HologramAdProfile adProfile = GetValidAssignedProfileAt(displayIndex % validProfileCount);
-            if (adProfile) adDisplay.SetProfile(adProfile, resetTransform: true);
+            if (adProfile) adDisplay.SetProfile(adProfile, applyValues: true);
             adDisplay.SetContentVisibility(1f);
             displayIndex++;
         }
@@ -354,7 +354,7 @@ public sealed class AerialAdCarrier : MonoBehaviour
         {
             if (!adDisplay) continue;
             HologramAdProfile adProfile = GetValidAssignedProfileAt((startProfileIndex + displayIndex) % profileCount);
-            if (adProfile) adDisplay.SetProfile(adProfile, resetTransform: true);
+            if (adProfile) adDisplay.SetProfile(adProfile, applyValues: true);
             displayIndex++;
         }
     }

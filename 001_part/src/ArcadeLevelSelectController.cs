@@ -240,7 +240,7 @@ public sealed class ArcadeLevelSelectController : MonoBehaviour
             int stage = entry.Parsed.StageNumber;
             int highScore = SelectionCache.ProgressSaveData.GetHighScore(level.levelId);
             bool unlocked = stage <= maxUnlockedStage;
-            var scoreRank = stage < maxUnlockedStage ? level.ComputeScoreRankFromHighScore(highScore) : ScoreRank.Unranked;
+            var scoreRank = stage < maxUnlockedStage ? level.ComputeScoreRankFromHighScore(highScore) : ScoreRank.None;
             bool showFill = unlocked && entry.PerfectScoreValid && highScore > -9999;
 
             Sprite difficultySprite = visualLibrary ? visualLibrary.GetDifficultySprite(level.AnalysisDifficultyRank) : null;

@@ -39,7 +39,7 @@ public class ArmoryManager : MonoBehaviour
 			GameObject spawnedCard = Instantiate(weaponCardPrefab, weaponCardParent);
 			WeaponScrollImage cardImage = spawnedCard.GetComponent<WeaponScrollImage>();
 
-			cardImage.SetData(data.modelName, true);
+			cardImage.SetData(data.modelName, true, null);
 			loadedCards.Add(cardImage);
 
 			Button cardButton = spawnedCard.GetComponent<Button>();

@@ -61,7 +61,7 @@ public class BotController : Controller
     public override void Initialize()
     {
         base.Initialize();
-        ResonanceHandler.Initialize(null);
+        ResonanceHandler.Initialize();
         AbilityHandler.Initialize(true);
 
         if (!IsServer)
@@ -403,7 +403,7 @@ public class BotController : Controller
     internal WeaponReadiness GetWeaponReadiness()
     {
         Weapon weapon = WeaponHandler.GetSelectedWeapon();
-        return weapon != null ? weapon.GetReadiness() : WeaponReadiness.NotFull;
+        return weapon != null ? weapon.GetReadiness() : WeaponReadiness.NotReady;
     }
 
     private void EvaluateStateMachine()

@@ -8,7 +8,7 @@ using UnityEngine;
 [RequireComponent(typeof(PlaneStatsHandler), typeof(WeaponHandler), typeof(HealthComponent))]
 [RequireComponent(typeof(StorageHandler), typeof(PlaneAbilitySet), typeof(PlanePartHandler))]
 [RequireComponent(typeof(ResonanceHandler), typeof(NetworkTransform), typeof(TractorBeam))]
-public class Controller : NetworkBehaviour, ITeamEntity
+public class Controller : NetworkBehaviour, ITeamEntity, IWeaponUser
 {
     /// <summary>
     /// Event to signal round state changes.
@@ -201,6 +201,11 @@ public class Controller : NetworkBehaviour, ITeamEntity
         targetTransform = null;
         fallbackPosition = GetTargetWorldPosition();
         return false;
+    }
+    bool IWeaponUser.TryGetTarget(out Vector3 fallbackPosition, out TestHealthComponent targetHealth)
+    {
+        targetHealth = null;
+        return TryGetTarget(out _, out fallbackPosition);
     }
 
     public virtual bool TryGetPickupTarget(out PickUp target)

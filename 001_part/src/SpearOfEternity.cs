@@ -1331,7 +1331,7 @@ public sealed class SpearOfEternity : MonoBehaviour, IStatModSource, IWeaponUser
     private void RefreshDamageTakenModifiers()
     {
         var chargerInterceptActive = chargerCoordinator != null
-            && chargerCoordinator.CurrentState is SpearOfEternityChargerUnit.ChargerState.Guarded or SpearOfEternityChargerUnit.ChargerState.Returning;
+            && chargerCoordinator.CurrentState is SpearOfEternityChargerUnit.ChargerState.DownHold or SpearOfEternityChargerUnit.ChargerState.Rebound;
         var guardedActive = !FullyExposed && !chargerInterceptActive;
 
         SetModifierActive(statusHandler, StatType.DamageTaken, -0.90f, true, GuardedBuffName, guardedActive);

@@ -410,12 +410,12 @@ public sealed class SpearOfEternityMainCannon : MonoBehaviour
                 continue;
 
             health.ModifyHealth(new TestHealthModificationRequest(
-                modificationType: HealthModificationType.Damage,
+                type: HealthModificationType.Damage,
                 amount: finalDamage,
-                sourcePosition: transform.position,
+                sourceLocation: transform.position,
                 sourceController: null,
-                attackName: attackName,
-                sourceIcon: null));
+                weaponKey: attackName,
+                weaponIcon: null));
         }
     }
 

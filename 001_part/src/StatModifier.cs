@@ -26,4 +26,8 @@ public class StatModifier
         this.buffName = buffName;
         this.source = source;
     }
+
+    // Named form used by the abilities' buffs: isInfinite (or a duration of 0) makes it permanent.
+    public StatModifier(StatType statType, float baseValue, float percentValue, string sourceName, IStatModSource source, float duration = 0f, bool isInfinite = false, bool isBuff = true)
+        : this(statType, baseValue, percentValue, isInfinite ? 0f : duration, isBuff, sourceName, source) { }
 }

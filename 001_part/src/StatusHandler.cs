@@ -195,7 +195,7 @@ public sealed class StatusHandler : MonoBehaviour
     private void RebuildTotals(StatType type)
     {
         var sum = StatUtility.SumModifiers(modifiers, type);
-        if (Mathf.Approximately(sum.Flat, 0f) && Mathf.Approximately(sum.Percent, 0f))
+        if (Mathf.Approximately(sum.flatBonus, 0f) && Mathf.Approximately(sum.percentBonus, 0f))
         {
             totals.Remove(type);
         }

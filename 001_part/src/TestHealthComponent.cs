@@ -183,7 +183,7 @@ public sealed class TestHealthComponent : MonoBehaviour
             return baseValue;
 
         var totals = statusHandler.GetTotals(type);
-        return StatUtility.CalculateModifiedInt(baseValue, totals, isHostile: type == StatType.DamageTaken);
+        return StatUtility.CalculateModifiedInt(baseValue, totals, preservePositiveAsOne: type == StatType.DamageTaken);
     }
 
     // -------------------------------------------------------

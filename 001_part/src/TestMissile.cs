@@ -183,7 +183,7 @@ public class TestMissile : MonoBehaviour
         friendlyShieldFrameCounter = 0;
 
         Owner = data.Owner;
-        Team = Owner != null ? Owner.Team : Team.None;
+        Team = Owner != null ? Owner.Team : Team.Undefined;
         WeaponKey = data.WeaponKey;
         weaponIcon = data.WeaponIcon;
         target = data.Target;
@@ -452,12 +452,12 @@ public class TestMissile : MonoBehaviour
         Vector3 throttleDirection = localV.sqrMagnitude > 0f ? localV.normalized : Vector3.forward;
 
         afterburner.EvaluateInput(
-            throttle: SpeedUtility.Speed.InverseLerp(currentSpeed),
-            x: 0f,
-            y: 0f,
-            z: (throttleDirection.y + 1f) * 0.5f,
-            dampening: 1f,
-            snap: false);
+            normalizedSpeed: SpeedUtility.Speed.InverseLerp(currentSpeed),
+            yaw: 0f,
+            roll: 0f,
+            pitch: (throttleDirection.y + 1f) * 0.5f,
+            intensityMultiplier: 1f,
+            flaring: false);
     }
 
     private Vector3 PredictFuturePosition(Vector3 origin, Vector3 targetPosition, Vector3 tVelocity)
@@ -618,7 +618,7 @@ public class TestMissile : MonoBehaviour
 
     private bool IsFriendlyShield(Shield shield)
     {
-        return shield != null && Team != Team.None && shield.Team == Team;
+        return shield != null && Team != Team.Undefined && shield.Team == Team;
     }
 
     private void EnterFriendlyShield(Shield shield)

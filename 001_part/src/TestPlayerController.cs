@@ -903,7 +903,7 @@ public class TestPlayerController : TestController
         primaryCamera.StartDeathRoutine(
             transform.position,
             arcadeSceneManager != null ? arcadeSceneManager.CrashRecoveryDurationSeconds : 7f,
-            willRespawn: false);
+            waitForPlayerReacquire: false);
         if (arcadeSceneManager != null)
             arcadeSceneManager.EndRun(false);
         base.StartDeathSequence();
@@ -994,6 +994,6 @@ public class TestPlayerController : TestController
             throttle = Mathf.MoveTowards(throttle, throttleCommand, throttleResponseRate * Time.fixedDeltaTime);
     }
 
-    protected override void OnShieldEntered(Shield shield) => updateFilterColorEvent.RaiseEvent(shield.Team.GetTeamColor(), shieldFilterAlpha);
+    protected override void OnShieldEntered(Shield shield) => updateFilterColorEvent.RaiseEvent(TeamUtility.GetTeamColor(shield.Team), shieldFilterAlpha);
     protected override void OnShieldExited(Shield a) => updateFilterColorEvent.RaiseEvent(Color.white, 0);
 }

@@ -334,7 +334,7 @@ public class TestRadarSystem : MonoBehaviour
         if (!playerBlip.TryGetComponent(out Image image))
             return;
 
-        var team = localController ? localController.Team : Team.Team1;
+        var team = localController ? localController.Team : Team.Red;
         ApplyTeamColor(image, team, 1f, 0.5f);
     }
 

@@ -247,7 +247,7 @@ public class TestWeapon : MonoBehaviour
     private void HandleHit(TestHealthComponent targetHealth, Vector3 targetPoint)
     {
         GameObject shooter = owner != null ? owner.Transform.gameObject : gameObject;
-        Team shooterTeam = owner != null ? owner.Team : Team.None;
+        Team shooterTeam = owner != null ? owner.Team : Team.Undefined;
         TestShieldHitResult shieldHitResult = ShieldUtility.CheckTestShieldBlock(shooter, targetPoint, range, shooterTeam);
         if (shieldHitResult.Blocked)
         {
@@ -360,10 +360,10 @@ public class TestWeapon : MonoBehaviour
     /// </summary>
     public WeaponReadiness Readiness =>
         isOverheated
-            ? WeaponReadiness.Overheating                 // fully locked
+            ? WeaponReadiness.NotReady                    // fully locked
             : (canOverHeat && currentOverHeatCount > maxOverHeatCount * 0.75f)
-                ? WeaponReadiness.AlmostOverheating       // warning stage
-                : WeaponReadiness.NotReady;
+                ? WeaponReadiness.UsableButCautious       // warning stage
+                : WeaponReadiness.FullyReady;
     private void PlayTracer(Vector3 startPosition, Vector3 endPosition)
     {
         if (!CanUseTracer) return;

@@ -8,6 +8,9 @@ public static class TubeGridConfig
     public const int LaneColumns = 6;
     public const int LaneRows = 6;
     public const int LaneCount = LaneColumns * LaneRows;
+    public const int Columns = LaneColumns;
+    public const int Rows = LaneRows;
+    public const int GridSize = LaneColumns; // the board is square
     public const float CellSize = 50f;
     public const float CrossSectionSize = 300f;
 

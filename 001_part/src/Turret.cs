@@ -4,7 +4,7 @@ using UnityEngine;
 [RequireComponent(typeof(WeaponHandler))]
 [RequireComponent(typeof(StorageHandler))]
 [RequireComponent(typeof(HealthComponent))]
-public class Turret : Emplacement, IWeaponFireGate
+public class Turret : Emplacement, IWeaponFireGate, IWeaponUser
 {
     [SerializeField]
     private float followDistance = 5f;
@@ -55,6 +55,11 @@ public class Turret : Emplacement, IWeaponFireGate
         targetTransform = currentTarget;
         fallbackPosition = GetTargetWorldPosition();
         return currentTarget;
+    }
+    bool IWeaponUser.TryGetTarget(out Vector3 fallbackPosition, out TestHealthComponent targetHealth)
+    {
+        targetHealth = null;
+        return TryGetTarget(out _, out fallbackPosition);
     }
 
     private void Awake()

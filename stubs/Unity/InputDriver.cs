@@ -13,7 +13,8 @@ namespace UnityEngine.StandIn
 
         /// <summary>
         /// Presses (or moves) the control behind every action named <paramref name="action"/>
-        /// ("Map/Action" or a bare "Action"): enabled ones run started/performed now, value actions
+        /// ("Map/Action", a bare "Action", or a binding's control path such as "&lt;Keyboard&gt;/w", which
+        /// reaches every action bound to it): enabled ones run started/performed now, value actions
         /// enabled later pick the value up. <paramref name="value"/> is what ReadValue returns until
         /// Release (null: a button, 1f; else a float, bool, Vector2, Quaternion...). A name that is a
         /// KeyCode (e.g. "Space") also presses that legacy key. Returns how many enabled actions (and

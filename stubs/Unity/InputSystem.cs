@@ -166,9 +166,14 @@ namespace UnityEngine.InputSystem
                 s_All.Clear();
         }
 
-        /// <summary>True when <paramref name="actionName"/> ("Map/Action" or "Action") names this action.</summary>
+        /// <summary>
+        /// True when <paramref name="actionName"/> ("Map/Action" or "Action") names this action, or,
+        /// given as a control path ("&lt;Keyboard&gt;/w"), is one of its bindings.
+        /// </summary>
         internal bool IsNamed(string actionName)
         {
+            if (actionName.StartsWith("<", StringComparison.Ordinal))
+                return m_Bindings.Exists(b => string.Equals(b.path, actionName, StringComparison.OrdinalIgnoreCase));
             int slash = actionName.LastIndexOf('/');
             if (slash < 0)
                 return string.Equals(actionName, m_Name, StringComparison.OrdinalIgnoreCase);

@@ -286,6 +286,7 @@ namespace UnityEngine
         private static readonly List<(Collider collider, PhysicsShape shape, Bounds bounds, Rigidbody body)> s_Live
             = new List<(Collider, PhysicsShape, Bounds, Rigidbody)>();
         private static int s_Stamp;
+        private const float ContactOffset = 0.01f;
 
         /// <summary>
         /// One physics step: moves the bodies (MovePosition/MoveRotation, forces, gravity, damping),
@@ -347,15 +348,21 @@ namespace UnityEngine
                     var entryA = s_Live[i];
                     bool trigger = ca.isTrigger || cb.isTrigger;
                     if (!trigger && ra.isKinematic && (rbB == null || rbB.isKinematic)) continue;
-                    if (!entryA.bounds.Intersects(boundsB)) continue;
+                    var reach = entryA.bounds;
+                    if (!trigger) reach.Expand(ContactOffset * 2f);
+                    if (!reach.Intersects(boundsB)) continue;
 
                     // Keep a contact pair in a fixed order so the key is stable.
                     Collider first = ca, second = cb;
                     if (ca.GetInstanceID() > cb.GetInstanceID()) { first = cb; second = ca; }
                     var key = (first.GetInstanceID(), second.GetInstanceID());
 
+                    // Solid pairs keep touching within the contact offset, so a resting contact
+                    // does not flicker between exit and enter.
                     PhysicsShape shapeA = entryA.shape, shapeB = s_Live[j].shape;
+                    if (!trigger) shapeA = shapeA.Inflated(ContactOffset);
                     if (!PhysicsShape.Contact(shapeA, shapeB, out Vector3 normal, out float depth)) continue;
+                    if (!trigger) depth -= ContactOffset;
 
                     if (!trigger)
                     {
@@ -440,6 +447,15 @@ namespace UnityEngine
         public static PhysicsShape Sphere(Vector3 c, float r) => new PhysicsShape { a = c, b = c, radius = r };
 
         public static PhysicsShape Capsule(Vector3 p0, Vector3 p1, float r) => new PhysicsShape { a = p0, b = p1, radius = r };
+
+        /// <summary>The shape grown by margin on every side (a box by its half extents).</summary>
+        public PhysicsShape Inflated(float margin)
+        {
+            var s = this;
+            if (isBox) s.halfExtents += new Vector3(margin, margin, margin);
+            else s.radius += margin;
+            return s;
+        }
 
         public static PhysicsShape Box(Vector3 c, Quaternion rot, Vector3 he)
         {

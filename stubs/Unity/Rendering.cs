@@ -409,6 +409,45 @@ namespace UnityEngine
         public float range { get => m_Range; set => m_Range = value; }
     }
 
+    /// <summary>Global illumination calls; the stand-in has no lighting to update.</summary>
+    public static class DynamicGI
+    {
+        public static void SetEmissive(Renderer renderer, Color color) { }
+    }
+
+    /// <summary>Size of a terrain, in world units.</summary>
+    public sealed class TerrainData : Object
+    {
+        private Vector3 m_Size = new Vector3(1000f, 600f, 1000f);
+
+        public Vector3 size { get => m_Size; set => m_Size = value; }
+    }
+
+    public sealed class Terrain : Behaviour
+    {
+        private static readonly List<Terrain> s_Terrains = new List<Terrain>();
+        private TerrainData m_TerrainData;
+
+        public Terrain()
+        {
+            s_Terrains.Add(this);
+        }
+
+        /// <summary>The first enabled terrain on an active object, or null.</summary>
+        public static Terrain activeTerrain
+        {
+            get
+            {
+                s_Terrains.RemoveAll(t => t.m_Destroyed);
+                foreach (var t in s_Terrains)
+                    if (t.isActiveAndEnabled) return t;
+                return null;
+            }
+        }
+
+        public TerrainData terrainData { get => m_TerrainData; set => m_TerrainData = value; }
+    }
+
     public static class QualitySettings
     {
         public static int vSyncCount { get; set; } = 1;
