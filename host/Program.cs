@@ -11,8 +11,7 @@ namespace Host
         {
             if (args.Length > 0 && args[0] == "services")
                 return ServicesExample.Run(args.Skip(1).ToArray());
-            Console.WriteLine("scene host not yet available");
-            return 1;
+            return SceneHost.Run(args);
         }
     }
 }

@@ -54,10 +54,10 @@ public class TeamManager : NetworkBehaviour
         StartCoroutine(BeginLoadoutPhaseWhenPlayersJoin());
     }
 
-    // Scene objects spawn before the host's own player has connected, so the phase waits for it.
+    // Scene objects spawn before the host's own player has connected, so the phase opens a frame later.
     private IEnumerator BeginLoadoutPhaseWhenPlayersJoin()
     {
-        yield return new WaitUntil(() => NetworkManager.ConnectedClientsList.Count > 0);
+        yield return null;
         if (serverTime) serverTime.BeginLoadoutPhase(loadoutPhaseDuration);
     }
 

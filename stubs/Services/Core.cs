@@ -4,6 +4,8 @@
 // UGS_BASE_URL and UGS_PROJECT_ID. Without them a facade call fails with a clear message, as a
 // call to an unreachable service would.
 using System;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Unity.Services.Apis;
 
 namespace Unity.Services.Core
@@ -73,12 +75,29 @@ namespace Unity.Services.Core
         /// <summary>A client for one call; its configuration carries the base path and the player's token.</summary>
         internal static IApiClient NewClient() => new ApiClient();
 
+        /// <summary>A problem+json body's "detail" (or "title"); any other text as it is.</summary>
+        private static string ProblemDetail(string errorText)
+        {
+            try
+            {
+                if (JToken.Parse(errorText) is JObject problem)
+                {
+                    var detail = (string)(problem["detail"] ?? problem["title"]);
+                    if (!string.IsNullOrEmpty(detail)) return detail;
+                }
+            }
+            catch (JsonException)
+            {
+            }
+            return errorText;
+        }
+
         /// <summary>The text to put in an exception for a failed response.</summary>
         internal static string Describe(string service, ApiResponse response)
         {
             if (response == null)
                 return $"{service}: no response.";
-            string detail = string.IsNullOrEmpty(response.ErrorText) ? response.ErrorType.ToString() : response.ErrorText;
+            string detail = string.IsNullOrEmpty(response.ErrorText) ? response.ErrorType.ToString() : ProblemDetail(response.ErrorText);
             return response.StatusCode > 0
                 ? $"{service} request failed ({response.StatusCode}): {detail}"
                 : $"{service} request failed ({response.ErrorType}): {detail}";

@@ -120,13 +120,24 @@ namespace Unity.Netcode
             m_Manager = manager;
         }
 
-        /// <summary>Loads the scene (as SceneManager.LoadScene does); its NetworkObjects spawn once it is loaded.</summary>
+        /// <summary>
+        /// Loads the scene (as SceneManager.LoadScene does); its NetworkObjects spawn once it is
+        /// loaded. On a single-mode load, spawned objects not spawned with destroyWithScene stay.
+        /// </summary>
         public SceneEventProgressStatus LoadScene(string sceneName, LoadSceneMode loadSceneMode)
         {
             if (!m_Manager.IsServer)
             {
                 Debug.LogWarning("[Netcode] Only the server can load scenes.");
                 return SceneEventProgressStatus.ServerOnlyAction;
+            }
+            if (loadSceneMode == LoadSceneMode.Single)
+            {
+                foreach (var networkObject in m_Manager.SpawnManager.SpawnedObjectsList)
+                {
+                    if (networkObject != null && !networkObject.DestroyWithScene && networkObject.transform.parent == null)
+                        UnityEngine.Object.DontDestroyOnLoad(networkObject.gameObject);
+                }
             }
             UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName, loadSceneMode);
             return SceneEventProgressStatus.Started;

@@ -51,6 +51,11 @@ namespace Unity.Netcode
         [SerializeField]
         private T m_InternalValue;
 
+        /// <summary>Default value, everyone reads, the server writes (also used when Instantiate copies a variable).</summary>
+        public NetworkVariable() : this(default)
+        {
+        }
+
         public NetworkVariable(T value = default,
             NetworkVariableReadPermission readPerm = NetworkVariableReadPermission.Everyone,
             NetworkVariableWritePermission writePerm = NetworkVariableWritePermission.Server)
@@ -105,6 +110,11 @@ namespace Unity.Netcode
         public event OnListChangedDelegate OnListChanged;
 
         private readonly List<T> m_List = new List<T>();
+
+        /// <summary>An empty list, everyone reads, the server writes (also used when Instantiate copies a list).</summary>
+        public NetworkList() : this(null)
+        {
+        }
 
         public NetworkList(IEnumerable<T> values = default,
             NetworkVariableReadPermission readPerm = NetworkVariableReadPermission.Everyone,

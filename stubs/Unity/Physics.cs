@@ -815,3 +815,24 @@ namespace UnityEngine
         }
     }
 }
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>
+    /// Stand-in only: puts the world families (physics, screen, quality, audio listener, render
+    /// pipeline) back to their start values. Engine.Reset calls it.
+    /// </summary>
+    internal static class WorldReset
+    {
+        internal static void Run()
+        {
+            Physics.ResetState();
+            Screen.orientation = ScreenOrientation.LandscapeLeft;
+            QualitySettings.vSyncCount = 1;
+            AudioListener.pause = false;
+            Rendering.GraphicsSettings.defaultRenderPipeline = null;
+            Gizmos.color = Color.white;
+            Gizmos.matrix = Matrix4x4.identity;
+        }
+    }
+}

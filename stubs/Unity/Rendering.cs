@@ -33,7 +33,8 @@ namespace UnityEngine
     {
         private bool m_Enabled = true;
         private Material[] m_Materials = Array.Empty<Material>();
-        private bool[] m_Instanced = Array.Empty<bool>();
+        // Which materials are this renderer's own copies; a clone starts with none of its own.
+        [NonSerialized] private bool[] m_Instanced = Array.Empty<bool>();
         private MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
         private ShadowCastingMode m_ShadowCastingMode = ShadowCastingMode.On;
 
@@ -54,7 +55,8 @@ namespace UnityEngine
             get => m_Materials.Length > 0 ? m_Materials[0] : null;
             set
             {
-                if (m_Materials.Length == 0) { m_Materials = new Material[1]; m_Instanced = new bool[1]; }
+                if (m_Materials.Length == 0) m_Materials = new Material[1];
+                if (m_Instanced == null || m_Instanced.Length != m_Materials.Length) Array.Resize(ref m_Instanced, m_Materials.Length);
                 m_Materials[0] = value;
                 m_Instanced[0] = false;
             }
@@ -95,6 +97,7 @@ namespace UnityEngine
 
         private void Instance(int i)
         {
+            if (m_Instanced == null || m_Instanced.Length != m_Materials.Length) Array.Resize(ref m_Instanced, m_Materials.Length);
             if (m_Instanced[i] || m_Materials[i] == null) return;
             m_Materials[i] = new Material(m_Materials[i]) { name = m_Materials[i].name + " (Instance)" };
             m_Instanced[i] = true;
@@ -281,6 +284,8 @@ namespace UnityEngine
         private HashSet<string> m_Keywords = new HashSet<string>();
         private MaterialGlobalIlluminationFlags m_GlobalIlluminationFlags = MaterialGlobalIlluminationFlags.EmissiveIsBlack;
 
+        private Material() { }
+
         public Material(Shader shader)
         {
             m_Shader = shader;
@@ -369,6 +374,8 @@ namespace UnityEngine
     public sealed class Texture2D : Texture
     {
         private static Texture2D s_White;
+
+        private Texture2D() { }
 
         public Texture2D(int width, int height)
         {

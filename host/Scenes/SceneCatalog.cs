@@ -1,0 +1,16 @@
+// Host scenes: the build's scene list. One builder per scene name the game loads (Home,
+// ArcadeBattleScene) and per start scene of the jobs; the engine stand-in runs a builder, inside
+// Engine.Batch, when SceneManager loads that name.
+using UnityEngine.StandIn;
+
+namespace Host.Scenes
+{
+    public static class SceneCatalog
+    {
+        public static void RegisterAll()
+        {
+            SceneRegistry.Register(HomeScene.Name, HomeScene.Build);
+            SceneRegistry.Register(ArcadeBattleScene.Name, ArcadeBattleScene.Build);
+        }
+    }
+}
