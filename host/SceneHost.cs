@@ -18,13 +18,17 @@ namespace Host
     {
         private const string Usage =
             "usage: <scene> [--seconds S] [--press T:Action[:HOLD]]... [--click T:ObjectName]...\n" +
-            "               [--pref KEY=VALUE]... [--dump]\n" +
+            "               [--set T:ObjectName=VALUE]... [--pref KEY=VALUE]... [--dump]\n" +
             "       list            scene names and input action names\n" +
             "  --seconds S          seconds of frames to run (default 5)\n" +
             "  --press T:A[:H]      at T seconds press input action A (\"Map/Action\" or \"Action\"),\n" +
             "                       release it H seconds later (default: the next frame)\n" +
             "  --click T:Name       at T seconds click the active UI object Name (a name or a path's\n" +
-            "                       tail \"Panel/Apply\", \"Name[n]\" for the n-th match)\n" +
+            "                       tail \"Panel/Apply\", \"Name[n]\" for the n-th match); with no such\n" +
+            "                       object, the [ContextMenu] item Name of the first active script\n" +
+            "  --set T:Name=VALUE   at T seconds set the value of the active UI control Name as a\n" +
+            "                       player would: a slider a number, a toggle true/false, a dropdown\n" +
+            "                       an option index\n" +
             "  --pref KEY=VALUE     set a PlayerPrefs value before the scene loads (an integer with\n" +
             "                       SetInt, a number with a decimal point with SetFloat, else SetString)\n" +
             "  --dump               print the active UI at the end (path, text, fill, value)";
@@ -34,8 +38,9 @@ namespace Host
         {
             public float time;
             public int order;
-            public string kind;   // "press", "release", "click"
+            public string kind;   // "press", "release", "click", "set"
             public string target;
+            public string value;  // "set": the control's new value
         }
 
         public static int Run(string[] args)
@@ -77,6 +82,9 @@ namespace Host
                             break;
                         case "--click":
                             AddClick(cues, Next());
+                            break;
+                        case "--set":
+                            AddSet(cues, Next());
                             break;
                         case "--pref":
                         {
@@ -191,6 +199,16 @@ namespace Host
             cues.Add(new Cue { time = release, order = cues.Count, kind = "release", target = parts[1] });
         }
 
+        private static void AddSet(List<Cue> cues, string spec)
+        {
+            int colon = spec.IndexOf(':');
+            int eq = spec.LastIndexOf('=');
+            if (colon <= 0 || eq <= colon + 1 || eq == spec.Length - 1)
+                throw new ArgumentException($"--set needs T:ObjectName=VALUE, got '{spec}'");
+            float t = ParseFloat(spec.Substring(0, colon), "--set time");
+            cues.Add(new Cue { time = t, order = cues.Count, kind = "set", target = spec.Substring(colon + 1, eq - colon - 1), value = spec.Substring(eq + 1) });
+        }
+
         private static void AddClick(List<Cue> cues, string spec)
         {
             int colon = spec.IndexOf(':');
@@ -217,15 +235,58 @@ namespace Host
                     Console.WriteLine($"[host] frame {at}: release {cue.target} ({n} action{(n == 1 ? "" : "s")} took it)");
                     break;
                 }
+                case "set":
+                {
+                    bool found = UIDriver.Find(cue.target) != null;
+                    bool taken = found && UIDriver.SetValue(cue.target, cue.value);
+                    Console.WriteLine($"[host] frame {at}: set {cue.target}={cue.value}: " +
+                        (!found ? "no such active object" : taken ? "set" : "no control took the value"));
+                    break;
+                }
                 case "click":
                 {
                     bool found = UIDriver.Find(cue.target) != null;
+                    if (!found && InvokeContextMenu(cue.target, out string on))
+                    {
+                        Console.WriteLine($"[host] frame {at}: click {cue.target}: context menu of {on}");
+                        break;
+                    }
                     bool taken = UIDriver.Click(cue.target);
                     Console.WriteLine($"[host] frame {at}: click {cue.target}: " +
                         (!found ? "no such active object" : taken ? "clicked" : "nothing took the click"));
                     break;
                 }
             }
+        }
+
+        /// <summary>
+        /// A [ContextMenu] item of that name on the first active script that has one, invoked as the
+        /// editor's component menu would ("Spawn Rings In Target Box").
+        /// </summary>
+        private static bool InvokeContextMenu(string item, out string on)
+        {
+            const System.Reflection.BindingFlags flags = System.Reflection.BindingFlags.Instance
+                | System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.NonPublic;
+            on = null;
+            foreach (MonoBehaviour mb in UnityEngine.Object.FindObjectsByType<MonoBehaviour>(FindObjectsSortMode.InstanceID))
+            {
+                if (!mb.isActiveAndEnabled)
+                    continue;
+                for (Type t = mb.GetType(); t != null && t != typeof(MonoBehaviour); t = t.BaseType)
+                {
+                    foreach (System.Reflection.MethodInfo m in t.GetMethods(flags | System.Reflection.BindingFlags.DeclaredOnly))
+                    {
+                        var menu = (ContextMenu)Attribute.GetCustomAttribute(m, typeof(ContextMenu));
+                        if (menu == null || menu.menuItem != item || m.GetParameters().Length != 0)
+                            continue;
+                        on = mb.gameObject.name + " (" + mb.GetType().Name + ")";
+                        try { m.Invoke(mb, null); }
+                        catch (System.Reflection.TargetInvocationException e) { Debug.LogException(e.InnerException); }
+                        return true;
+                    }
+                }
+            }
+            return false;
         }
 
         private static void SetPref(string key, string value)

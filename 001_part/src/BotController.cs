@@ -88,7 +88,8 @@ public class BotController : Controller
         {
             UpdateAmmoTarget();
 
-            if (ammoTarget == null)
+            // Only a bot hunting ammo steers by its ammo target; every other state needs an enemy.
+            if (ammoTarget == null || currentState != BotCombatState.AmmoHunt)
                 FindOptimalTarget();
 
             nextTargetScanTime = Time.time + decisionCooldown;

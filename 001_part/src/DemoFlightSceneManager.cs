@@ -140,6 +140,10 @@ public class DemoFlightSceneManager : MonoBehaviour
 
         if (loadingScreenPanel != null)
             loadingScreenPanel.SetActive(false);
+
+        // The player's plane starts with movement off; nothing else hands it control in this scene.
+        if (selectedPlayerPlane != null)
+            selectedPlayerPlane.SetMovementEnabled(true);
     }
 
     private void InitializeSelectedPlayerPlane()

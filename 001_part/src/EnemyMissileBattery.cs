@@ -168,6 +168,10 @@ public sealed class EnemyMissileBattery : MonoBehaviour
         float dt = Time.deltaTime;
         TickCooldown(dt);
         TickSalvo(dt);
+
+        // Nothing else starts a salvo: the battery fires whenever its gates (cooldown, range, LOS) allow.
+        if (!firing)
+            TryStartSalvo();
     }
 
     private void TickCooldown(float dt)

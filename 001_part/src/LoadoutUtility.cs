@@ -81,14 +81,14 @@ public static class LoadoutUtility
             return false;
         }
 
-        valid = loadouts.FindAll(ld => !ld.IsNull);
-
-        if (valid.Count == 0)
+        if (!loadouts.Exists(ld => !ld.IsNull))
         {
             Debug.LogWarning("No valid loadouts to save.");
             return false;
         }
 
+        // Unset loadouts stay in place, so each saved loadout keeps its display position.
+        valid = new List<LoadoutData>(loadouts);
         return true;
     }
 

@@ -69,6 +69,18 @@ public static class LobbyUtility
         }
     }
 
+    public static async Task SendHeartbeat(Lobby lobby)
+    {
+        try
+        {
+            await LobbyService.Instance.SendHeartbeatPingAsync(lobby.Id);
+        }
+        catch (Exception e)
+        {
+            Debug.LogError($"Failed to send lobby heartbeat: {e.Message}");
+        }
+    }
+
     public static async Task LeaveLobby(Lobby lobby)
     {
         if (lobby == null)

@@ -203,11 +203,8 @@ public class MatchSettingsHandler : MonoBehaviour
     #region Navigation
     private void MoveFocus(int direction)
     {
-        if (isEditing)
-        {
-            TryAdjustValue(direction);
-            return;
-        }
+        // While editing, Update adjusts the value from the held up/down (up raises it).
+        if (isEditing) return;
 
         int previous = currentIndex;
         currentIndex = Mathf.Clamp(currentIndex + direction, 0, sections.Count - 1);

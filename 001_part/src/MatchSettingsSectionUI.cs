@@ -20,7 +20,7 @@ public class MatchSettingsSectionUI : MonoBehaviour
 	#endregion
 
 	#region Public Properties
-	public Selectable Field => field;
+	public Selectable Field => this.field;
 	public string DescriptionText => descriptionText;
 	public MatchSettingType SettingType => settingType;
 	#endregion

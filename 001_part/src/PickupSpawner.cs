@@ -57,8 +57,8 @@ public class PickupSpawner : NetworkBehaviour
 
         foreach (var category in pickupCategoryEntries)
         {
-            // Placing stops once activeCount reaches poolSize, and this class only ever raises the
-            // count, so the timer runs only while fewer than poolSize have been placed.
+            // Placing stops while poolSize pickups lie in the field; a collected one frees its place.
+            category.activeCount = category.pooledPickups.FindAll(p => p.isActive.Value && p.gameObject.activeSelf).Count;
             if (category.activeCount >= category.poolSize) continue;
 
             category.spawnTimer -= Time.deltaTime;

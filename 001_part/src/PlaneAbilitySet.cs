@@ -28,6 +28,7 @@ public abstract class PlaneAbilitySet : MonoBehaviour
 
     private bool hasInitialized = false;
     private bool isBotHandler = false;
+    private bool passiveStarted = false;
 
     public abstract void EnablePassive();
     public abstract void DisablePassive();
@@ -65,7 +66,6 @@ public abstract class PlaneAbilitySet : MonoBehaviour
         ultTimer = ultimateCooldown;
 
         health = GetComponent<HealthComponent>();
-        OnEnable();
 
 
         if (isBot)
@@ -78,13 +78,26 @@ public abstract class PlaneAbilitySet : MonoBehaviour
         {
             SetAbilityIcons();
             hasInitialized = true;
+
+            // The local pilot's skill inputs.
+            if (InputManager.Instance && TryGetComponent(out Controller pilot) && pilot.IsOwner)
+            {
+                InputManager.Instance.OnSkill1 += TryUseSkill1;
+                InputManager.Instance.OnSkill2 += TryUseSkill2;
+                InputManager.Instance.OnUltimate += TryUseUltimate;
+            }
         }
 
+        // Subscribes once initialized (OnEnable does nothing before).
+        OnEnable();
     }
 
     protected virtual void Update()
     {
         if (!hasInitialized) return;
+
+        // A plane that was already alive when the set initialized missed OnSpawn: its passive starts here.
+        if (!passiveStarted && !health.IsDead.Value) { passiveStarted = true; EnablePassive(); }
 
         GainAether(regenRate * Time.deltaTime);
 

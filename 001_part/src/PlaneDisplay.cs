@@ -82,7 +82,29 @@ public class PlaneDisplay : MonoBehaviour
     {
         if (!planeData)
             return;
+        ApplyStatsDisplay();
         ApplyUniquePassiveDisplay();
+    }
+
+    private void ApplyStatsDisplay()
+    {
+        SetText(planeSpeed, planeStats.speed.max.ToString("0.#"));
+        SetText(planeBoostSpeed, (planeStats.speed.max * planeStats.resonanceSpeedMultiplier).ToString("0.#"));
+        SetText(planeAcceleration, planeStats.acceleration.ToString("0.#"));
+        SetText(planeDeceleration, planeStats.deceleration.ToString("0.#"));
+        SetText(planeWeight, planeStats.currentWeight.ToString());
+        SetText(planeHP, planeStats.currentHP.ToString());
+        SetText(boostCharge, planeStats.resonanceRecharge.ToString("0.##"));
+        SetText(boostDrain, planeStats.resonanceDrain.ToString("0.##"));
+        SetText(storage, planeStats.baseStorage.ToString());
+        SetText(rollSpeed, planeStats.barrelRollSpeed.ToString("0.##"));
+        if (speedSlider) speedSlider.value = planeStats.speed.max;
+        if (weightSlider) weightSlider.value = planeStats.currentWeight;
+    }
+
+    private static void SetText(TMP_Text field, string value)
+    {
+        if (field) field.text = value;
     }
 
     public void TogglePlanePassivePanel()

@@ -493,13 +493,18 @@ public sealed class SettingsPanelController : MonoBehaviour
         GraphicsPreset preset = (GraphicsPreset)PlayerPrefs.GetInt("Settings_GraphicsPreset", 1);
         SetDropdownValue(graphicsPresetDropdown, (int)preset);
 
+        // HDR, anti-aliasing, render scale and UI margin belong to no preset: every preset shows the
+        // saved ones, without switching the preset to Custom.
+        suppressGraphicsChangeHandlers = true;
+        SetToggleValue(hdrToggle, PlayerPrefs.GetInt("Settings_HDR", 1) == 1);
+        SetDropdownValue(antiAliasingDropdown, PlayerPrefs.GetInt("Settings_AntiAliasing", 1));
+        if (renderScaleSlider) renderScaleSlider.value = PlayerPrefs.GetFloat("Settings_RenderScale", 1f);
+        if (uiMarginSlider) uiMarginSlider.value = Mathf.Clamp(PlayerPrefs.GetInt("PrefUIMargin", 0), 0, 100);
+        suppressGraphicsChangeHandlers = false;
+
         if (preset == GraphicsPreset.Custom)
         {
             SetToggleValue(globalShadowsToggle, PlayerPrefs.GetInt("Settings_GlobalShadows", 1) == 1);
-            SetToggleValue(hdrToggle, PlayerPrefs.GetInt("Settings_HDR", 1) == 1);
-            SetDropdownValue(antiAliasingDropdown, PlayerPrefs.GetInt("Settings_AntiAliasing", 1));
-            if (renderScaleSlider) renderScaleSlider.value = PlayerPrefs.GetFloat("Settings_RenderScale", 1f);
-            if (uiMarginSlider) uiMarginSlider.value = Mathf.Clamp(PlayerPrefs.GetInt("PrefUIMargin", 0), 0, 100);
             SetDropdownValue(bloomDropdown, PlayerPrefs.GetInt("Settings_BloomTier", 2));
             SetDropdownValue(motionBlurDropdown, PlayerPrefs.GetInt("Settings_MotionBlurTier", 2));
             SetDropdownValue(lensFlareDropdown, PlayerPrefs.GetInt("Settings_LensFlareTier", 1));

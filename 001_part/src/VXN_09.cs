@@ -55,6 +55,8 @@ public class VXN_09 : PlaneAbilitySet, IStatModSource
 
     protected override void Update()
     {
+        base.Update();
+
         if (passiveEnabled)
         {
             UpdateTetherBloom();

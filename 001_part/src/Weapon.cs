@@ -114,13 +114,13 @@ public class Weapon : MonoBehaviour
         if (isReloading || isOverheated || timeSinceLastShot < fireRate * 0.99f)
             return false;
 
-        if (ammoInCurrentMagCount <= 0)
+        if (HasMagazine && ammoInCurrentMagCount <= 0)
         {
             Reload();
             return false;
         }
 
-        ammoInCurrentMagCount--;
+        if (HasMagazine) ammoInCurrentMagCount--;
         timeSinceLastShot = 0f;
 
         Transform muzzle = GetNextSpawnTransform();
@@ -135,7 +135,7 @@ public class Weapon : MonoBehaviour
         if (weaponData && weaponData.canOverHeat)
             ApplyHeat();
 
-        if (ammoInCurrentMagCount <= 0)
+        if (HasMagazine && ammoInCurrentMagCount <= 0)
             Reload();
 
         return true;
@@ -230,6 +230,9 @@ public class Weapon : MonoBehaviour
         isReloading = false;
     }
 
+    // A weapon without a magazine (an energy weapon) fires without rounds, held back only by its heat.
+    private bool HasMagazine => maxAmmoInMag > 0;
+
     private int GetReserveAmmo() => storage != null ? storage.GetAmmoInStorageCount(ammoClass) : int.MaxValue;
     #endregion
 
@@ -262,10 +265,10 @@ public class Weapon : MonoBehaviour
     /// </summary>
     public WeaponReadiness GetReadiness()
     {
-        if (isReloading || isOverheated || (ammoInCurrentMagCount <= 0 && GetReserveAmmo() <= 0))
+        if (isReloading || isOverheated || (HasMagazine && ammoInCurrentMagCount <= 0 && GetReserveAmmo() <= 0))
             return WeaponReadiness.NotReady;
 
-        bool lowMagazine = ammoInCurrentMagCount <= maxAmmoInMag * 0.25f;
+        bool lowMagazine = HasMagazine && ammoInCurrentMagCount <= maxAmmoInMag * 0.25f;
         bool runningHot = weaponData && weaponData.canOverHeat && currentOverHeatCount > weaponData.maxOverHeatCount * 0.75f;
         return lowMagazine || runningHot ? WeaponReadiness.UsableButCautious : WeaponReadiness.FullyReady;
     }

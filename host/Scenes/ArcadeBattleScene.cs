@@ -22,6 +22,16 @@ namespace Host.Scenes
         {
             new GameObject("InputManager", typeof(InputManager));
 
+            // The scene's own persistent loader (the pause menu's Go Home uses it); when the run
+            // was started from Home, the one that came along keeps its place and this copy goes.
+            GameObject loader = new GameObject("SceneLoadingManager", typeof(SceneLoadingManager));
+            GameObject loaderScreen = UI.Node(loader, "Loading Screen", true, typeof(Image));
+            UI.Fill(loaderScreen, "Progress Fill", 0f);
+            UI.Text(loaderScreen, "Status Text (TMP)", "Loading...");
+            UI.Image(loaderScreen, "Loading Spinner");
+            loaderScreen.AddComponent<ArcadeLoadingScreenController>();
+            loader.GetComponent<SceneLoadingManager>().Set("loadingScreenPanel", loaderScreen);
+
             BattleRig.Refs rig = BattleRig.Build();
 
             var managerGo = new GameObject("Arcade Scene Manager",

@@ -19,6 +19,11 @@ namespace Host.Scenes
         {
             var scene = new HomeScene.Refs();
 
+            // The profile (owned planes, loadouts) lives in cloud save: the services must be up,
+            // and frames follow the wall clock so their replies land while the menu runs.
+            LocalServices.EnsureStarted();
+            new GameObject("Real Time Frames", typeof(RealTimeFrames));
+
             // Persistent managers first: InputManager must be awake before the menus enable.
             BuildManagers(scene);
             BuildCameraAndShowroom(scene);
@@ -38,8 +43,9 @@ namespace Host.Scenes
             BuildHangar(scene, hangar);
             BuildLoadoutsPage(scene, loadouts);
             BuildArmory(scene, armory);
-            BuildSettings(scene, ui);
             BuildBanner(scene, ui, new[] { ("Launch", launch), ("Hangar", hangar), ("Loadouts", loadouts), ("Armory", armory) });
+            // After the pages and banner: the UI margin insets them.
+            BuildSettings(scene, ui);
         }
 
         /// <summary>What one builder part hands to another.</summary>
@@ -210,6 +216,7 @@ namespace Host.Scenes
 
             // The Select button is an on-screen control of the PlaneSelection/Select action.
             Button select = UI.Button(s, "Select Button");
+            select.gameObject.AddComponent<OnScreenButton>().controlPath = "<Keyboard>/enter";
             TMP_Text selectText = UI.Text(select.gameObject, "Text", "Select");
             GameObject underDevelopment = UI.Node(s, "Under Development", false);
             UI.Text(underDevelopment, "Text", "Under development");
@@ -273,17 +280,119 @@ namespace Host.Scenes
             GameObject root = UI.Node(ui, "Settings", true, typeof(SettingsPanelController));
             var settings = root.GetComponent<SettingsPanelController>();
             GameObject panel = UI.Node(root, "Settings Panel", false);
+
+            // Tab strip: four tabs (background, icon, label, highlight, underline anchor) and the
+            // one underline that slides under the selected tab.
+            GameObject strip = UI.Node(panel, "Tabs");
+            object Tab(string label, int index)
+            {
+                Button button = UI.Button(strip, label + " Tab");
+                var anchor = (RectTransform)UI.Node(button.gameObject, "Underline Anchor").transform;
+                anchor.anchoredPosition = new Vector2(index * 160f, -28f);
+                anchor.sizeDelta = new Vector2(140f, 4f);
+                object refs = Wire.NewFor(settings, "audioTab");
+                return refs.SetMany(
+                    "button", button,
+                    "icon", UI.Image(button.gameObject, "Icon"),
+                    "text", UI.Text(button.gameObject, "Text", label),
+                    "background", button.GetComponent<Image>(),
+                    "highlight", UI.Image(button.gameObject, "Highlight"),
+                    "underlineAnchor", anchor);
+            }
+            object audioTab = Tab("Audio", 0), controllerTab = Tab("Controls", 1), graphicsTab = Tab("Graphics", 2), advancedTab = Tab("Advanced", 3);
+            var underline = (RectTransform)UI.Image(strip, "Underline").transform;
+
+            // One content root per tab, each holding its controls with their value labels.
+            GameObject audio = UI.Node(panel, "Audio Content");
+            GameObject controls = UI.Node(panel, "Controls Content", false);
+            GameObject graphics = UI.Node(panel, "Graphics Content", false);
+            GameObject advanced = UI.Node(panel, "Advanced Content", false);
+            GameObject Row(GameObject content, string label)
+            {
+                GameObject row = UI.Node(content, label);
+                UI.Text(row, "Label", label);
+                return row;
+            }
+            Slider SliderRow(GameObject content, string label, out TMP_Text value)
+            {
+                GameObject row = Row(content, label);
+                value = UI.Text(row, "Value");
+                return UI.Slider(row, label + " Slider", 0f, 1f, 0f);
+            }
+            Toggle ToggleRow(GameObject content, string label) => UI.Toggle(content, label + " Toggle", false, label);
+            TMP_Dropdown DropdownRow(GameObject content, string label) => UI.Dropdown(Row(content, label), label + " Dropdown");
+
+            Slider master = SliderRow(audio, "Master Volume", out TMP_Text masterValue);
+            Slider sfx = SliderRow(audio, "SFX Volume", out TMP_Text sfxValue);
+            Slider music = SliderRow(audio, "Music Volume", out TMP_Text musicValue);
+
+            Toggle useGyro = ToggleRow(controls, "Use Gyro");
+            Toggle invertY = ToggleRow(controls, "Invert Y Axis");
+            Slider gyro = SliderRow(controls, "Gyro Sensitivity", out TMP_Text gyroValue);
+            Slider stick = SliderRow(controls, "Stick Sensitivity", out TMP_Text stickValue);
+
+            TMP_Dropdown preset = DropdownRow(graphics, "Graphics Preset");
+            Toggle shadows = ToggleRow(graphics, "Global Shadows");
+            Toggle hdr = ToggleRow(graphics, "HDR");
+            TMP_Dropdown bloom = DropdownRow(graphics, "Bloom");
+            TMP_Dropdown lensFlare = DropdownRow(graphics, "Lens Flare");
+            TMP_Dropdown motionBlur = DropdownRow(graphics, "Motion Blur");
+            TMP_Dropdown clouds = DropdownRow(graphics, "Clouds");
+            TMP_Dropdown cloudShadows = DropdownRow(graphics, "Cloud Shadows");
+            Toggle vignette = ToggleRow(graphics, "Vignette");
+            Toggle chromatic = ToggleRow(graphics, "Chromatic Aberration");
+            Toggle lensDistortion = ToggleRow(graphics, "Lens Distortion");
+            Toggle panini = ToggleRow(graphics, "Panini Projection");
+            Toggle colorAdjustments = ToggleRow(graphics, "Color Adjustments");
+            Toggle filmGrain = ToggleRow(graphics, "Film Grain");
+            Slider uiMargin = SliderRow(graphics, "UI Margin", out TMP_Text uiMarginValue);
+
+            GameObject warning = UI.Node(advanced, "Advanced Warning");
+            TMP_Dropdown antiAliasing = DropdownRow(advanced, "Anti Aliasing");
+            Slider renderScale = SliderRow(advanced, "Render Scale", out TMP_Text renderScaleValue);
+
+            // The mobile touch and gyro layer the controls tab drives, and the menu pages the UI
+            // margin insets.
+            GameObject mobile = UI.Node(ui, "Mobile Controls", true, typeof(CanvasGroup), typeof(MobileInputHandler));
+            mobile.GetComponent<MobileInputHandler>().Set("mobileCanvasGroup", mobile.GetComponent<CanvasGroup>());
+            var safeArea = new List<RectTransform>();
+            foreach (string name in new[] { "Pages", "Banner" })
+                if (ui.transform.Find(name) is RectTransform target)
+                    safeArea.Add(target);
+
             settings.SetMany(
                 "applyAudioSettingsEvent", GameContent.Event(Events.ApplyAudioSettings),
                 "clickEvent", GameContent.Event(Events.UIClick),
                 "popupOpenEvent", GameContent.Event(Events.UIPopupOpen),
                 "popupCloseEvent", GameContent.Event(Events.UIPopupClose),
                 "tabSwitchEvent", GameContent.Event(Events.UITabSwitch),
+                "mobileInputHandler", mobile.GetComponent<MobileInputHandler>(),
                 "settingsPanel", panel,
                 "openSettingsButton", UI.Button(root, "Open Settings Button", "Settings"),
+                "applyAndCloseButton", UI.Button(panel, "Apply Settings Button", "Apply"),
+                "closeButton", UI.Button(panel, "Close Settings Button", "Close"),
+                "underlineRect", underline,
+                "audioTab", audioTab, "controllerTab", controllerTab, "graphicsTab", graphicsTab, "advancedTab", advancedTab,
+                "audioTabContent", audio, "controllerTabContent", controls, "graphicsTabContent", graphics, "advancedTabContent", advanced,
+                "advancedWarningRoot", warning,
+                "advancedWarningText", UI.Text(warning, "Text"),
+                "masterSlider", master, "sfxSlider", sfx, "musicSlider", music,
+                "masterValueText", masterValue, "sfxValueText", sfxValue, "musicValueText", musicValue,
+                "useGyroToggle", useGyro, "invertYAxisToggle", invertY,
+                "gyroSlider", gyro, "stickSlider", stick,
+                "gyroValueText", gyroValue, "stickValueText", stickValue,
+                "graphicsPresetDropdown", preset,
+                "globalShadowsToggle", shadows, "hdrToggle", hdr,
+                "bloomDropdown", bloom, "lensFlareDropdown", lensFlare, "motionBlurDropdown", motionBlur,
+                "cloudTierDropdown", clouds, "cloudShadowsDropdown", cloudShadows,
+                "vignetteToggle", vignette, "chromaticAberrationToggle", chromatic, "lensDistortionToggle", lensDistortion,
+                "paniniToggle", panini, "colorAdjustmentsToggle", colorAdjustments, "filmGrainToggle", filmGrain,
+                "uiMarginSlider", uiMargin, "uiMarginValueText", uiMarginValue,
+                "safeAreaTargets", safeArea,
+                "antiAliasingDropdown", antiAliasing,
+                "renderScaleSlider", renderScale, "renderScaleValueText", renderScaleValue,
                 "globalVolume", scene.volume,
                 "targetCamera", scene.camera);
-            UI.AutoFill(settings, panel);
         }
 
         // ---- arcade level select (opened from the launch page) ---------------------------------
@@ -508,12 +617,19 @@ namespace Host.Scenes
         {
             GameObject card = UI.Node((Transform)null, name, true, typeof(Image), typeof(Button), cardType);
             card.GetComponent<Image>().raycastTarget = true;
-            card.GetComponent(cardType).SetMany(
+            // The lock shows only on a card its script locks; its label makes it readable in a dump.
+            Image lockImage = UI.Image(card, "Lock");
+            UI.Text(lockImage.gameObject, "Text", "Locked");
+            lockImage.gameObject.SetActive(false);
+            Component script = card.GetComponent(cardType);
+            script.SetMany(
                 "iconImage", UI.Image(card, "Icon"),
                 "highlightImage", UI.Image(card, "Highlight"),
                 "backgroundImage", card.GetComponent<Image>(),
-                "lockImage", UI.Image(card, "Lock"),
+                "lockImage", lockImage,
                 "highlightColor", new Color(0.93f, 0.78f, 0.23f, 1f));
+            // The card's button hands the click to the card (LoadoutItemScrollImage.OnClick).
+            UI.OnClick(card.GetComponent<Button>(), script, "OnClick");
             return card;
         }
 

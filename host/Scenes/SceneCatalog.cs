@@ -11,6 +11,10 @@ namespace Host.Scenes
         {
             SceneRegistry.Register(HomeScene.Name, HomeScene.Build);
             SceneRegistry.Register(ArcadeBattleScene.Name, ArcadeBattleScene.Build);
+            SceneRegistry.Register(LobbyScene.Name, LobbyScene.Build);
+            SceneRegistry.Register(DemoFlightScene.Name, DemoFlightScene.Build);
+            SceneRegistry.Register(MatchScene.Name, MatchScene.Build);
+            HarnessScenes.RegisterAll();
         }
     }
 }

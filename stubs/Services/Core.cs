@@ -86,7 +86,7 @@ namespace Unity.Services.Core
                     if (!string.IsNullOrEmpty(detail)) return detail;
                 }
             }
-            catch (JsonException)
+            catch (Exception)
             {
             }
             return errorText;

@@ -30,6 +30,9 @@ namespace Unity.Services.Lobbies
 
         /// <summary>Removes the player from the lobby (the player themself or the host).</summary>
         Task RemovePlayerAsync(string lobbyId, string playerId);
+
+        /// <summary>Keeps the lobby active (host only): the service drops a lobby from queries 30 s after its last heartbeat.</summary>
+        Task SendHeartbeatPingAsync(string lobbyId);
     }
 
     public static class LobbyService
@@ -131,6 +134,14 @@ namespace Unity.Services.Lobbies
                 throw new ArgumentNullException(nameof(playerId));
             var (api, _) = Connect();
             Check(await api.RemovePlayer(lobbyId, playerId));
+        }
+
+        public async Task SendHeartbeatPingAsync(string lobbyId)
+        {
+            if (lobbyId == null)
+                throw new ArgumentNullException(nameof(lobbyId));
+            var (api, _) = Connect();
+            Check(await api.Heartbeat(lobbyId));
         }
 
         private static (Api.LobbyApi api, string playerId) Connect()

@@ -115,6 +115,8 @@ namespace UnityEngine
 
         public T AddComponent<T>() where T : Component => (T)AddComponent(typeof(T));
 
+        [NonSerialized] private List<Type> m_Adding;
+
         public Component AddComponent(Type componentType)
         {
             if (m_Destroyed) throw new InvalidOperationException("The GameObject has been destroyed.");
@@ -129,13 +131,22 @@ namespace UnityEngine
             if (componentType.IsAbstract)
                 throw new ArgumentException("Cannot add an abstract component: " + componentType);
 
-            foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
+            // Components that require each other: the one being added counts as present.
+            (m_Adding ??= new List<Type>()).Add(componentType);
+            try
             {
-                foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                foreach (RequireComponent req in componentType.GetCustomAttributes(typeof(RequireComponent), true))
                 {
-                    if (t == null || t.IsAbstract || GetComponent(t) != null) continue;
-                    AddComponent(t);
+                    foreach (var t in new[] { req.m_Type0, req.m_Type1, req.m_Type2 })
+                    {
+                        if (t == null || t.IsAbstract || GetComponent(t) != null || m_Adding.Exists(t.IsAssignableFrom)) continue;
+                        AddComponent(t);
+                    }
                 }
+            }
+            finally
+            {
+                m_Adding.Remove(componentType);
             }
 
             var c = (Component)Activator.CreateInstance(componentType, true);
@@ -214,9 +225,25 @@ namespace UnityEngine
 
         public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
+        /// <summary>
+        /// Active for GetComponent(s)InChildren: active in the hierarchy, or, for a prefab asset
+        /// (never in a scene), active along its own parent chain, so a prefab answers for its children.
+        /// </summary>
+        private bool ActiveForQueries
+        {
+            get
+            {
+                if (activeInHierarchy) return true;
+                if (m_Destroyed || !RootObject.m_IsAsset) return false;
+                for (Transform t = m_Transform; t != null; t = t.m_Parent)
+                    if (!t.m_GameObject.m_ActiveSelf) return false;
+                return true;
+            }
+        }
+
         public Component GetComponentInChildren(Type type, bool includeInactive)
         {
-            if (!includeInactive && !activeInHierarchy) return null;
+            if (!includeInactive && !ActiveForQueries) return null;
             var own = GetComponent(type);
             if (own != null) return own;
             foreach (var child in m_Transform.m_Children)
@@ -255,7 +282,7 @@ namespace UnityEngine
 
         private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
         {
-            if (!includeInactive && !go.activeInHierarchy) return;
+            if (!includeInactive && !go.ActiveForQueries) return;
             foreach (var c in go.m_Components)
                 if (c is T t && !c.m_Destroyed) results.Add(t);
             foreach (var child in go.m_Transform.m_Children.ToArray())

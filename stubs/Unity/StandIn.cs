@@ -31,6 +31,9 @@ namespace UnityEngine.StandIn
             Catalogue.Clear();
             SceneRegistry.Clear();
             Prefab.Reset();
+            WorldReset.Run();
+            UIDriver.Reset();
+            InputDriver.Reset();
             s_Context.Clear();
             s_NextFrame.Clear();
             FrameTime = 1f / 60f;

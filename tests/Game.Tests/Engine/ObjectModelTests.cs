@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-namespace Game.Tests.Engine
+namespace Game.Tests.EngineStandIn
 {
     // The engine stand-in is one static world: these tests run one at a time.
     [CollectionDefinition("Engine", DisableParallelization = true)]

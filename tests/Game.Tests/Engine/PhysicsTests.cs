@@ -3,7 +3,7 @@ using UnityEngine;
 using UnityEngine.StandIn;
 using Xunit;
 
-namespace Game.Tests.Engine
+namespace Game.Tests.EngineStandIn
 {
     /// <summary>Logs the physics messages its object receives, with the other object's name and x.</summary>
     public class ContactRecorder : MonoBehaviour

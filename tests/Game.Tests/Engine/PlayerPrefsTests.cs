@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-namespace Game.Tests.Engine
+namespace Game.Tests.EngineStandIn
 {
     // GAME_DATA_DIR is process-wide: run with the other engine tests, one at a time.
     [Collection("Engine")]

@@ -1,0 +1,201 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Host;
+using Host.Scenes;
+using ServicesServer;
+using Unity.Services.Authentication;
+using Unity.Services.Lobbies;
+using Unity.Services.Lobbies.Models;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    /// <summary>
+    /// Job G16: match settings and the lobby. The scene reaches the server stand-in started here
+    /// (UGS_BASE_URL); sign-in and the environment are process-wide, hence the engine collection.
+    /// </summary>
+    [Collection("Engine")]
+    public class LobbyTests : IDisposable
+    {
+        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+
+        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
+        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
+        private readonly StandInServer server = StandInServer.Start(0);
+        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "lobby-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string hostId = "host-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+
+        public LobbyTests()
+        {
+            Engine.Reset();
+            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
+            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
+            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "lobby-project");
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            SignInAs(hostId, signIn: false);
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+            AuthenticationService.Instance.SignOut();
+            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
+            server.Dispose();
+            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+        }
+
+        private static void SignInAs(string playerId, bool signIn = true)
+        {
+            AuthenticationService.Instance.SignOut();
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", playerId);
+            if (signIn) AuthenticationService.Instance.SignInAnonymouslyAsync().GetAwaiter().GetResult();
+        }
+
+        private static bool StepUntil(Func<bool> done, int maxFrames = 600)
+        {
+            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
+            return done();
+        }
+
+        /// <summary>A tap as a keyboard gives it: pressed for one frame, then released.</summary>
+        private static void Tap(string action)
+        {
+            InputDriver.Press(action);
+            Engine.Step();
+            InputDriver.Release(action);
+            Engine.Step();
+        }
+
+        private static List<Lobby> Query()
+            => Task.Run(() => LobbyService.Instance.QueryLobbiesAsync()).GetAwaiter().GetResult().Results;
+
+        [Fact]
+        public void SettingsEditedByInputAreHostedAsALobbyThatTheListShowsAndLeavingDeletesIt()
+        {
+            SceneHost.Setup();
+            SceneManager.LoadScene(LobbyScene.Name);
+            Assert.True(StepUntil(() => ProfileManager.Instance && ProfileManager.Instance.IsLoaded), "the profile never loaded");
+
+            // Focus Max Players (third row), edit it: up raises the value, right raises it again.
+            Tap("UI/MoveDown");
+            Tap("UI/MoveDown");
+            Tap("UI/Select");
+            Tap("UI/MoveUp");
+            Tap("UI/MoveRight");
+            Tap("UI/Deselect");
+            Assert.Equal("10", UIDriver.Find("Max Players Section/Value").GetComponent<TMPro.TMP_Text>().text);
+
+            Assert.True(UIDriver.Click("Host Button"));
+            Assert.True(StepUntil(() => UIDriver.Find("Lobby Guest") != null), "the hosted lobby never showed in the list");
+            Assert.Equal(10, MultiplayerManager.Instance.MatchSettings.maxPlayers);
+
+            Lobby listed = Assert.Single(Query());
+            Assert.Equal(AuthenticationService.Instance.PlayerId, listed.HostId);
+            Assert.Equal(10, listed.MaxPlayers);
+            Assert.Equal("Shattered Heart", listed.Data["Map"].Value);
+
+            Assert.True(UIDriver.Click("Leave Button"));
+            Assert.True(StepUntil(() => LobbyUIManager.Instance.CurrentLobby == null && UIDriver.Find("Lobby Guest") == null));
+            Assert.Empty(Query());
+        }
+
+        [Fact]
+        public void LevelLimitsFollowThePlayersLevelAndBotsStayWithinThePlayers()
+        {
+            AuthenticationService.Instance.SignOut();
+            new GameObject("ProfileManager", typeof(ProfileManager));
+            ProfileManager.Instance.SetPlayerInfo("Ace", 10).GetAwaiter().GetResult(); // not signed in: kept locally
+            Assert.Equal(10, MultiplayerManager.PlayerLevel);
+
+            // The lowest level may not rise above the player's own level nor the highest level.
+            Assert.Equal(10, MatchSettingsValidator.ClampMinLevel(15, 40));
+            Assert.Equal(5, MatchSettingsValidator.ClampMinLevel(8, 5));
+            Assert.Equal(1, MatchSettingsValidator.ClampMinLevel(0, 40));
+
+            // The highest level may not fall below the player's own level nor the lowest level.
+            Assert.Equal(10, MatchSettingsValidator.ClampMaxLevel(4, 3));
+            Assert.Equal(20, MatchSettingsValidator.ClampMaxLevel(12, 20));
+            Assert.Equal(50, MatchSettingsValidator.ClampMaxLevel(60, 3));
+
+            Assert.Equal(6, MatchSettingsValidator.ClampMaxBots(9, 6));
+            Assert.Equal(0, MatchSettingsValidator.ClampMaxBots(-1, 6));
+        }
+
+        [Fact]
+        public void SettingsAreEqualFieldByFieldAndUnsetWithoutModeOrMap()
+        {
+            MatchSettings a = LobbyScene.DefaultSettings;
+            MatchSettings b = LobbyScene.DefaultSettings;
+            Assert.True(a == b);
+            Assert.Equal(a.GetHashCode(), b.GetHashCode());
+
+            b.timeLimit++;
+            Assert.True(a != b);
+            b = a;
+            b.selectedMap = "Proving Grounds";
+            Assert.False(a.Equals((object)b));
+
+            Assert.True(new MatchSettings() == MatchSettings.Null);
+            Assert.False(a.IsNull);
+            MatchSettings noMap = a;
+            noMap.selectedMap = default;
+            Assert.True(noMap.IsNull);
+            MatchSettings noMode = a;
+            noMode.gameMode = GameMode.Undefined;
+            Assert.True(noMode.IsNull);
+        }
+
+        [Fact]
+        public async Task TheLobbyCarriesEverySettingAsPublicDataAndLeavingRemovesTheMemberOrDeletesIt()
+        {
+            SignInAs(hostId);
+            var settings = new MatchSettings
+            {
+                maxPlayers = 6,
+                maxBots = 3,
+                selectedMap = "Proving Grounds",
+                minPlayerLevel = 2,
+                maxPlayerLevel = 30,
+                gameMode = GameMode.Lastlight,
+                lifelinesPerTeam = 4,
+                teams = 3,
+                scoreLimit = 75,
+                timeLimit = 12,
+            };
+            Lobby hosted = await LobbyUtility.CreateGameLobby("Ace", settings);
+            Assert.NotNull(hosted);
+            Assert.Equal(6, hosted.MaxPlayers);
+
+            // Another player sees the settings in the lobby list and joins.
+            SignInAs("member-" + Guid.NewGuid().ToString("N").Substring(0, 8));
+            Lobby seen = Assert.Single(await LobbyUtility.ListLobbies());
+            var expected = new Dictionary<string, string>
+            {
+                { "GameMode", "Lastlight" }, { "Map", "Proving Grounds" }, { "Lifelines", "4" }, { "MinLevel", "2" },
+                { "MaxLevel", "30" }, { "MaxBots", "3" }, { "Teams", "3" }, { "TimeLimit", "12" }, { "ScoreLimit", "75" },
+            };
+            Assert.Equal(expected, seen.Data.ToDictionary(d => d.Key, d => d.Value.Value));
+            Assert.All(seen.Data.Values, d => Assert.Equal(DataObject.VisibilityOptions.Public, d.Visibility));
+
+            Lobby joined = await LobbyUtility.JoinGameLobby(seen.Id);
+            Assert.Equal(2, joined.Players.Count);
+
+            // A member's leaving removes only them; the host's leaving deletes the lobby.
+            await LobbyUtility.LeaveLobby(joined);
+            Lobby afterMember = Assert.Single(await LobbyUtility.ListLobbies());
+            Assert.Equal(new[] { hostId }, afterMember.Players.Select(p => p.Id));
+
+            SignInAs(hostId);
+            await LobbyUtility.LeaveLobby(hosted);
+            Assert.Empty(await LobbyUtility.ListLobbies());
+        }
+    }
+}
