@@ -919,21 +919,22 @@ public sealed class ArcadeProgressionManager : MonoBehaviour
 	/// - perfect no-crash bonus if crashCount == 0
 	/// - perfect no-damage bonus if tookDamage == false
 	///
-	/// Call this when the level is actually completed.
+	/// Call this when the level is actually completed; a failed run (cleared false) keeps the
+	/// points it earned and gets none of the clear bonuses.
 	/// </summary>
-	public void FinalizeRunScore(float clearTimeSeconds)
+	public void FinalizeRunScore(float clearTimeSeconds, bool cleared = true)
 	{
 		float resolvedClearTime = clearTimeSeconds > 0f
 			? clearTimeSeconds
 			: ActualClearTimeSeconds;
 
-		currentTimeBonusScore = ComputeTimeBonusScore(resolvedClearTime);
+		currentTimeBonusScore = cleared ? ComputeTimeBonusScore(resolvedClearTime) : 0;
 
 		// If level completed with 0 crashes, award perfect no-crash bonus
-		currentNoCrashBonusScore = (crashCount == 0) ? perfectNoCrashBonusScore : 0;
+		currentNoCrashBonusScore = (cleared && crashCount == 0) ? perfectNoCrashBonusScore : 0;
 
 		// If level completed with no HP damage taken, award perfect no-damage bonus
-		currentNoDamageBonusScore = (!tookDamage) ? perfectNoDamageBonusScore : 0;
+		currentNoDamageBonusScore = (cleared && !tookDamage) ? perfectNoDamageBonusScore : 0;
 
 		currentFinalScore = ComputeCurrentScore();
 	}
@@ -1023,6 +1024,8 @@ public sealed class ArcadeProgressionManager : MonoBehaviour
 		finalScoreText.text = currentFinalScore.ToString();
 
 		ArcadeLevelData levelData = arcadeSceneManager.LevelData;
+		// A run started without the level select (which loads the save) loads it here.
+		SelectionCache.ProgressSaveData ??= ArcadeProgressSaveData.LoadOrCreate();
 		if (levelData && !string.IsNullOrWhiteSpace(levelData.levelId) && SelectionCache.ProgressSaveData != null)
 		{
 			if (!ArcadeLevelIdUtility.TryParse(levelData.levelId, out ArcadeParsedLevelId levelId, out string error))

@@ -2509,7 +2509,7 @@ public class ArcadeSceneManager : MonoBehaviour
 
         if (progressionManager == null) { return; }
 
-        progressionManager.FinalizeRunScore(progressionManager.ActualClearTimeSeconds);
+        progressionManager.FinalizeRunScore(progressionManager.ActualClearTimeSeconds, cleared);
         progressionManager.UpdateGameoverScore(cleared);
     }
     #endregion

@@ -390,6 +390,12 @@ public sealed class ArkAngelRuntimeMockupHarness : MonoBehaviour
             return;
         }
 
+        // A dead Test Emplacement returns itself to its pool (deactivates); bring it back first.
+        if (!targetHealth.gameObject.activeSelf)
+        {
+            targetHealth.gameObject.SetActive(true);
+        }
+
         targetHealth.Initialise(targetHp, targetShield);
         RegisterTarget();
         PickNewTargetDestination();

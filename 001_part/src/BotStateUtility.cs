@@ -131,6 +131,8 @@ public static class BotStateUtility
     {
         if (!bot.IsHPLow() && bot.GetWeaponReadiness() != WeaponReadiness.NotReady)
             bot.currentState = BotCombatState.EnemyHunt;
+        else if (!bot.IsHPLow())
+            bot.currentState = BotCombatState.AmmoHunt;
     }
 
     private static void Reposition(BotController bot)

@@ -1121,7 +1121,7 @@ public class NavMapPathfinder : MonoBehaviour
     private static bool IsNodeWalkable(NavNode node)
     {
         return node.status == (byte)NodeStatus.Walkable ||
-               node.status == (byte)NodeStatus.Blocked;
+               node.status == (byte)NodeStatus.Mixed;
     }
 
     private void BuildConnectivity(IReadOnlyList<NodeLocation> nodeLocations)

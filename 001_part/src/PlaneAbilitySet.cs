@@ -39,13 +39,16 @@ public abstract class PlaneAbilitySet : MonoBehaviour
     protected virtual void OnEnable()
     {
         if (!hasInitialized) return;
+        health.OnSpawn -= EnablePassive;
+        health.OnDeath -= DisablePassive;
         health.OnSpawn += EnablePassive;
         health.OnDeath += DisablePassive;
     }
 
     protected virtual void OnDisable()
     {
-        if (!hasInitialized) return;
+        // A passive that switched the set off (DisablePassive) still waits for the next spawn.
+        if (!hasInitialized || gameObject.activeInHierarchy) return;
         health.OnSpawn -= EnablePassive;
         health.OnDeath -= DisablePassive;
     }

@@ -137,7 +137,7 @@ public class ResonanceHandler : MonoBehaviour
 
     public bool TryBarrelRoll()
     {
-        if (CurrentCharge < 15f || IsBoosting || IsRolling)
+        if (CurrentCharge < 25f || IsBoosting || IsRolling)
             return false;
 
         CurrentCharge -= 25f;

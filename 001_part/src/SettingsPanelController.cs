@@ -171,6 +171,8 @@ public sealed class SettingsPanelController : MonoBehaviour
         if (applyAudioImmediately) RaiseApplyAudio();
 
         ApplyUIMarginToSafeAreaTargetsFromPrefs();
+        // The saved graphics too, so a new start looks as the player last applied it.
+        ApplyGraphicsFromPrefs();
     }
 
     private void OnDestroy() => UnbindUI();
@@ -490,7 +492,7 @@ public sealed class SettingsPanelController : MonoBehaviour
 
     private void LoadGraphicsFromPrefsIntoUI()
     {
-        GraphicsPreset preset = (GraphicsPreset)PlayerPrefs.GetInt("Settings_GraphicsPreset", 1);
+        GraphicsPreset preset = (GraphicsPreset)PlayerPrefs.GetInt("Settings_GraphicsPreset", 2);
         SetDropdownValue(graphicsPresetDropdown, (int)preset);
 
         // HDR, anti-aliasing, render scale and UI margin belong to no preset: every preset shows the

@@ -736,7 +736,7 @@ public class TestBotController : TestController
 
         bool hasShieldTarget = targetLifeline != null && targetLifeline.ShieldIsActive;
         bool insideOwnedShield = hasShieldTarget && ShieldCurrentlyInside != null &&
-                                 ShieldCurrentlyInside == targetLifeline;
+                                 ShieldCurrentlyInside.parentLifeline == targetLifeline;
         bool outsideShield = hasShieldTarget && !insideOwnedShield;
         bool missileLocked = IsMissileWeapon(equippedWeapon) && !MissileReady;
         

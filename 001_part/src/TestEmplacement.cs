@@ -251,11 +251,12 @@ public class TestEmplacement : MonoBehaviour, IStatModSource, IWeaponUser
 
     private void TryDeregisterFromSceneManager()
     {
-        if (arcadeSceneManager == null)
+        // The manager it registered with: the owner's, else the one found in the scene.
+        ArcadeSceneManager manager = ArcadeSceneManager;
+        if (manager == null)
             return;
 
-        arcadeSceneManager.DeregisterTestEmplacement(this);
-        arcadeSceneManager = null;
+        manager.DeregisterTestEmplacement(this);
     }
 
     private void ResolveSceneManagerReference()

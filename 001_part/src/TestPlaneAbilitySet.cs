@@ -54,13 +54,16 @@ public abstract class TestPlaneAbilitySet : MonoBehaviour
         if (!hasInitialized || !Controller.HealthComponent)
             return;
 
+        Controller.HealthComponent.OnSpawn -= HandleSpawn;
+        Controller.HealthComponent.OnDeath -= HandleDeath;
         Controller.HealthComponent.OnSpawn += HandleSpawn;
         Controller.HealthComponent.OnDeath += HandleDeath;
     }
 
     protected virtual void OnDisable()
     {
-        if (!hasInitialized || !Controller.HealthComponent)
+        // A passive that switched the set off (DisablePassive) still waits for the next spawn.
+        if (!hasInitialized || !Controller.HealthComponent || gameObject.activeInHierarchy)
             return;
 
         Controller.HealthComponent.OnSpawn -= HandleSpawn;
@@ -142,8 +145,8 @@ public abstract class TestPlaneAbilitySet : MonoBehaviour
         float previousAether = currentAether;
         currentAether = Mathf.Min(maxAether, currentAether + amount);
 
-        float actualGain = currentAether - previousAether;
-        float overflowAmount = amount - actualGain;
+        // Only what the cap cut off overflows (amount minus the actual gain leaves float noise).
+        float overflowAmount = previousAether + amount - maxAether;
 
         if (overflowAmount > 0f)
             HandleAetherOverflow(overflowAmount);

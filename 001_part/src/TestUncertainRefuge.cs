@@ -137,8 +137,11 @@ public class TestUncertainRefuge : TestUtilityStation, IStatModSource, IAreaTrig
         if (healthComponent == HealthComponent || healthComponent.IsDead)
             return;
 
-        ITeamEntity teamEntity = healthComponent.GetComponent<ITeamEntity>();
-        if (teamEntity == null || teamEntity.EntityTeam != EntityTeam)
+        // The offline stack's allies (planes, emplacements, lifelines) are not ITeamEntity.
+        Team? occupantTeam = healthComponent.TryGetComponent(out TestController controller) ? controller.Team
+            : healthComponent.TryGetComponent(out TestEmplacement emplacement) ? emplacement.EntityTeam
+            : healthComponent.TryGetComponent(out TestLifeline lifeline) ? lifeline.Team : null;
+        if (occupantTeam == null || occupantTeam != EntityTeam)
             return;
 
         RegisterOccupant(healthComponent);

@@ -28,6 +28,14 @@ public abstract class TestUtilityStation : TestEmplacement
         OnDeploy();
     }
 
+    public override void Initialize(TestController ownerController)
+    {
+        // A station taken from the pool again starts a fresh deployment.
+        tickTimer = 0f;
+        activeTime = 0f;
+        base.Initialize(ownerController);
+    }
+
     protected virtual void Update()
     {
         UtilityStationData data = UtilityData;

@@ -97,6 +97,9 @@ public class VXN_09 : PlaneAbilitySet, IStatModSource
         if (!NetworkManager.Singleton.IsServer)
             return;
 
+        // Destroyed emplacements leave the tether.
+        trackedEmplacementsList.RemoveAll(e => !e);
+
         foreach (var emp in trackedEmplacementsList)
         {
             float dist = Vector3.Distance(transform.position, emp.transform.position);
@@ -158,8 +161,8 @@ public class VXN_09 : PlaneAbilitySet, IStatModSource
         // Make sure to remove all tether buffs on disable
         foreach (var kvp in tetheredEmplacements)
         {
-            // Clean up our buff when toggled off
-            kvp.Key.GetComponent<StatusHandler>().RemoveByBuffName(sourcePassive);
+            // Clean up our buff when toggled off (a destroyed emplacement took its buffs with it)
+            if (kvp.Key) kvp.Key.GetComponent<StatusHandler>().RemoveByBuffName(sourcePassive);
         }
 
         tetheredEmplacements.Clear();

@@ -452,6 +452,8 @@ public sealed class VxnEmplacementCombatMockupHarness : MonoBehaviour
         record.health.transform.position = GetRandomPointInMovementBox();
         record.destination = GetRandomPointInMovementBox();
         record.waitTimer = 0f;
+        // A dead target's Test Emplacement returns it to its pool (deactivates); bring it back.
+        record.health.gameObject.SetActive(true);
         record.health.Initialise(targetHp, targetShield);
     }
 

@@ -89,7 +89,8 @@ namespace Host.Content
 
             var rb = go.GetComponent<Rigidbody>();
             rb.useGravity = false;
-            rb.angularDamping = 2f;
+            // Heavy angular drag: the controller's torque turns the plane at a rate that follows the stick.
+            rb.angularDamping = 1500f;
             var collider = go.GetComponent<CapsuleCollider>();
             collider.radius = 3f;
             collider.height = 12f;
@@ -267,8 +268,16 @@ namespace Host.Content
             foreach (GameObject prefab in EmplacementContent.Prefabs.Values)
             {
                 prefab.layer = LayerMask.NameToLayer("Destructible");
+                // Tether Bloom and ArkAngel buff emplacements through their StatusHandler.
+                if (!prefab.TryGetComponent(out StatusHandler _))
+                    prefab.AddComponent<StatusHandler>();
                 if (!prefab.TryGetComponent(out Collider _))
                     prefab.AddComponent<SphereCollider>().radius = 3f;
+
+                if (prefab.TryGetComponent(out WeaponHandler weapons))
+                    weapons.Set("weaponChangedEvent", GameContent.Event(Events.WeaponChanged));
+                if (prefab.TryGetComponent(out HealthComponent health) && !health.healthEvent)
+                    health.healthEvent = GameContent.Event(HealthModified);
 
                 if (prefab.TryGetComponent(out Turret turret))
                     turret.SetMany(

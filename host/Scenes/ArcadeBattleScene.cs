@@ -1,5 +1,6 @@
 // Host scene "ArcadeBattleScene": the arcade run, as the scene file would hold it: the scene
-// manager with its tube builder, pools, progression and time stop; the four player planes placed
+// manager with its tube builder (segment and land prefabs), pools, progression and time stop; the
+// scene's own persistent scene loader; the four player planes placed
 // disabled (the manager activates the selected one); the battle rig; the countdown, loading,
 // respawn, results and pause UI. The level comes from SelectionCache (or the scene's own default).
 using System.Collections.Generic;
@@ -33,11 +34,21 @@ namespace Host.Scenes
             loader.GetComponent<SceneLoadingManager>().Set("loadingScreenPanel", loaderScreen);
 
             BattleRig.Refs rig = BattleRig.Build();
+            // The extra-life icons are authored hidden: the health bar shows one per life it grants.
+            foreach (Image life in (Image[])Wire.Get(rig.hud.GetComponentInChildren<TestHealthBar>(true), "livesImages"))
+            {
+                Color c = life.color;
+                c.a = 0f;
+                life.color = c;
+            }
 
             var managerGo = new GameObject("Arcade Scene Manager",
                 typeof(TubePathBuilder), typeof(ArcadePoolManager), typeof(ArcadeProgressionManager),
                 typeof(TimeStopManager), typeof(ArcadeSceneManager));
             var manager = managerGo.GetComponent<ArcadeSceneManager>();
+            managerGo.GetComponent<TubePathBuilder>().SetMany(
+                "segmentPrefabs", new List<TubeSegment>(ArcadeContent.SegmentPrefabs),
+                "landPrefabs", new List<GameObject>(ArcadeContent.LandPrefabs));
             var progression = managerGo.GetComponent<ArcadeProgressionManager>();
             managerGo.GetComponent<ArcadePoolManager>().SetMany(
                 "explosionClip", Art.Clip("Explosion"),
@@ -115,6 +126,10 @@ namespace Host.Scenes
             var planes = new List<PlaneStatsHandler>();
             foreach (PlaneData plane in PlaneContent.Planes)
                 planes.Add(ArcadePlanes.Build(plane, rig.assigner, manager).GetComponent<PlaneStatsHandler>());
+            // The pool manager's missiles and VXN-09's emplacements.
+            var vxn = planes.Find(p => p.GetComponent<TestVXN_09>() != null).GetComponent<TestVXN_09>();
+            CombatContent.FillArcadePools(managerGo.GetComponent<ArcadePoolManager>(),
+                new[] { vxn.discardedMasterpiecePrefab, vxn.uncertainRefugePrefab, vxn.arkAngelPrototypePrefab });
 
             manager.levelData = ArcadeContent.Level(DefaultLevelId);
             manager.buildLevel = true;

@@ -32,6 +32,10 @@ namespace Host.Scenes
 
             var rb = go.GetComponent<Rigidbody>();
             rb.useGravity = false;
+            // The flight code steers by torque (ForceMode.Acceleration) from the accumulated stick
+            // input times the plane's axis acceleration; the body's angular drag turns that into a
+            // turn rate a pilot can hold (about 1 rad/s for a second of full stick).
+            rb.angularDamping = 2000f;
             var collider = go.GetComponent<CapsuleCollider>();
             collider.radius = 2f;
             collider.height = 10f;
@@ -59,6 +63,7 @@ namespace Host.Scenes
             weapons.weaponAudio = go.AddComponent<AudioSource>();
 
             ((TestPlaneAbilitySet)go.GetComponent(kit.abilities)).planeData = plane;
+            CombatContent.WireAbilities((TestPlaneAbilitySet)go.GetComponent(kit.abilities));
 
             var player = go.GetComponent<TestPlayerController>();
             player.assigner = assigner;

@@ -90,6 +90,11 @@ namespace Host.Scenes
                 "radarSystem", radar,
                 "markerPool", pool);
             GameObject crosshairCanvas = UI.Node(hud, "Crosshair Canvas");
+            // The camera renders the crosshair canvas (Screen Space - Camera) and its brain follows
+            // the Cinemachine camera.
+            var brain = cameraGo.AddComponent<CameraBrain>();
+            brain.liveCamera = cm.GetComponent<CinemachineCamera>();
+            brain.cameraCanvases = new[] { (RectTransform)crosshairCanvas.transform };
             refs.uiManager.Set("crosshair", (RectTransform)UI.Image(crosshairCanvas, "Crosshair").transform);
             UI.AutoFill(refs.uiManager, hud);
 

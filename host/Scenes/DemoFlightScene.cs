@@ -1,9 +1,9 @@
 // Host scene "DemoFlight": the offline team match, as the scene file would hold it: the demo flight
 // manager with its pools (tracers, sonic booms, explosions, audio, RK-F1 and HSM-84 missiles), the
-// nav map and its pathfinder, four team lifelines with shields around them, rock pillars, a missile
-// battery, the player planes (placed disabled; the manager picks one) with the battle rig, seven
-// bots, the kill feed and the team badges. The manager assigns teams, places everyone and runs the
-// match; nothing here plays it.
+// nav map and its pathfinder, four team lifelines 900 m apart with shields around them, rock
+// pillars, a missile battery aimed at the player, the player planes (placed disabled; the manager
+// picks one) with the battle rig, fifteen bots (teams of up to five), the kill feed and the team
+// badges. The manager assigns teams, places everyone and runs the match; nothing here plays it.
 using System;
 using System.Collections.Generic;
 using Host.Content;
@@ -22,7 +22,7 @@ namespace Host.Scenes
         /// <summary>Where the four lifelines stand (x, z) at <see cref="LifelineHeight"/>.</summary>
         public static readonly Vector2[] LifelineSpots =
         {
-            new Vector2(-350f, -350f), new Vector2(350f, -350f), new Vector2(350f, 350f), new Vector2(-350f, 350f),
+            new Vector2(-450f, -450f), new Vector2(450f, -450f), new Vector2(450f, 450f), new Vector2(-450f, 450f),
         };
 
         public const float LifelineHeight = 260f;
@@ -36,7 +36,9 @@ namespace Host.Scenes
         private static readonly (string name, string plane)[] s_Bots =
         {
             ("Kestrel", "BRN-77"), ("Marauder", "HZ-V4"), ("Zephyr", "SRX-3"), ("Tinker", "VXN-09"),
-            ("Viper", "BRN-77"), ("Raven", "SRX-3"), ("Orca", "HZ-V4"),
+            ("Viper", "BRN-77"), ("Raven", "SRX-3"), ("Orca", "HZ-V4"), ("Falcon", "VXN-09"),
+            ("Hornet", "BRN-77"), ("Mako", "HZ-V4"), ("Wraith", "SRX-3"), ("Bolt", "VXN-09"),
+            ("Condor", "BRN-77"), ("Jackal", "HZ-V4"), ("Specter", "SRX-3"),
         };
 
         private static readonly Dictionary<string, (Type abilities, string primary, string secondary)> s_Kits =
@@ -162,6 +164,8 @@ namespace Host.Scenes
                 var bot = go.GetComponent<TestBotController>();
                 bot.botName = botName;
                 bot.demoFlightManager = manager;
+                // The demo's bots always read their target's true position (the prefab default is 0.25).
+                bot.Set("accuracyRate", 1f);
                 bots.Add(bot);
             }
             manager.botPlanes = bots.ToArray();
@@ -199,7 +203,7 @@ namespace Host.Scenes
             stats.storageMod = source.storageMod;
             stats.systemMod = source.systemMod;
 
-            go.GetComponent<TestHealthComponent>().SetMany("maxHP", 100, "maxShield", 25);
+            go.GetComponent<TestHealthComponent>().SetMany("maxHP", 75, "maxShield", 0);
 
             TestWeapon primary = TestWeapons.Add(go, WeaponContent.Weapon(kit.primary));
             TestWeapon secondary = TestWeapons.Add(go, WeaponContent.Weapon(kit.secondary));
@@ -285,7 +289,8 @@ namespace Host.Scenes
                 "weaponIcon", Art.Sprite("Missile Battery Icon"));
         }
 
-        private static OfflineMessageFeedManager BuildFeed(GameObject ui, DemoFlightSceneManager manager)
+        /// <summary>The kill feed: six pooled messages, each with a kill layout (killer, weapon icon, victim) and an event line.</summary>
+        public static OfflineMessageFeedManager BuildFeed(GameObject ui, DemoFlightSceneManager manager)
         {
             GameObject feedGo = UI.Node(ui, "Kill Feed", true, typeof(OfflineMessageFeedManager), typeof(AudioSource));
             GameObject container = UI.Node(feedGo, "Messages");

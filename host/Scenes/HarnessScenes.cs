@@ -131,7 +131,6 @@ namespace Host.Scenes
             ArcadeSceneManager manager = HarnessScenes.ArenaManager();
             HarnessScenes.SceneCamera(new Vector3(0f, 130f, -120f));
 
-
             WeaponData pods = WeaponContent.Weapon(HarnessScenes.ArkAngelPods);
             var escort = HarnessContent.Data<TurretData>(HarnessContent.ArkAngelPrototype);
             GameObject ark = Object.Instantiate(HarnessContent.ArkAngelPrefab(escort, 300, pods.modelName),

@@ -421,6 +421,9 @@ namespace Host.Scenes
                 tilePrefab = tile.GetComponent<ArcadeLevelTileView>();
                 tilePrefab.Set("button", tile.GetComponent<Button>());
                 UI.AutoFill(tilePrefab, tile);
+                // The badges and the lock are pictures the tile picks: captions make them readable.
+                foreach (string badge in new[] { "Difficulty Rank Image", "Score Rank Image", "Lock Icon Image" })
+                    SpriteCaption.Add(tile.transform.Find(badge).GetComponent<Image>());
 
                 GameObject entry = UI.Node((Transform)null, "Catalog Tile", true, typeof(Image), typeof(Button), typeof(SpawnableTileView));
                 entry.GetComponent<Image>().raycastTarget = true;
@@ -463,6 +466,13 @@ namespace Host.Scenes
             UI.AutoFillGroup(enemy, enemyRoot);
             UI.AutoFillGroup(obstacle, obstacleRoot);
             UI.AutoFill(controller, UI.Node(popup, "Level Summary"), "enemyDetails", "obstacleDetails");
+            // The evade rows sit inside the elite evade group, which shows only for evading enemies.
+            Transform evadeGroup = enemyRoot.transform.Find("Elite Evade Group");
+            foreach (string row in new[] { "Can Evade Row", "Evade Cost Row", "Evade Cooldown Row" })
+                enemyRoot.transform.Find(row).SetParent(evadeGroup, false);
+            foreach (string badge in new[] { "Level Summary/Difficulty Rank Image", "Enemy Details/Class Image",
+                         "Enemy Details/Difficulty Image", "Obstacle Details/Difficulty Image" })
+                SpriteCaption.Add(popup.transform.Find(badge).GetComponent<Image>());
         }
 
         private static PlaneAbilityPanelController BuildAbilityPanel(GameObject parent)

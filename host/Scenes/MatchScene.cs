@@ -82,7 +82,7 @@ namespace Host.Scenes
             // Mines laid across the lanes out of the Red base.
             foreach (float x in new[] { -100f, 100f })
             {
-                GameObject mine = Object.Instantiate(MatchContent.MinePrefab, new Vector3(x, 100f, -380f), Quaternion.identity);
+                GameObject mine = Object.Instantiate(MatchContent.MinePrefab, new Vector3(x, 70f, -380f), Quaternion.identity);
                 mine.name = "Proximity Mine";
             }
 

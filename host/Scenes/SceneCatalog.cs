@@ -14,6 +14,7 @@ namespace Host.Scenes
             SceneRegistry.Register(LobbyScene.Name, LobbyScene.Build);
             SceneRegistry.Register(DemoFlightScene.Name, DemoFlightScene.Build);
             SceneRegistry.Register(MatchScene.Name, MatchScene.Build);
+            SceneRegistry.Register(BossArenaScene.Name, BossArenaScene.Build);
             HarnessScenes.RegisterAll();
         }
     }

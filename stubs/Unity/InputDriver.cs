@@ -24,6 +24,7 @@ namespace UnityEngine.StandIn
         {
             if (string.IsNullOrWhiteSpace(action))
                 throw new ArgumentException("An action name is needed", nameof(action));
+            action = StickDirection(action, ref value);
             object v = value ?? 1f;
             s_Held.RemoveAll(h => string.Equals(h.Key, action, StringComparison.OrdinalIgnoreCase));
             s_Held.Add(new KeyValuePair<string, object>(action, v));
@@ -47,6 +48,8 @@ namespace UnityEngine.StandIn
         {
             if (string.IsNullOrWhiteSpace(action))
                 throw new ArgumentException("An action name is needed", nameof(action));
+            object unused = null;
+            action = StickDirection(action, ref unused);
             s_Held.RemoveAll(h => string.Equals(h.Key, action, StringComparison.OrdinalIgnoreCase));
 
             int count = 0;
@@ -73,6 +76,32 @@ namespace UnityEngine.StandIn
                 Release(action);
             }
             return taken;
+        }
+
+        /// <summary>
+        /// A stick's direction control ("&lt;Gamepad&gt;/leftStick/up", /down, /left, /right) moves
+        /// the stick itself fully that way: the press reaches the actions bound to the stick
+        /// ("&lt;Gamepad&gt;/leftStick") with that Vector2 (unless a value is given).
+        /// </summary>
+        private static string StickDirection(string action, ref object value)
+        {
+            int slash = action.LastIndexOf('/');
+            if (!action.StartsWith("<", StringComparison.Ordinal) || slash < 0)
+                return action;
+            Vector2 direction;
+            switch (action.Substring(slash + 1).ToLowerInvariant())
+            {
+                case "up": direction = Vector2.up; break;
+                case "down": direction = Vector2.down; break;
+                case "left": direction = Vector2.left; break;
+                case "right": direction = Vector2.right; break;
+                default: return action;
+            }
+            string stick = action.Substring(0, slash);
+            if (!stick.EndsWith("Stick", StringComparison.OrdinalIgnoreCase))
+                return action;
+            value ??= direction;
+            return stick;
         }
 
         public static void PressKey(KeyCode key) => Input.SetKey(key, true);

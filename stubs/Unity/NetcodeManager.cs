@@ -260,6 +260,7 @@ namespace Unity.Netcode
             m_IsListening = true;
             m_LocalClientId = ServerClientId;
             m_StartTime = Time.unscaledTime;
+            m_NextRemoteClientId = 1;
 
             UnityEngine.SceneManagement.SceneManager.sceneLoaded -= OnSceneLoaded;
             UnityEngine.SceneManagement.SceneManager.sceneLoaded += OnSceneLoaded;
@@ -298,6 +299,44 @@ namespace Unity.Netcode
                 try { OnServerStopped(wasHost); }
                 catch (Exception e) { Debug.LogException(e); }
             }
+        }
+
+        [NonSerialized] private ulong m_NextRemoteClientId = 1;
+
+        /// <summary>Stand-in only (NetworkDriver): a remote client connects; it gets its player object, owned by it.</summary>
+        internal ulong ConnectRemoteClient()
+        {
+            if (!m_IsListening || !m_IsServer)
+                throw new InvalidOperationException("[Netcode] No server is running for a client to connect to.");
+            ulong clientId = m_NextRemoteClientId++;
+            ConnectClient(clientId);
+            return clientId;
+        }
+
+        /// <summary>
+        /// Stand-in only (NetworkDriver): a remote client disconnects. As on a server, the objects
+        /// it owned (its player object among them) are despawned and destroyed, then the
+        /// disconnect is reported. False when no such remote client is connected.
+        /// </summary>
+        internal bool DisconnectRemoteClient(ulong clientId)
+        {
+            if (!m_IsServer || clientId == m_LocalClientId || !m_Clients.TryGetValue(clientId, out var client))
+                return false;
+            foreach (var networkObject in new List<NetworkObject>(SpawnManager.SpawnedObjectsList))
+            {
+                if (networkObject == null || networkObject.OwnerClientId != clientId) continue;
+                networkObject.DespawnInternal();
+                Destroy(networkObject.gameObject);
+            }
+            m_Clients.Remove(clientId);
+            m_ClientList.Remove(client);
+            m_ClientIds.Remove(clientId);
+            if (OnClientDisconnectCallback != null)
+            {
+                try { OnClientDisconnectCallback(clientId); }
+                catch (Exception e) { Debug.LogException(e); }
+            }
+            return true;
         }
 
         private void ConnectClient(ulong clientId)
@@ -354,5 +393,23 @@ namespace Unity.Netcode
             try { callback(); }
             catch (Exception e) { Debug.LogException(e); }
         }
+    }
+}
+
+namespace UnityEngine.StandIn
+{
+    /// <summary>
+    /// Stand-in only (no Unity counterpart): remote peers of the session this process hosts, for
+    /// the host and the tests. A remote client is a real client on the server's side (connect and
+    /// disconnect callbacks, its player object owned by it); nothing runs its own process.
+    /// </summary>
+    public static class NetworkDriver
+    {
+        /// <summary>A remote client connects to the running server; returns its client id.</summary>
+        public static ulong ConnectClient() => Unity.Netcode.NetworkManager.Singleton.ConnectRemoteClient();
+
+        /// <summary>The remote client leaves; false when it is not connected.</summary>
+        public static bool DisconnectClient(ulong clientId)
+            => Unity.Netcode.NetworkManager.Singleton != null && Unity.Netcode.NetworkManager.Singleton.DisconnectRemoteClient(clientId);
     }
 }

@@ -371,9 +371,10 @@ namespace UnityEngine
                         bool bMoves = rbB != null && !rbB.isKinematic;
                         if (depth > 0f && (aMoves || bMoves))
                         {
-                            float share = aMoves && bMoves ? 0.5f : 1f;
-                            if (aMoves) ra.PushOut(normal * (depth * share));
-                            if (bMoves) rbB.PushOut(-normal * (depth * share));
+                            // Two moving bodies give way in inverse proportion to their masses.
+                            float shareA = aMoves && bMoves ? rbB.mass / Mathf.Max(ra.mass + rbB.mass, 1e-6f) : 1f;
+                            if (aMoves) ra.PushOut(normal * (depth * shareA));
+                            if (bMoves) rbB.PushOut(-normal * (depth * (aMoves ? 1f - shareA : 1f)));
                         }
                     }
 

@@ -186,8 +186,6 @@ namespace UnityEngine
             return Math.Max(0.4f * m_Mass * r * r, 1e-6f);
         }
 
-        private const float MaxAngularVelocity = 7f;
-
         /// <summary>One physics step of this body (Physics.Simulate calls it).</summary>
         internal void Step(float dt)
         {
@@ -209,10 +207,6 @@ namespace UnityEngine
 
             m_LinearVelocity *= 1f / (1f + dt * m_LinearDamping);
             m_AngularVelocity *= 1f / (1f + dt * m_AngularDamping);
-
-            // Unity caps a body's spin at maxAngularVelocity (7 rad/s unless set).
-            float spin = m_AngularVelocity.magnitude;
-            if (spin > MaxAngularVelocity) m_AngularVelocity *= MaxAngularVelocity / spin;
 
             if (m_LinearVelocity != Vector3.zero) t.position += m_LinearVelocity * dt;
             float w = m_AngularVelocity.magnitude;

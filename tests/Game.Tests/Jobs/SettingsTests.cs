@@ -1,0 +1,242 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Threading;
+using Host;
+using Host.Content;
+using Host.Scenes;
+using ServicesServer;
+using TMPro;
+using Unity.Services.Authentication;
+using UnityEngine;
+using UnityEngine.Rendering;
+using UnityEngine.Rendering.Universal;
+using UnityEngine.SceneManagement;
+using UnityEngine.StandIn;
+using UnityEngine.UI;
+using Xunit;
+
+namespace Game.Tests.Jobs
+{
+    // Inside Game.Tests the name Engine is a test folder's namespace; this is the stand-in driver.
+    using Engine = UnityEngine.StandIn.Engine;
+
+    /// <summary>
+    /// Job G6: the settings panel of the Home scene (audio, controls, graphics, UI margin), saved
+    /// to PlayerPrefs on Apply and applied to the mixer, camera, URP asset, volume and mobile input;
+    /// and the rules it rests on (preset table, volume in dB, the Custom preset).
+    /// </summary>
+    [Collection("Engine")]
+    public class SettingsTests : IDisposable
+    {
+        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+
+        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
+        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
+        private readonly StandInServer server = StandInServer.Start(0);
+        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "settings-test-" + Guid.NewGuid().ToString("N"));
+        private readonly string restartDir;
+
+        public SettingsTests()
+        {
+            restartDir = dataDir + "-restart";
+            Engine.Reset();
+            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
+            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
+            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "settings-project");
+            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "settings-pilot");
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
+            AuthenticationService.Instance.SignOut();
+        }
+
+        public void Dispose()
+        {
+            Engine.Reset();
+            SynchronizationContext.SetSynchronizationContext(previousContext);
+            AuthenticationService.Instance.SignOut();
+            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
+            server.Dispose();
+            foreach (string dir in new[] { dataDir, restartDir })
+                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+        }
+
+        private static void StartHome()
+        {
+            SceneHost.Setup();
+            SceneManager.LoadScene(HomeScene.Name);
+            Engine.Step();
+        }
+
+        /// <summary>The host starts anew over a copy of the data folder, so only what was written to disk is read back.</summary>
+        private void RestartHome()
+        {
+            Engine.Reset();
+            AuthenticationService.Instance.SignOut();
+            Directory.CreateDirectory(restartDir);
+            foreach (string file in Directory.GetFiles(dataDir))
+                File.Copy(file, Path.Combine(restartDir, Path.GetFileName(file)), true);
+            Environment.SetEnvironmentVariable("GAME_DATA_DIR", restartDir);
+            StartHome();
+        }
+
+        private static void Click(string name)
+        {
+            Assert.True(UIDriver.Click(name), "nothing took the click on " + name);
+            Engine.Step();
+        }
+
+        private static void Set(string name, object value)
+        {
+            Assert.True(UIDriver.SetValue(name, value), "no control took the value on " + name);
+            Engine.Step();
+        }
+
+        private static T Control<T>(string name) where T : Component => UIDriver.Find(name).GetComponent<T>();
+
+        private static float Mixer(string parameter)
+        {
+            Assert.True(AudioContent.Mixer.GetFloat(parameter, out float db), parameter + " was never set");
+            return db;
+        }
+
+        private static VolumeProfile Profile => UnityEngine.Object.FindAnyObjectByType<Volume>().profile;
+
+        private static bool Active<T>() where T : VolumeComponent
+        {
+            Assert.True(Profile.TryGet(out T component));
+            return component.active;
+        }
+
+        // ---- G6 -----------------------------------------------------------------------------
+
+        [Fact]
+        public void ApplyLandsInPlayerPrefsAndTheGameAndASecondStartBeginsWithIt()
+        {
+            StartHome();
+            Click("Open Settings Button");
+            Set("Master Volume Slider", 50);
+            Set("SFX Volume Slider", 0);
+            Click("Controls Tab");
+            Set("Use Gyro Toggle", true);
+            Set("Invert Y Axis Toggle", true);
+            Set("Stick Sensitivity Slider", 0.3f);
+            Click("Advanced Tab");
+            Set("Anti Aliasing Dropdown", (int)AntiAliasingModeSetting.Msaa4x);
+            Set("Render Scale Slider", 1.1f);
+            Click("Graphics Tab");
+            Set("Graphics Preset Dropdown", (int)GraphicsPreset.High);
+            Click("Apply Settings Button");
+
+            Assert.Null(UIDriver.Find("Settings Panel"));
+            Assert.Equal((int)GraphicsPreset.High, PlayerPrefs.GetInt(PlayerPrefsKeys.PrefGraphicsPreset));
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.PrefInvertYAxis));
+            Assert.Equal(0.3f, PlayerPrefs.GetFloat(PlayerPrefsKeys.PrefStickSensitivity), 3);
+            Assert.Equal(-6.02f, Mixer("MasterVolume"), 2);
+            Assert.Equal(-80f, Mixer("SFXVolume"), 2);
+            Assert.Equal(0f, Mixer("MusicVolume"), 2);
+            Assert.True(UnityEngine.Object.FindAnyObjectByType<MobileInputHandler>().UseGyro);
+            Assert.Equal(4, UniversalRenderPipeline.asset.msaaSampleCount);
+            Assert.Equal(1.1f, UniversalRenderPipeline.asset.renderScale, 3);
+            Assert.True(Active<FilmGrain>());       // High has film grain, no lens distortion
+            Assert.False(Active<LensDistortion>());
+
+            // Changes closed without Apply are dropped.
+            Click("Open Settings Button");
+            Click("Graphics Tab");
+            Set("HDR Toggle", false);
+            Set("Graphics Preset Dropdown", (int)GraphicsPreset.NoPostProcessing);
+            Click("Close Settings Button");
+            Assert.Equal(1, PlayerPrefs.GetInt(PlayerPrefsKeys.PrefHdr));
+            Assert.True(Camera.main.allowHDR);
+            Assert.True(Active<FilmGrain>());
+
+            RestartHome();
+
+            Assert.Equal(-6.02f, Mixer("MasterVolume"), 2);
+            Assert.True(UnityEngine.Object.FindAnyObjectByType<MobileInputHandler>().UseGyro);
+            Assert.Equal(4, UniversalRenderPipeline.asset.msaaSampleCount);
+            Assert.True(Active<FilmGrain>());
+            Click("Open Settings Button");
+            Assert.Equal(50f, Control<Slider>("Master Volume Slider").value);
+            Click("Graphics Tab");
+            Assert.Equal((int)GraphicsPreset.High, Control<TMP_Dropdown>("Graphics Preset Dropdown").value);
+            Assert.True(Control<Toggle>("HDR Toggle").isOn);
+            Click("Advanced Tab");
+            Assert.Equal((int)AntiAliasingModeSetting.Msaa4x, Control<TMP_Dropdown>("Anti Aliasing Dropdown").value);
+            Assert.Equal("1.10", Control<TMP_Text>("Render Scale/Value").text);
+        }
+
+        // ---- rules ----------------------------------------------------------------------------
+
+        [Fact]
+        public void EachPresetResolvesToItsOwnTiersAndCustomToTheDefaults()
+        {
+            var none = GraphicsPresetTable.Resolve(GraphicsPreset.NoPostProcessing);
+            var low = GraphicsPresetTable.Resolve(GraphicsPreset.Low);
+            var medium = GraphicsPresetTable.Resolve(GraphicsPreset.Medium);
+            var high = GraphicsPresetTable.Resolve(GraphicsPreset.High);
+            var veryHigh = GraphicsPresetTable.Resolve(GraphicsPreset.VeryHigh);
+            var custom = GraphicsPresetTable.Resolve(GraphicsPreset.Custom);
+
+            Assert.Equal(
+                new[] { GraphicsPreset.NoPostProcessing, GraphicsPreset.Low, GraphicsPreset.Medium, GraphicsPreset.High, GraphicsPreset.VeryHigh, GraphicsPreset.Custom },
+                new[] { none.Preset, low.Preset, medium.Preset, high.Preset, veryHigh.Preset, custom.Preset });
+            Assert.Equal(new[] { BloomTier.None, BloomTier.Low, BloomTier.Medium, BloomTier.High, BloomTier.High },
+                new[] { none.BloomTier, low.BloomTier, medium.BloomTier, high.BloomTier, veryHigh.BloomTier });
+            Assert.Equal(new[] { CloudTier.Off, CloudTier.Low, CloudTier.Medium, CloudTier.High, CloudTier.High },
+                new[] { none.CloudTier, low.CloudTier, medium.CloudTier, high.CloudTier, veryHigh.CloudTier });
+            Assert.Equal(new[] { false, false, true, true, true },
+                new[] { none.GlobalShadowsOn, low.GlobalShadowsOn, medium.GlobalShadowsOn, high.GlobalShadowsOn, veryHigh.GlobalShadowsOn });
+            // Very High adds lens distortion to High; everything else of Custom is the default set.
+            Assert.Equal(new[] { false, false, false, false, true },
+                new[] { none.LensDistortionOn, low.LensDistortionOn, medium.LensDistortionOn, high.LensDistortionOn, veryHigh.LensDistortionOn });
+            GraphicsResolvedSettings defaults = GraphicsResolvedSettings.Default;
+            defaults.Preset = GraphicsPreset.Custom;
+            Assert.Equal(defaults, custom);
+        }
+
+        [Fact]
+        public void VolumePercentagesReachTheMixerInDecibels()
+        {
+            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefMasterVol, 100);
+            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefSfxVol, 10);
+            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefMusicVol, -5);   // out of range: clamped to 0, silence
+            var go = new GameObject("Audio", typeof(AudioSource));
+            var mixer = Art.Blank<UnityEngine.Audio.AudioMixer>("Mixer");
+            go.AddComponent<AudioManager>().Set("audioMixer", mixer).ApplyFromPrefs();
+
+            Assert.True(mixer.GetFloat("MasterVolume", out float master));
+            Assert.True(mixer.GetFloat("SFXVolume", out float sfx));
+            Assert.True(mixer.GetFloat("MusicVolume", out float music));
+            Assert.Equal((0f, -20f, -80f), ((float)Math.Round(master, 3), (float)Math.Round(sfx, 3), (float)Math.Round(music, 3)));
+        }
+
+        [Fact]
+        public void TouchingAGraphicsOptionMakesThePresetCustomAndKeepsTheUsersChoices()
+        {
+            StartHome();
+            Click("Open Settings Button");
+            Click("Graphics Tab");
+            Set("Graphics Preset Dropdown", (int)GraphicsPreset.Low);
+            Set("Vignette Toggle", true);
+            Assert.Equal((int)GraphicsPreset.Custom, Control<TMP_Dropdown>("Graphics Preset Dropdown").value);
+
+            // Low bloom allows no lens flare: the dropdown is locked off.
+            Assert.Equal(0, Control<TMP_Dropdown>("Lens Flare Dropdown").value);
+            Assert.False(UIDriver.SetValue("Lens Flare Dropdown", 3));
+            Set("Bloom Dropdown", (int)BloomTier.High);
+            Set("Lens Flare Dropdown", (int)LensFlareTier.High);
+            Click("Apply Settings Button");
+
+            Assert.Equal((int)GraphicsPreset.Custom, PlayerPrefs.GetInt(PlayerPrefsKeys.PrefGraphicsPreset));
+            Assert.True(Active<Vignette>());            // Low alone has no vignette
+            Assert.True(Active<ScreenSpaceLensFlare>());
+            Assert.False(Active<FilmGrain>());
+
+            Click("Open Settings Button");
+            Assert.True(Control<Toggle>("Vignette Toggle").isOn);
+            Assert.Equal((int)BloomTier.High, Control<TMP_Dropdown>("Bloom Dropdown").value);
+            Assert.Equal((int)LensFlareTier.High, Control<TMP_Dropdown>("Lens Flare Dropdown").value);
+        }
+    }
+}
