@@ -22,7 +22,8 @@ namespace Host
             "       list            scene names and input action names\n" +
             "  --seconds S          seconds of frames to run (default 5)\n" +
             "  --press T:A[:H]      at T seconds press input action A (\"Map/Action\" or \"Action\"),\n" +
-            "                       release it H seconds later (default: the next frame)\n" +
+            "                       release it H seconds later (default: the next frame); A=x,y or\n" +
+            "                       A=v presses it with that stick or axis value (default: a button)\n" +
             "  --click T:Name       at T seconds click the active UI object Name (a name or a path's\n" +
             "                       tail \"Panel/Apply\", \"Name[n]\" for the n-th match); with no such\n" +
             "                       object, the [ContextMenu] item Name of the first active script\n" +
@@ -193,10 +194,20 @@ namespace Host
                 throw new ArgumentException($"--press needs T:Action[:HOLD], got '{spec}'");
             float t = ParseFloat(parts[0], "--press time");
             float hold = parts.Length == 3 ? ParseFloat(parts[2], "--press hold") : 0f;
-            cues.Add(new Cue { time = t, order = cues.Count, kind = "press", target = parts[1] });
+            string[] action = parts[1].Split('=', 2);
+            cues.Add(new Cue { time = t, order = cues.Count, kind = "press", target = action[0], value = action.Length == 2 ? action[1] : null });
             // No hold: the release comes on the next frame, a tap.
             float release = parts.Length == 3 ? t + hold : t + Engine.FrameTime;
-            cues.Add(new Cue { time = release, order = cues.Count, kind = "release", target = parts[1] });
+            cues.Add(new Cue { time = release, order = cues.Count, kind = "release", target = action[0] });
+        }
+
+        // "x,y" is a stick value, "v" an axis value, none a button press.
+        private static object PressValue(string value)
+        {
+            if (value == null) return null;
+            string[] xy = value.Split(',');
+            if (xy.Length == 2) return new Vector2(ParseFloat(xy[0], "--press x"), ParseFloat(xy[1], "--press y"));
+            return ParseFloat(value, "--press value");
         }
 
         private static void AddSet(List<Cue> cues, string spec)
@@ -225,7 +236,7 @@ namespace Host
             {
                 case "press":
                 {
-                    int n = InputDriver.Press(cue.target);
+                    int n = InputDriver.Press(cue.target, PressValue(cue.value));
                     Console.WriteLine($"[host] frame {at}: press {cue.target} ({n} action{(n == 1 ? "" : "s")} took it)");
                     break;
                 }

@@ -139,7 +139,8 @@ public abstract class PlaneAbilitySet : MonoBehaviour
         float actuallyGained = currentAether - prev;
         float overflow = amount - actuallyGained;
 
-        if (overflow > 0f)
+        // Only a capped bar overflows; the sum's float rounding alone is no overflow.
+        if (overflow > 0f && currentAether >= maxAether)
         {
             HandleAetherOverflow(overflow);
         }

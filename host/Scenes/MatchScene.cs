@@ -77,7 +77,7 @@ namespace Host.Scenes
             Renderer redArea = Area("Red Spawn Area", new Vector3(0f, 100f, -600f), new Vector3(400f, 40f, 120f));
             Renderer blueArea = Area("Blue Spawn Area", new Vector3(0f, 100f, 600f), new Vector3(400f, 40f, 120f));
             blueArea.transform.rotation = Quaternion.Euler(0f, 180f, 0f);
-            Renderer pickupArea = Area("Pickup Field", new Vector3(0f, 100f, 0f), new Vector3(500f, 60f, 700f));
+            Renderer pickupArea = Area("Pickup Field", new Vector3(0f, 80f, 0f), new Vector3(300f, 50f, 500f));
 
             // Mines laid across the lanes out of the Red base.
             foreach (float x in new[] { -100f, 100f })

@@ -176,12 +176,14 @@ namespace Game.Tests.Jobs
         private static void SteerForNearestPickup(Controller plane)
         {
             if (!plane.gameObject.activeSelf) return;
+            // The nearest one ahead of the nose, else the nearest at all.
             PickUp nearest = PickupSpawner.Instance.pickupCategoryEntries.SelectMany(c => c.pooledPickups)
                 .Where(p => p.gameObject.activeSelf && p.isActive.Value)
-                .OrderBy(p => (p.transform.position - plane.transform.position).sqrMagnitude).FirstOrDefault();
+                .OrderBy(p => Vector3.Dot(plane.transform.forward, (p.transform.position - plane.transform.position).normalized) > 0.5f ? 0 : 1)
+                .ThenBy(p => (p.transform.position - plane.transform.position).sqrMagnitude).FirstOrDefault();
             if (!nearest) return;
             Vector3 local = plane.transform.InverseTransformDirection((nearest.transform.position - plane.transform.position).normalized);
-            InputDriver.Press("Base/PrimaryAxis", new Vector2(Mathf.Clamp(local.x * 3f, -1f, 1f), Mathf.Clamp(local.y * 3f, -1f, 1f)));
+            InputDriver.Press("Base/PrimaryAxis", new Vector2(Mathf.Clamp(local.x, -1f, 1f), Mathf.Clamp(local.y, -1f, 1f)));
         }
 
         /// <summary>Starts a match and runs to the start countdown: planes placed, nobody flying yet.</summary>
