@@ -267,7 +267,8 @@ public class TestWeapon : MonoBehaviour
 
     private void LaunchMissile(Vector3 spawnPosition, Quaternion rotation, Transform targetTransform, Vector3 fallbackTarget)
     {
-        TestController missileOwner = owner as TestController;
+        // An emplacement's missiles fly for its owner, and so for the owner's team.
+        TestController missileOwner = owner as TestController ?? (owner as TestEmplacement)?.Owner;
         MissileLaunchData launchData = new MissileLaunchData
         {
             Target = targetTransform,

@@ -78,7 +78,11 @@ namespace Host.Scenes
             var pool = new List<TestHUDMarker>();
             for (int i = 0; i < 8; i++)
             {
-                GameObject m = UI.Node(markers, "Marker " + (i + 1), true, typeof(TestHUDMarker));
+                // The marker's own group fades the whole marker (texts and bars) in and out.
+                GameObject m = UI.Node(markers, "Marker " + (i + 1), true, typeof(CanvasGroup), typeof(TestHUDMarker));
+                m.GetComponent<TestHUDMarker>().SetMany(
+                    "canvasGroup", m.GetComponent<CanvasGroup>(),
+                    "markerTransform", (RectTransform)m.transform);
                 UI.AutoFill(m.GetComponent<TestHUDMarker>(), m);
                 pool.Add(m.GetComponent<TestHUDMarker>());
             }

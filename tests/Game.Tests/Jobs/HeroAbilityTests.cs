@@ -258,9 +258,14 @@ namespace Game.Tests.Jobs
             TestArkAngelPrototype ark = manager.ActiveTestEmplacements.OfType<TestArkAngelPrototype>().Single();
             Assert.Equal(ark.MaxSyncCharge, ark.CurrentSyncCharge);
 
-            // It fights until its charge is spent while the owner's aether regenerates under the cap.
-            Assert.True(ArcadeRun.StepUntil(() => !ark.gameObject.activeSelf, 3600), $"sync left {ark.CurrentSyncCharge}");
-            Assert.Contains(hits, h => h.request.WeaponKey == "HSM-84" && h.enemy);
+            // It fights until its charge is spent while the owner's aether regenerates under the cap;
+            // its missiles fly for the owner, so the owner's HUD never warns of them.
+            var warning = (GameObject)Wire.Get(UnityEngine.Object.FindAnyObjectByType<TestUIManager>(), "missileWarningPanel");
+            bool warned = false;
+            Assert.True(ArcadeRun.StepUntil(() => { warned |= warning.activeSelf; return !ark.gameObject.activeSelf; }, 3600),
+                $"sync left {ark.CurrentSyncCharge}");
+            Assert.False(warned);
+            Assert.Contains(hits, h => h.request.WeaponKey == "HSM-84" && h.enemy && h.request.SourceController == player);
             Assert.Contains(hits, h => h.request.WeaponKey == HarnessContent.ArkAngelPrototype && h.enemy);
             Assert.Equal(0f, ark.CurrentSyncCharge);
             Assert.True(ark.HealthComponent.IsDead);
