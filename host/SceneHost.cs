@@ -206,8 +206,15 @@ namespace Host
         {
             if (value == null) return null;
             string[] xy = value.Split(',');
-            if (xy.Length == 2) return new Vector2(ParseFloat(xy[0], "--press x"), ParseFloat(xy[1], "--press y"));
-            return ParseFloat(value, "--press value");
+            if (xy.Length == 2) return new Vector2(ParseValue(xy[0]), ParseValue(xy[1]));
+            return ParseValue(value);
+        }
+
+        private static float ParseValue(string s)
+        {
+            if (!float.TryParse(s, NumberStyles.Float, CultureInfo.InvariantCulture, out float v))
+                throw new ArgumentException($"--press value: '{s}' is not a number");
+            return v;
         }
 
         private static void AddSet(List<Cue> cues, string spec)

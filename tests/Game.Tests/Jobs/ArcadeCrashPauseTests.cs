@@ -27,39 +27,15 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class ArcadeCrashPauseTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+        // Go Home loads the Home scene, whose profile lives on the services.
+        private readonly JobScene scene = JobScene.Online("arcade-crash-test-", "arcade-project", createDataDir: true);
 
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "arcade-crash-test-" + Guid.NewGuid().ToString("N"));
-
-        public ArcadeCrashPauseTests()
-        {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            // Go Home loads the Home scene, whose profile lives on the services.
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "arcade-project");
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "pilot-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Directory.CreateDirectory(dataDir);
-            AuthenticationService.Instance.SignOut();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.SelectedPlaneData = null;
-            SelectionCache.ProgressSaveData = null;
-        }
+        public ArcadeCrashPauseTests() => ArcadeRun.ClearSelection(andPlane: true);
 
         public void Dispose()
         {
-            Engine.Reset();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.ProgressSaveData = null;
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            scene.Dispose();
+            ArcadeRun.ClearSelection(andPlane: false);
         }
 
         /// <summary>Once flying: a hard right kick on the stick, then hands off; the plane heads for the tube wall.</summary>

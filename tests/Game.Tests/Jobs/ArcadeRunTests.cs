@@ -35,10 +35,14 @@ namespace Game.Tests.Jobs
         public static ArcadeProgressionManager Progression(ArcadeSceneManager manager) =>
             (ArcadeProgressionManager)Wire.Get(manager, "progressionManager");
 
-        public static bool StepUntil(Func<bool> done, int maxFrames)
+        public static bool StepUntil(Func<bool> done, int maxFrames) => JobScene.StepUntil(done, maxFrames);
+
+        /// <summary>Forgets the level and progress a run picked, and with <paramref name="andPlane"/> the plane too.</summary>
+        public static void ClearSelection(bool andPlane)
         {
-            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
-            return done();
+            SelectionCache.SelectedLevelData = null;
+            if (andPlane) SelectionCache.SelectedPlaneData = null;
+            SelectionCache.ProgressSaveData = null;
         }
 
         public static bool Flying(TestPlayerController player) => player.gameObject.activeInHierarchy && player.MovementEnabled;
@@ -74,26 +78,16 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class ArcadeRunTests : IDisposable
     {
-        private readonly string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "arcade-run-test-" + Guid.NewGuid().ToString("N"));
+        private readonly JobScene scene = JobScene.Offline("arcade-run-test-", createDataDir: true);
 
-        public ArcadeRunTests()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Directory.CreateDirectory(dataDir);
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.SelectedPlaneData = null;
-            SelectionCache.ProgressSaveData = null;
-        }
+        private string dataDir => scene.DataDir;
+
+        public ArcadeRunTests() => ArcadeRun.ClearSelection(andPlane: true);
 
         public void Dispose()
         {
-            Engine.Reset();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.ProgressSaveData = null;
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            scene.Dispose();
+            ArcadeRun.ClearSelection(andPlane: false);
         }
 
         [Fact]

@@ -25,40 +25,23 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class BossArenaTests : IDisposable
     {
-        private readonly string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "boss-arena-test-" + Guid.NewGuid().ToString("N"));
-        private readonly List<(TestHealthComponent health, TestHealthModificationRequest request, int previousHp)> hits =
-            new List<(TestHealthComponent, TestHealthModificationRequest, int)>();
+        private readonly JobScene scene = JobScene.Offline("boss-arena-test-", createDataDir: true);
+        private readonly HitLog hits;
 
         public BossArenaTests()
         {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Directory.CreateDirectory(dataDir);
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.SelectedPlaneData = null;
-            SelectionCache.ProgressSaveData = null;
-            TestHealthComponent.AnyHealthModified += Record;
+            ArcadeRun.ClearSelection(andPlane: true);
+            hits = new HitLog();
         }
 
         public void Dispose()
         {
-            TestHealthComponent.AnyHealthModified -= Record;
-            Engine.Reset();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.ProgressSaveData = null;
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            hits.Dispose();
+            scene.Dispose();
+            ArcadeRun.ClearSelection(andPlane: false);
         }
 
-        private void Record(TestHealthComponent health, TestHealthModificationRequest request, int previousHp, int previousShield)
-            => hits.Add((health, request, previousHp));
-
-        private static bool StepUntil(Func<bool> done, int maxFrames)
-        {
-            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
-            return done();
-        }
+        private static bool StepUntil(Func<bool> done, int maxFrames) => JobScene.StepUntil(done, maxFrames);
 
         private static void PullTrigger()
         {
@@ -69,8 +52,7 @@ namespace Game.Tests.Jobs
         [Fact]
         public void G13_TheSpearFightsBack_TakesFire_AndItsDefeatCompletesTheRun()
         {
-            SceneHost.Setup();
-            SceneManager.LoadScene(BossArenaScene.Name);
+            JobScene.Load(BossArenaScene.Name);
             Engine.Step();
             var manager = UnityEngine.Object.FindAnyObjectByType<ArcadeSceneManager>();
             TestPlayerController player = manager.player;

@@ -23,21 +23,9 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class DemoFlightTests : IDisposable
     {
-        private readonly string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "demoflight-test-" + Guid.NewGuid().ToString("N"));
+        private readonly JobScene scene = JobScene.Offline("demoflight-test-", createDataDir: false);
 
-        public DemoFlightTests()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-        }
-
-        public void Dispose()
-        {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-        }
+        public void Dispose() => scene.Dispose();
 
         private static IEnumerable<string> FeedLines()
             => UnityEngine.Object.FindObjectsByType<FeedMessage>(FindObjectsSortMode.InstanceID)
@@ -47,8 +35,7 @@ namespace Game.Tests.Jobs
         [Fact]
         public void DemoFlight_TeamsTakeTheirLifelinesAndBotsFlyAcrossTheNavMap()
         {
-            SceneHost.Setup();
-            SceneManager.LoadScene(DemoFlightScene.Name);
+            JobScene.Load(DemoFlightScene.Name);
             var feed = new HashSet<string>();
             for (int i = 0; i < 90; i++)   // 1.5 s: the manager sets up teams, places everyone, opens the match
             {

@@ -19,30 +19,21 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class HarnessSceneTests : IDisposable
     {
-        private readonly string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "harness-test-" + Guid.NewGuid().ToString("N"));
-        private readonly List<(TestHealthComponent health, TestHealthModificationRequest request, int previousHp)> hits =
-            new List<(TestHealthComponent, TestHealthModificationRequest, int)>();
+        private readonly JobScene scene = JobScene.Offline("harness-test-", createDataDir: false);
+        private readonly HitLog hits;
 
         public HarnessSceneTests()
         {
-            Engine.Reset();
             // The seed a fresh host starts from, so each run is the one its command line gives.
             UnityEngine.Random.InitState(0);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            TestHealthComponent.AnyHealthModified += Record;
+            hits = new HitLog();
         }
 
         public void Dispose()
         {
-            TestHealthComponent.AnyHealthModified -= Record;
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            hits.Dispose();
+            scene.Dispose();
         }
-
-        private void Record(TestHealthComponent health, TestHealthModificationRequest request, int previousHp, int previousShield)
-            => hits.Add((health, request, previousHp));
 
         private static T[] All<T>() where T : UnityEngine.Object
             => UnityEngine.Object.FindObjectsByType<T>(FindObjectsInactive.Include, FindObjectsSortMode.InstanceID);
