@@ -1,6 +1,4 @@
 using System;
-using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using TMPro;
@@ -9,9 +7,6 @@ using Xunit;
 
 namespace Game.Tests.Jobs
 {
-    // Inside Game.Tests the name Engine is a test folder's namespace; this is the stand-in driver.
-    using Engine = UnityEngine.StandIn.Engine;
-
     /// <summary>
     /// Job G15: the test harness scenes, each run from the host's command line as a person runs
     /// it (context-menu clicks, the Space key): the harness sets itself up and its subject acts.

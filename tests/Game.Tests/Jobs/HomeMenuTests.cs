@@ -1,16 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
-using Host;
 using Host.Content;
 using Host.Scenes;
-using ServicesServer;
-using TMPro;
-using Unity.Services.Authentication;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
@@ -18,6 +11,7 @@ namespace Game.Tests.Jobs
 {
     // Inside Game.Tests the name Engine is a test folder's namespace; this is the stand-in driver.
     using Engine = UnityEngine.StandIn.Engine;
+    using static JobScene;
 
     /// <summary>
     /// Jobs G1 (plane selection, abilities, banner tabs), G2 (hangar and mods) and G3 (armory) in
@@ -27,64 +21,22 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class HomeMenuTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+        private readonly JobScene scene = JobScene.Online("home-test-", "home-project");
 
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "home-test-" + Guid.NewGuid().ToString("N"));
-
-        public HomeMenuTests()
-        {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "home-project");
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "pilot-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            AuthenticationService.Instance.SignOut();
-            SelectionCache.SelectedPlaneData = null;
-        }
+        public HomeMenuTests() => SelectionCache.SelectedPlaneData = null;
 
         public void Dispose()
         {
-            Engine.Reset();
+            scene.Dispose();
             SelectionCache.SelectedPlaneData = null;
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
         }
 
-        private static void LoadHome()
-        {
-            SceneHost.Setup();
-            SceneManager.LoadScene(HomeScene.Name);
-        }
-
-        private static bool StepUntil(Func<bool> done, int maxFrames = 600)
-        {
-            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
-            return done();
-        }
+        private static void LoadHome() => Load(HomeScene.Name);
 
         private static void Run(float seconds)
         {
             for (float t = 0f; t < seconds; t += Engine.FrameTime) Engine.Step();
         }
-
-        private static void Tap(string action)
-        {
-            InputDriver.Press(action);
-            Engine.Step();
-            InputDriver.Release(action);
-            Engine.Step();
-        }
-
-        private static void Click(string name) => Assert.True(UIDriver.Click(name), "nothing took the click on " + name);
-
-        private static string Text(string name) => UIDriver.Find(name).GetComponent<TMP_Text>().text;
 
         private static bool Shows(string name) => UIDriver.Find(name) != null;
 
@@ -97,8 +49,6 @@ namespace Game.Tests.Jobs
                 if (content.GetChild(i).gameObject.activeSelf) cards.Add(content.GetChild(i).GetComponent<T>());
             return cards;
         }
-
-        private static bool ProfileLoaded() => ProfileManager.Instance && ProfileManager.Instance.IsLoaded;
 
         [Fact]
         public void G1_CyclingAndThumbnailsShowThePlane_SelectKeepsIt_UnplayablePlaneShowsUnderDevelopment()

@@ -2,13 +2,10 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Threading;
 using Host;
 using Host.Content;
 using Host.Scenes;
-using ServicesServer;
 using TMPro;
-using Unity.Services.Authentication;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -28,38 +25,17 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class LevelSelectTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+        private readonly JobScene scene = JobScene.Online("levelselect-test-", "levelselect-project", createDataDir: true);
 
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "levelselect-test-" + Guid.NewGuid().ToString("N"));
-
-        public LevelSelectTests()
-        {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "levelselect-project");
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "pilot-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            Directory.CreateDirectory(dataDir);
-            AuthenticationService.Instance.SignOut();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.ProgressSaveData = null;
-        }
+        public LevelSelectTests() => ArcadeRun.ClearSelection(andPlane: false);
 
         public void Dispose()
         {
-            Engine.Reset();
-            SelectionCache.SelectedLevelData = null;
-            SelectionCache.ProgressSaveData = null;
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            scene.Dispose();
+            ArcadeRun.ClearSelection(andPlane: false);
         }
+
+        private string dataDir => scene.DataDir;
 
         private string SavePath => Path.Combine(dataDir, "arcade_progress.json");
 
@@ -72,11 +48,7 @@ namespace Game.Tests.Jobs
             File.WriteAllText(path, JsonUtility.ToJson(save, true));
         }
 
-        private static bool StepUntil(Func<bool> done, int maxFrames = 300)
-        {
-            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
-            return done();
-        }
+        private static bool StepUntil(Func<bool> done, int maxFrames = 300) => JobScene.StepUntil(done, maxFrames);
 
         /// <summary>The level tiles the panel holds now, in order (tiles of an area left are destroyed).</summary>
         private static List<ArcadeLevelTileView> Tiles()

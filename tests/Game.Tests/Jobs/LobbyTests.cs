@@ -1,22 +1,19 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
-using Host;
 using Host.Scenes;
-using ServicesServer;
 using Unity.Services.Authentication;
 using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.Jobs
 {
+    using static JobScene;
+
     /// <summary>
     /// Job G16: match settings and the lobby. The scene reaches the server stand-in started here
     /// (UGS_BASE_URL); sign-in and the environment are process-wide, hence the engine collection.
@@ -24,33 +21,12 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class LobbyTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
-
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "lobby-test-" + Guid.NewGuid().ToString("N"));
         private readonly string hostId = "host-" + Guid.NewGuid().ToString("N").Substring(0, 8);
+        private readonly JobScene scene;
 
-        public LobbyTests()
-        {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "lobby-project");
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            SignInAs(hostId, signIn: false);
-        }
+        public LobbyTests() => scene = Online("lobby-test-", "lobby-project", playerId: hostId);
 
-        public void Dispose()
-        {
-            Engine.Reset();
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
-        }
+        public void Dispose() => scene.Dispose();
 
         private static void SignInAs(string playerId, bool signIn = true)
         {
@@ -59,29 +35,13 @@ namespace Game.Tests.Jobs
             if (signIn) AuthenticationService.Instance.SignInAnonymouslyAsync().GetAwaiter().GetResult();
         }
 
-        private static bool StepUntil(Func<bool> done, int maxFrames = 600)
-        {
-            for (int i = 0; i < maxFrames && !done(); i++) Engine.Step();
-            return done();
-        }
-
-        /// <summary>A tap as a keyboard gives it: pressed for one frame, then released.</summary>
-        private static void Tap(string action)
-        {
-            InputDriver.Press(action);
-            Engine.Step();
-            InputDriver.Release(action);
-            Engine.Step();
-        }
-
         private static List<Lobby> Query()
             => Task.Run(() => LobbyService.Instance.QueryLobbiesAsync()).GetAwaiter().GetResult().Results;
 
         [Fact]
         public void SettingsEditedByInputAreHostedAsALobbyThatTheListShowsAndLeavingDeletesIt()
         {
-            SceneHost.Setup();
-            SceneManager.LoadScene(LobbyScene.Name);
+            Load(LobbyScene.Name);
             Assert.True(StepUntil(() => ProfileManager.Instance && ProfileManager.Instance.IsLoaded), "the profile never loaded");
 
             // Focus Max Players (third row), edit it: up raises the value, right raises it again.

@@ -1,13 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
-using System.Threading;
 using Host;
 using Host.Scenes;
-using ServicesServer;
 using Unity.Netcode;
-using Unity.Services.Authentication;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
@@ -24,33 +20,12 @@ namespace Game.Tests.Jobs
     /// </summary>
     public abstract class MatchTestBase : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
-
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "match-test-" + Guid.NewGuid().ToString("N"));
-
-        protected MatchTestBase()
-        {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "match-project");
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "pilot-" + Guid.NewGuid().ToString("N").Substring(0, 8));
-            AuthenticationService.Instance.SignOut();
-        }
+        private readonly JobScene scene = JobScene.Online("match-test-", "match-project");
 
         public void Dispose()
         {
             if (NetworkManager.Singleton) NetworkManager.Singleton.Shutdown();
-            Engine.Reset();
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            scene.Dispose();
         }
 
         protected static bool StepUntil(Func<bool> done, float maxSeconds)

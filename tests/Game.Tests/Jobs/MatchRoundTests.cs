@@ -10,6 +10,7 @@ using Xunit;
 namespace Game.Tests.Jobs
 {
     using Engine = UnityEngine.StandIn.Engine;
+    using static JobScene;
 
     /// <summary>
     /// Job G18: the networked round flow (loadout phase, lifelines, countdown, round clock, game
@@ -24,8 +25,6 @@ namespace Game.Tests.Jobs
             settings.timeLimit = timeLimit;
             return settings;
         }
-
-        private static string Text(string name) => UIDriver.Find(name).GetComponent<TMP_Text>().text;
 
         [Fact]
         public void LoadoutPhaseEndsWhenAllAreReady_TheRoundClockRunsToGameOver_AndScoresAreRanked()

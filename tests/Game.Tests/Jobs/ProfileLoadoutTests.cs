@@ -6,19 +6,16 @@ using System.Threading.Tasks;
 using Host;
 using Host.Scenes;
 using ServicesServer;
-using TMPro;
-using Unity.Collections;
 using Unity.Services.Authentication;
 using Unity.Services.CloudSave;
 using UnityEngine;
-using UnityEngine.SceneManagement;
-using UnityEngine.StandIn;
 using Xunit;
 
 namespace Game.Tests.Jobs
 {
     // Inside Game.Tests the name Engine is a test folder's namespace; this is the stand-in driver.
     using Engine = UnityEngine.StandIn.Engine;
+    using static JobScene;
 
     /// <summary>
     /// Jobs G4 (loadouts kept in cloud save) and G5 (the player's profile in cloud save) in the Home
@@ -29,44 +26,28 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class ProfileLoadoutTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
-
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "profile-test-" + Guid.NewGuid().ToString("N"));
+        private readonly JobScene scene = JobScene.Online("profile-test-", "profile-project", startServer: false, createDataDir: true);
         private readonly List<string> log = new List<string>();
-        private StandInServer server;
 
         public ProfileLoadoutTests()
         {
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Directory.CreateDirectory(dataDir);
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "profile-project");
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "pilot-" + Guid.NewGuid().ToString("N").Substring(0, 8));
             StartServer();
-            AuthenticationService.Instance.SignOut();
             Application.logMessageReceived += OnLog;
         }
 
         public void Dispose()
         {
             Application.logMessageReceived -= OnLog;
-            Engine.Reset();
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
+            scene.Dispose();
         }
 
         private void OnLog(string condition, string stackTrace, LogType type) => log.Add(condition);
 
+        /// <summary>Cloud Save keeps its items in the data folder; the scene stops whichever server runs last.</summary>
         private void StartServer()
         {
-            server = StandInServer.Start(0, Path.Combine(dataDir, "cloud-save.json"));
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
+            scene.Server = StandInServer.Start(0, Path.Combine(scene.DataDir, "cloud-save.json"));
+            Environment.SetEnvironmentVariable("UGS_BASE_URL", scene.Server.BaseUrl);
         }
 
         /// <summary>The host starts anew: the services come back up from their file, the player signs in again.</summary>
@@ -74,7 +55,7 @@ namespace Game.Tests.Jobs
         {
             Engine.Reset();
             AuthenticationService.Instance.SignOut();
-            server.Dispose();
+            scene.Server.Dispose();
             StartServer();
             log.Clear();
             StartHome();
@@ -82,9 +63,8 @@ namespace Game.Tests.Jobs
 
         private static void StartHome()
         {
-            SceneHost.Setup();
-            SceneManager.LoadScene(HomeScene.Name);
-            Assert.True(StepUntil(() => ProfileManager.Instance && ProfileManager.Instance.IsLoaded), "the profile never loaded");
+            Load(HomeScene.Name);
+            Assert.True(StepUntil(ProfileLoaded), "the profile never loaded");
         }
 
         /// <summary>Steps frames until <paramref name="done"/>, for at most ten seconds of wall clock (the services answer over HTTP).</summary>
@@ -101,11 +81,9 @@ namespace Game.Tests.Jobs
 
         private static void Click(string name)
         {
-            Assert.True(UIDriver.Click(name), "nothing took the click on " + name);
+            JobScene.Click(name);
             Engine.Step();
         }
-
-        private static string Text(string name) => UIDriver.Find(name).GetComponent<TMP_Text>().text;
 
         /// <summary>Runs a call of the game's that awaits the services, stepping frames until it ends.</summary>
         private static T Await<T>(Task<T> task)

@@ -1,17 +1,12 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
-using System.Threading;
-using Host;
 using Host.Content;
 using Host.Scenes;
-using ServicesServer;
 using TMPro;
 using Unity.Services.Authentication;
 using UnityEngine;
 using UnityEngine.Rendering;
 using UnityEngine.Rendering.Universal;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 using Xunit;
@@ -29,41 +24,21 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class SettingsTests : IDisposable
     {
-        private static readonly string[] Variables = { "UGS_BASE_URL", "UGS_PROJECT_ID", "GAME_PLAYER_ID", "GAME_DATA_DIR" };
+        private readonly JobScene scene = JobScene.Online("settings-test-", "settings-project", playerId: "settings-pilot");
 
-        private readonly Dictionary<string, string> previous = new Dictionary<string, string>();
-        private readonly SynchronizationContext previousContext = SynchronizationContext.Current;
-        private readonly StandInServer server = StandInServer.Start(0);
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "settings-test-" + Guid.NewGuid().ToString("N"));
-        private readonly string restartDir;
+        private string dataDir => scene.DataDir;
 
-        public SettingsTests()
-        {
-            restartDir = dataDir + "-restart";
-            Engine.Reset();
-            foreach (var name in Variables) previous[name] = Environment.GetEnvironmentVariable(name);
-            Environment.SetEnvironmentVariable("UGS_BASE_URL", server.BaseUrl);
-            Environment.SetEnvironmentVariable("UGS_PROJECT_ID", "settings-project");
-            Environment.SetEnvironmentVariable("GAME_PLAYER_ID", "settings-pilot");
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
-            AuthenticationService.Instance.SignOut();
-        }
+        private string restartDir => dataDir + "-restart";
 
         public void Dispose()
         {
-            Engine.Reset();
-            SynchronizationContext.SetSynchronizationContext(previousContext);
-            AuthenticationService.Instance.SignOut();
-            foreach (var entry in previous) Environment.SetEnvironmentVariable(entry.Key, entry.Value);
-            server.Dispose();
-            foreach (string dir in new[] { dataDir, restartDir })
-                if (Directory.Exists(dir)) Directory.Delete(dir, true);
+            scene.Dispose();
+            if (Directory.Exists(restartDir)) Directory.Delete(restartDir, true);
         }
 
         private static void StartHome()
         {
-            SceneHost.Setup();
-            SceneManager.LoadScene(HomeScene.Name);
+            JobScene.Load(HomeScene.Name);
             Engine.Step();
         }
 
@@ -81,7 +56,7 @@ namespace Game.Tests.Jobs
 
         private static void Click(string name)
         {
-            Assert.True(UIDriver.Click(name), "nothing took the click on " + name);
+            JobScene.Click(name);
             Engine.Step();
         }
 
