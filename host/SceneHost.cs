@@ -139,6 +139,10 @@ namespace Host
                     while (next < cues.Count && cues[next].time <= now + Engine.FrameTime * 0.5f)
                         Fire(cues[next++]);
                     Engine.Step();
+                    // The game's start: a ProfileManager that comes up signs in and loads the
+                    // profile before the host's clock goes on, so the player's input meets it.
+                    while (ProfileManager.Instance && !ProfileManager.Instance.IsLoaded)
+                        Engine.Step();
                 }
                 // Releases that fall at or after the end still run, so nothing stays held.
                 while (next < cues.Count)

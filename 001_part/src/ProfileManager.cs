@@ -24,7 +24,6 @@ public class ProfileManager : MonoBehaviour
     public List<LoadoutData> Loadouts { get; set; } = new List<LoadoutData>();
 
     public bool IsLoaded { get; private set; }
-    public event Action OnProfileLoaded;
 
     private void Awake()
     {
@@ -69,7 +68,6 @@ public class ProfileManager : MonoBehaviour
 
         IsLoaded = true;
         Debug.Log($"[ProfileManager] Profile loaded: {PlayerName} (level {PlayerLevel}), {OwnedPlanes.Count} planes, {Loadouts.Count} loadouts.");
-        OnProfileLoaded?.Invoke();
     }
 
     private static async Task SignInAsync()
@@ -86,27 +84,4 @@ public class ProfileManager : MonoBehaviour
             Debug.LogWarning($"[ProfileManager] Sign-in failed, playing with the default profile: {e.Message}");
         }
     }
-
-    #region Profile Changes
-    public async Task SetPlayerInfo(string playerName, int level)
-    {
-        PlayerName = playerName;
-        PlayerLevel = Mathf.Max(1, level);
-        await PlayerDataUtility.SavePlayerInfo(PlayerName, PlayerLevel);
-    }
-
-    public async Task SetProfilePicture(string pictureName)
-    {
-        ProfilePicture = pictureName;
-        await PlayerDataUtility.SaveProfilePicture(pictureName);
-    }
-
-    public async Task AddOwnedPlane(string codename)
-    {
-        if (string.IsNullOrEmpty(codename) || OwnedPlanes.Contains(codename)) return;
-
-        OwnedPlanes.Add(codename);
-        await PlayerDataUtility.SaveOwnedPlanes(OwnedPlanes);
-    }
-    #endregion
 }

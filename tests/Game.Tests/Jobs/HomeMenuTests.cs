@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Host;
 using Host.Content;
 using Host.Scenes;
 using UnityEngine;
@@ -132,6 +133,16 @@ namespace Game.Tests.Jobs
             Assert.Equal("32", Text("Plane Stats/Acceleration/Value"));
             Assert.Equal("9.6", Text("Plane Stats/Boost Charge/Value"));
             Assert.False(Shows("Mod Selection Panel") || Shows("Mod Confirmation Panel"));
+        }
+
+        [Fact]
+        public void G2_TheHostsEarliestClickMeetsTheLoadedProfile()
+        {
+            Assert.Equal(0, SceneHost.Run(new[] { HomeScene.Name, "--seconds", "0.1", "--click", "0.05:Hangar Tab" }));
+
+            List<PlaneScrollImage> cards = Cards<PlaneScrollImage>("Plane Cards");
+            Assert.Equal(PlaneContent.Planes.Count, cards.Count);
+            Assert.Equal(new[] { "VXN-09" }, cards.Where(c => !c.transform.Find("Lock").gameObject.activeSelf).Select(c => c.GetCodename()));
         }
 
         [Fact]

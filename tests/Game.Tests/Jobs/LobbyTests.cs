@@ -70,9 +70,9 @@ namespace Game.Tests.Jobs
         [Fact]
         public void LevelLimitsFollowThePlayersLevelAndBotsStayWithinThePlayers()
         {
-            AuthenticationService.Instance.SignOut();
-            new GameObject("ProfileManager", typeof(ProfileManager));
-            ProfileManager.Instance.SetPlayerInfo("Ace", 10).GetAwaiter().GetResult(); // not signed in: kept locally
+            SignInAs(hostId);
+            PlayerDataUtility.SavePlayerInfo("Ace", 10).GetAwaiter().GetResult();
+            new GameObject("ProfileManager", typeof(ProfileManager)).GetComponent<ProfileManager>().LoadProfileAsync().GetAwaiter().GetResult();
             Assert.Equal(10, MultiplayerManager.PlayerLevel);
 
             // The lowest level may not rise above the player's own level nor the highest level.

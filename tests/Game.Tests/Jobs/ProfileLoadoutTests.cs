@@ -150,11 +150,9 @@ namespace Game.Tests.Jobs
             Assert.Equal(new[] { "VXN-09" }, profile.OwnedPlanes);
             Assert.Equal("[\"VXN-09\"]", CloudItems("OwnedPlanes")["OwnedPlanes"]);
 
-            Await(profile.SetPlayerInfo("Ace", 0));   // a level below 1 is kept at 1
-            Await(profile.SetPlayerInfo("Ace", 7));
-            Await(profile.SetProfilePicture("comet"));
-            Await(profile.AddOwnedPlane("BRN-77"));
-            Await(profile.AddOwnedPlane("BRN-77"));   // owned already: no second entry
+            Await(PlayerDataUtility.SavePlayerInfo("Ace", 7));
+            Await(PlayerDataUtility.SaveProfilePicture("comet"));
+            Await(PlayerDataUtility.SaveOwnedPlanes(new List<string> { "VXN-09", "BRN-77" }));
 
             RestartHost();
 
