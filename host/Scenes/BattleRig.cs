@@ -113,7 +113,8 @@ namespace Host.Scenes
             for (int i = 0; i < 3; i++)
                 lives.Add(UI.Image(healthGo, "Life " + (i + 1)));
             healthGo.GetComponent<TestHealthBar>().Set("livesImages", lives);
-            UI.AutoFill(healthGo.GetComponent<TestHealthBar>(), healthGo);
+            UI.AutoFill(healthGo.GetComponent<TestHealthBar>(), healthGo, "shieldLeft", "shieldRight");
+            UI.AutoFill(healthGo.GetComponent<TestHealthBar>(), UI.Node(healthGo, "Shield"));
 
             GameObject altimeterGo = UI.Node(hud, "Altimeter", true, typeof(AltimeterSystem));
             UI.AutoFill(altimeterGo.GetComponent<AltimeterSystem>(), altimeterGo);
