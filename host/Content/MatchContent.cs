@@ -104,12 +104,8 @@ namespace Host.Content
             stats.storageMod = source.storageMod;
             stats.systemMod = source.systemMod;
 
-            var destructible = ScriptableObject.CreateInstance<DestructibleData>();
-            destructible.name = plane.codename + " Hull";
-            destructible.destructibleType = DestructibleType.Controller;
-            destructible.maxHP = 100 + plane.baseWeight;
             var health = go.GetComponent<HealthComponent>();
-            health.destructible = destructible;
+            health.destructible = PlaneContent.PlanePrefabs[plane.codename].GetComponent<HealthComponent>().destructible;
             health.healthEvent = GameContent.Event(HealthModified);
 
             var weapons = go.GetComponent<WeaponHandler>();

@@ -1,6 +1,7 @@
 // Host content: the four planes (BRN-77, HZ-V4, SRX-3, VXN-09) with their abilities, the plane
 // mods a few per slot, and the plane model prefabs ("Plane Model") that carry PlaneStatsHandler
-// with the plane's data and default mods, as the project's plane prefabs would.
+// with the plane's data and default mods and HealthComponent with the plane's hull, as the
+// project's plane prefabs would.
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.StandIn;
@@ -138,13 +139,18 @@ namespace Host.Content
 
         private static GameObject NewPlanePrefab(PlaneData plane)
         {
-            GameObject root = Prefab.Create(plane.codename, typeof(PlaneStatsHandler));
+            GameObject root = Prefab.Create(plane.codename, typeof(PlaneStatsHandler), typeof(HealthComponent));
             var stats = root.GetComponent<PlaneStatsHandler>();
             stats.planeData = plane;
             stats.engineMod = Mods.Find(m => m.IsValidForSlot(PlaneModSlotType.Engine));
             stats.frameMod = Mods.Find(m => m.IsValidForSlot(PlaneModSlotType.Frame));
             stats.storageMod = Mods.Find(m => m.IsValidForSlot(PlaneModSlotType.Storage));
             stats.systemMod = Mods.Find(m => m.IsValidForSlot(PlaneModSlotType.System));
+            var destructible = ScriptableObject.CreateInstance<DestructibleData>();
+            destructible.name = plane.codename + " Hull";
+            destructible.destructibleType = DestructibleType.Controller;
+            destructible.maxHP = 100 + plane.baseWeight;
+            root.GetComponent<HealthComponent>().destructible = destructible;
             Models.AddModel(root, plane.codename + " Model");
             return root;
         }
