@@ -147,12 +147,12 @@ public class LoadoutItemSelectionManager : MonoBehaviour
     }
 
     /// <summary>
-    /// A plane (the given one, or the first loaded plane by codename) with its default mods and the
-    /// first plane-compatible weapon.
+    /// A plane (the given one, or the first loaded plane by codename that the player owns) with its
+    /// default mods and the first plane-compatible weapon.
     /// </summary>
     public static LoadoutData CreateDefaultLoadout(string planeCodename = null)
     {
-        planeCodename ??= AssetUtility.loadedPlanes.Keys.OrderBy(k => k).FirstOrDefault();
+        planeCodename ??= AssetUtility.loadedPlanes.Keys.OrderBy(k => k).FirstOrDefault(k => !ProfileManager.Instance || ProfileManager.Instance.OwnedPlanes.Contains(k));
 
         var loadout = new LoadoutData();
         if (string.IsNullOrEmpty(planeCodename)) return loadout;

@@ -195,16 +195,17 @@ namespace Game.Tests.Jobs
             Assert.Equal("VXN-09", LocalPlayer.SelectedLoadout.Value.planeModel.ToString());
             Assert.Equal("Loadouts confirmed! Waiting for Server...", ServerTime.loadoutTimerText.text);
 
-            // A player who picked nothing (an unowned plane's card does not count) flies the default.
+            // A player who picked nothing (an unowned plane's card does not count) flies the default,
+            // the first plane the player owns.
             StartMatch();
             Assert.True(UIDriver.Click("Plane Card(Clone)[0]"));
             Assert.True(LocalPlayer.SelectedLoadout.Value.IsNull);
             Assert.True(StepUntil(() => ServerTime.IsLoadoutPhaseOver.Value, 25f));
             LoadoutData loadout = LocalPlayer.SelectedLoadout.Value;
             Assert.Equal(LoadoutItemSelectionManager.CreateDefaultLoadout().planeModel, loadout.planeModel);
-            Assert.Equal("BRN-77", loadout.planeModel.ToString());
+            Assert.Equal("VXN-09", loadout.planeModel.ToString());
             Assert.True(StepUntil(() => SpawnManager.Instance.activeControllers.Count == 6, 5f));
-            Assert.Equal("BRN-77", Plane("Guest").GetComponent<PlaneStatsHandler>().planeData.codename);
+            Assert.Equal("VXN-09", Plane("Guest").GetComponent<PlaneStatsHandler>().planeData.codename);
         }
     }
 }
