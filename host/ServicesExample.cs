@@ -162,6 +162,10 @@ namespace Host
             return response.IsSuccessful;
         }
 
+        /// <summary>Prints a 002 reply: its status and, when it succeeded, what describe reads from it, else its body.</summary>
+        static void Show(string what, HttpClientResponse reply, Func<string> describe) =>
+            Line(what + " " + reply.StatusCode + ": " + (reply.IsHttpError ? reply.Text : describe()));
+
         /// <summary>Sends 002's Cloud Save requests with 002's own HttpClient (IHttpClient).</summary>
         sealed class CloudSaveInternalSender : IAccessToken
         {
@@ -251,7 +255,7 @@ namespace Host
                 var stale = await data.DeleteItem(key, m_Project, m_Player, writeLock: "not-the-lock");
                 Show("delete " + key + " with a stale write lock", stale);
                 var current = await data.GetItems(m_Project, m_Player, new List<string> { key });
-                var deleted = await data.DeleteItem(key, m_Project, m_Player, writeLock: current.Data.Results[0].WriteLock);
+                var deleted = await data.DeleteItem(key, m_Project, m_Player, writeLock: current.Data.Results.FirstOrDefault()?.WriteLock);
                 Show("delete " + key + " with its write lock", deleted);
                 var after = await data.GetItems(m_Project, m_Player, new List<string> { key });
                 Show("get " + key + " again", after, () => after.Data.Results.Count + " item(s)");
@@ -378,14 +382,14 @@ namespace Host
                 var value = JsonOrText(m_O.Get("value", "{\"plane\":\"BRN-77\",\"weapon\":\"Railgun\"}"));
                 var set = new SetCustomItemRequest(m_Project, "season", new CSI.SetItemBody(key, value));
                 var setReply = await sender.Send("POST", set.ConstructUrl, set.ConstructBody, set.ConstructHeaders);
-                Line("SetCustomItemRequest " + setReply.StatusCode + ": writeLock " + JsonConvert.DeserializeObject<CSI.SetItemResponse>(setReply.Text).WriteLock);
+                Show("SetCustomItemRequest", setReply, () => "writeLock " + JsonConvert.DeserializeObject<CSI.SetItemResponse>(setReply.Text).WriteLock);
                 var batch = new SetCustomItemBatchRequest(m_Project, "season", new CSI.SetItemBatchBody(new List<CSI.SetItemBody> { new CSI.SetItemBody("round", m_O.Int("score", 120) / 40) }));
                 var batchReply = await sender.Send("POST", batch.ConstructUrl, batch.ConstructBody, batch.ConstructHeaders);
-                Line("SetCustomItemBatchRequest " + batchReply.StatusCode + ": " + string.Join(", ", JsonConvert.DeserializeObject<CSI.SetItemBatchResponse>(batchReply.Text).Results.Select(r => r.Key)));
+                Show("SetCustomItemBatchRequest", batchReply, () => string.Join(", ", JsonConvert.DeserializeObject<CSI.SetItemBatchResponse>(batchReply.Text).Results.Select(r => r.Key)));
                 var query = new QueryDefaultCustomDataRequest(m_Project, new CSI.QueryIndexBody(new List<CSI.FieldFilter> { new CSI.FieldFilter("round", 0, "GT", true) }, new List<string> { key }));
                 var queryReply = await sender.Send("POST", query.ConstructUrl, query.ConstructBody, query.ConstructHeaders);
-                var results = JObject.Parse(queryReply.Text)["results"].ToObject<List<CSI.QueryIndexResponseResultsInner>>();
-                Line("QueryDefaultCustomDataRequest " + queryReply.StatusCode + ": " + string.Join(", ", results.Select(r => r.Id + " " + r.Data[0].Value.GetAsString())));
+                Show("QueryDefaultCustomDataRequest", queryReply, () => string.Join(", ", JObject.Parse(queryReply.Text)["results"].ToObject<List<CSI.QueryIndexResponseResultsInner>>()
+                    .Select(r => r.Id + " " + r.Data.FirstOrDefault()?.Value.GetAsString())));
                 var bad = new SetCustomItemRequest(m_Project, "season", new CSI.SetItemBody("no spaces allowed", value));
                 var badReply = await sender.Send("POST", bad.ConstructUrl, bad.ConstructBody, bad.ConstructHeaders);
                 var error = CSI.SetItem400OneOf.FromJson(badReply.Text);
@@ -437,11 +441,11 @@ namespace Host
                 var regions = await fleets.ListFleetQoSRegions(fleet);
                 Show("fleet regions", regions, () => string.Join(", ", regions.Data.Select(r => r.QosRegionID + "=" + r.MultiplayRegionID)));
                 var wanted = m_O.Get("region", "europe-west4");
-                var region = regions.Data.FirstOrDefault(r => r.QosRegionID == wanted) ?? regions.Data[0];
                 var api = new MP.MultiplayAllocationsApi(m_Client, As(m_Player));
                 var id = Guid.NewGuid().ToString();
-                var allocated = await api.ProcessAllocation(m_Project, "production", fleet, new MP.MultiplayAllocationsAllocateRequest(id, m_O.Int("build", 1), regionId: region.MultiplayRegionID));
-                Show("allocate in " + region.QosRegionID, allocated, () => allocated.Data.Href);
+                var allocated = await api.ProcessAllocation(m_Project, "production", fleet, new MP.MultiplayAllocationsAllocateRequest(id, m_O.Int("build", 1), regionId: regions.Data.FirstOrDefault(r => r.QosRegionID == wanted)?.MultiplayRegionID ?? wanted));
+                if (!Show("allocate in " + wanted, allocated, () => allocated.Data.Href))
+                    return;
                 var list = await api.ListAllocations(m_Project, "production", fleet);
                 Show("list", list, () => string.Join(", ", list.Data.Allocations.Select(a => a.AllocationId)));
                 var one = await api.GetAllocation(m_Project, "production", fleet, id);
@@ -450,8 +454,8 @@ namespace Host
                 var after = await api.ListAllocations(m_Project, "production", fleet);
                 Show("list after", after, () => after.Data.Allocations.Count + " allocation(s)");
                 var qos = new Qos.QosDiscoveryApi(m_Client, As(m_Player));
-                var servers = await qos.GetServers(new List<string> { region.QosRegionID });
-                Show("QoS servers in " + region.QosRegionID, servers, () => string.Join(", ", servers.Data.Data.Servers.Select(s => s.Region + " " + string.Join(" ", s.Endpoints))));
+                var servers = await qos.GetServers(new List<string> { wanted });
+                Show("QoS servers in " + wanted, servers, () => string.Join(", ", servers.Data.Data.Servers.Select(s => s.Region + " " + string.Join(" ", s.Endpoints))));
                 var fleetServers = await qos.GetServiceServers("multiplay", fleet: new List<string> { fleet });
                 Show("QoS servers of " + fleet, fleetServers, () => string.Join(", ", fleetServers.Data.Data.Servers.Select(s => s.Region)));
             }
@@ -503,7 +507,14 @@ namespace Host
                 foreach (var setting in m_O.All("setting", "difficulty=string:normal", "maxLives=int:3", "spawnRate=float:1.5"))
                 {
                     int eq = setting.IndexOf('='), colon = setting.IndexOf(':', eq + 1);
-                    m_Server.RemoteConfig.SetSetting(m_Project, setting.Substring(0, eq), setting.Substring(eq + 1, colon - eq - 1), JsonOrText(setting.Substring(colon + 1)));
+                    try
+                    {
+                        m_Server.RemoteConfig.SetSetting(m_Project, setting.Substring(0, eq), setting.Substring(eq + 1, colon - eq - 1), JsonOrText(setting.Substring(colon + 1)));
+                    }
+                    catch (ArgumentException e)
+                    {
+                        Line("setting " + setting + ": " + e.Message);
+                    }
                 }
                 foreach (var rule in m_O.All("rule", "user.tier=gold:maxLives=5"))
                 {
