@@ -2,11 +2,13 @@
 // them. It creates the objects and sets their serialized fields: the match settings panel
 // (MatchSettingsHandler with one MatchSettingsSectionUI per setting, MatchSettingsCollector with
 // the inspector defaults; Host calls the collector's SaveSettings) and the lobby panel
-// (LobbyUIManager with its entry prefab and buttons), beside the persistent ProfileManager and
-// MultiplayerManager. The game's own code does the rest. The scene reaches the services, so the
-// host makes sure they are up (LocalServices) and keeps its frames on the wall clock.
+// (LobbyUIManager with its entry prefab and buttons; the host's Start Match goes on into the match),
+// beside the persistent ProfileManager, MultiplayerManager and NetworkManager. The game's own code
+// does the rest. The scene reaches the services, so the host makes sure they are up (LocalServices)
+// and keeps its frames on the wall clock.
 using System.Collections.Generic;
 using Host.Content;
+using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.EventSystems;
 using UnityEngine.StandIn;
@@ -66,6 +68,7 @@ namespace Host.Scenes
             // Persistent managers first: the collector reads MultiplayerManager when it enables.
             new GameObject("ProfileManager", typeof(ProfileManager));
             new GameObject("MultiplayerManager", typeof(MultiplayerManager));
+            AddNetworkManager();
             new GameObject("Main Camera", typeof(Camera), typeof(AudioListener)).tag = "MainCamera";
 
             GameObject ui = UI.Node((Transform)null, "Lobby UI");
@@ -74,6 +77,14 @@ namespace Host.Scenes
             // The lobby panel comes first so LobbyUIManager.Instance is set when Host is pressed.
             BuildLobbyPanel(ui);
             BuildMatchSettings(ui);
+        }
+
+        /// <summary>The session's NetworkManager, which the host's Start Match starts: each client's player object is the match's.</summary>
+        public static void AddNetworkManager()
+        {
+            MatchContent.EnsureBuilt();
+            var network = new GameObject("NetworkManager", typeof(NetworkManager)).GetComponent<NetworkManager>();
+            network.NetworkConfig.PlayerPrefab = MatchContent.PlayerObject;
         }
 
         // ---- match settings ---------------------------------------------------------------
@@ -175,6 +186,7 @@ namespace Host.Scenes
 
             UI.Button(panel, "Refresh Button", "Refresh", manager, "OnRefreshButtonClicked");
             UI.Button(panel, "Leave Button", "Leave", manager, "OnLeaveButtonClicked");
+            UI.Button(panel, "Start Match Button", "Start Match", manager, "OnStartMatchButtonClicked");
         }
     }
 }

@@ -5,18 +5,18 @@
 // panel, loading panel with the start countdown, round clock, kill feed, game over panel). The
 // game's own code runs the match from there.
 //
-// The game reaches this scene from the lobby, which has started the session as host
+// The game reaches this scene from the lobby, whose Start Match has started the session as host
 // (MultiplayerManager.StartHost) with the profile and catalogues loaded. Started directly, the scene
-// first holds what that path leaves behind (the persistent managers and the NetworkManager with the
-// player object prefab) and a launcher that plays the lobby's Start Match button once the profile
-// has loaded: it starts the host through MultiplayerManager and loads the match scene over it.
+// first holds what that path starts from (the persistent managers, the NetworkManager with the
+// player object prefab, a LobbyUIManager) and a launcher that, once the profile has loaded, plays
+// the lobby's Host and Start Match; Start Match loads the match scene.
+using System.Collections;
 using System.Collections.Generic;
 using Host.Content;
 using TMPro;
 using Unity.Netcode;
 using UnityEngine;
 using UnityEngine.EventSystems;
-using UnityEngine.SceneManagement;
 using UnityEngine.StandIn;
 using UnityEngine.UI;
 
@@ -56,23 +56,20 @@ namespace Host.Scenes
         private static void BuildSession()
         {
             LocalServices.EnsureStarted();
-            if (!InputManager.Instance) new GameObject("InputManager", typeof(InputManager));
             if (!ProfileManager.Instance) new GameObject("ProfileManager", typeof(ProfileManager));
             if (!MultiplayerManager.Instance) new GameObject("MultiplayerManager", typeof(MultiplayerManager));
-            if (!Object.FindAnyObjectByType<NetworkManager>())
-            {
-                var network = new GameObject("NetworkManager", typeof(NetworkManager)).GetComponent<NetworkManager>();
-                network.NetworkConfig.PlayerPrefab = MatchContent.PlayerObject;
-            }
-            // The profile loads from the services on the wall clock; the launcher lets go of it.
-            var clock = new GameObject("Real Time Frames", typeof(RealTimeFrames));
-            new GameObject("Match Launcher", typeof(MatchLauncher)).GetComponent<MatchLauncher>().realTimeFrames = clock;
+            if (!Object.FindAnyObjectByType<NetworkManager>()) LobbyScene.AddNetworkManager();
+            // The profile and the lobby reach the services on the wall clock; the match scene's load lets go of it.
+            new GameObject("Real Time Frames", typeof(RealTimeFrames));
+            new GameObject("Lobby", typeof(LobbyUIManager), typeof(MatchLauncher));
         }
 
         // ---- the match scene -------------------------------------------------------------
 
         private static void BuildMatch()
         {
+            if (!InputManager.Instance) new GameObject("InputManager", typeof(InputManager));
+
             // World: each team's spawn area (planes and lifelines), the pickup field between them.
             Renderer redArea = Area("Red Spawn Area", new Vector3(0f, 100f, -600f), new Vector3(400f, 40f, 120f));
             Renderer blueArea = Area("Blue Spawn Area", new Vector3(0f, 100f, 600f), new Vector3(400f, 40f, 120f));
@@ -267,22 +264,21 @@ namespace Host.Scenes
     }
 
     /// <summary>
-    /// Host-side start of a match run directly (no lobby): once the profile and catalogues have
-    /// loaded, does what the lobby's Start Match button does (MultiplayerManager.StartHost, then the
-    /// match scene), loading the match over this stage so the session's objects stay.
+    /// Host-side start of a match run directly (no lobby scene): once the profile has loaded, plays
+    /// the lobby's Host (with the scene's own settings unless some were applied) and, once the
+    /// lobby is up, its Start Match.
     /// </summary>
     public sealed class MatchLauncher : MonoBehaviour
     {
-        public GameObject realTimeFrames;
-
-        private void Update()
+        private IEnumerator Start()
         {
-            if (!ProfileManager.Instance || !ProfileManager.Instance.IsLoaded || !MultiplayerManager.Instance)
-                return;
-            enabled = false;
-            if (realTimeFrames) Destroy(realTimeFrames);
-            if (MultiplayerManager.Instance.StartHost())
-                SceneManager.LoadScene(MatchScene.Name, LoadSceneMode.Additive);
+            yield return new WaitUntil(() => ProfileManager.Instance.IsLoaded);
+            if (MultiplayerManager.Instance.MatchSettings.IsNull)
+                MultiplayerManager.Instance.ApplyMatchSettings(MatchScene.DefaultSettings);
+            LobbyUIManager lobby = GetComponent<LobbyUIManager>();
+            lobby.OnHostButtonClicked();
+            yield return new WaitUntil(() => lobby.CurrentLobby != null);
+            lobby.OnStartMatchButtonClicked();
         }
     }
 }

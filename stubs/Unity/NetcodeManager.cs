@@ -212,7 +212,12 @@ namespace Unity.Netcode
 
         private void Awake() => ClaimSingleton();
 
-        private void OnEnable() => ClaimSingleton();
+        /// <summary>As the package does: a root NetworkManager outlives scene loads.</summary>
+        private void OnEnable()
+        {
+            ClaimSingleton();
+            if (transform.parent == null) DontDestroyOnLoad(gameObject);
+        }
 
         private void ClaimSingleton()
         {

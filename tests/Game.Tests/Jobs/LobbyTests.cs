@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Host.Scenes;
+using Unity.Netcode;
 using Unity.Services.Authentication;
 using Unity.Services.Lobbies;
 using Unity.Services.Lobbies.Models;
@@ -26,7 +27,11 @@ namespace Game.Tests.Jobs
 
         public LobbyTests() => scene = Online("lobby-test-", "lobby-project", playerId: hostId);
 
-        public void Dispose() => scene.Dispose();
+        public void Dispose()
+        {
+            if (NetworkManager.Singleton) NetworkManager.Singleton.Shutdown();
+            scene.Dispose();
+        }
 
         private static void SignInAs(string playerId, bool signIn = true)
         {
@@ -65,6 +70,22 @@ namespace Game.Tests.Jobs
             Assert.True(UIDriver.Click("Leave Button"));
             Assert.True(StepUntil(() => LobbyUIManager.Instance.CurrentLobby == null && UIDriver.Find("Lobby Guest") == null));
             Assert.Empty(Query());
+        }
+
+        [Fact]
+        public void TheHostsStartMatchTakesTheLobbysSettingsIntoTheMatch()
+        {
+            Load(LobbyScene.Name);
+            Assert.True(StepUntil(ProfileLoaded), "the profile never loaded");
+            Assert.True(UIDriver.SetValue("Time Limit Slider", 5f));
+            Click("Host Button");
+            Assert.True(StepUntil(() => LobbyUIManager.Instance.CurrentLobby != null), "the lobby was never created");
+
+            Click("Start Match Button");
+            Assert.True(StepUntil(() => TeamManager.Instance && TeamManager.Instance.IsSpawned), "the match never opened");
+            Assert.Equal(5, TeamManager.Instance.CurrentMatchSettings.Value.timeLimit);
+            Assert.Equal(LobbyScene.DefaultSettings.maxBots, TeamManager.Instance.CurrentMatchSettings.Value.maxBots);
+            Assert.NotNull(NetworkManager.Singleton.LocalClient.PlayerObject);
         }
 
         [Fact]
