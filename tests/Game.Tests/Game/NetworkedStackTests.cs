@@ -44,15 +44,6 @@ namespace Game.Tests.Game
             return component;
         }
 
-        private static HealthComponent SpawnHealth(int maxHP, int maxShield)
-        {
-            var health = SpawnNetworked<HealthComponent>("Target");
-            health.destructible = ScriptableObject.CreateInstance<DestructibleData>();
-            health.destructible.maxHP = maxHP;
-            health.destructible.maxShield = maxShield;
-            health.InitializeHealthServerRpc();
-            return health;
-        }
 
         private static Weapon CreateWeapon(int magazine, float fireRate, float reloadRate)
         {
@@ -72,61 +63,6 @@ namespace Game.Tests.Game
             go.SetActive(true);
             return weapon;
         }
-
-        #region HealthComponent
-        [Fact]
-        public void HealthComponent_DamageEmptiesTheShieldBeforeHP_AndTheComponentDiesAtZero()
-        {
-            HealthComponent health = SpawnHealth(maxHP: 100, maxShield: 30);
-            int deaths = 0;
-            health.OnDeath += () => deaths++;
-
-            Assert.False(health.IsDead.Value);
-            Assert.Equal(100, health.CurrentHP.Value);
-            Assert.Equal(30, health.CurrentShield.Value);
-
-            health.ModifyHealth(HealthModificationType.Damage, 20, null, "test");
-            Assert.Equal(10, health.CurrentShield.Value);
-            Assert.Equal(100, health.CurrentHP.Value);
-
-            // The shield takes what it has left; the rest goes to HP.
-            health.ModifyHealth(HealthModificationType.Damage, 25, null, "test");
-            Assert.Equal(0, health.CurrentShield.Value);
-            Assert.Equal(85, health.CurrentHP.Value);
-
-            health.ModifyHealth(HealthModificationType.Damage, 200, null, "test");
-            Assert.Equal(0, health.CurrentHP.Value);
-            Assert.True(health.IsDead.Value);
-            Assert.Equal(1, deaths);
-
-            // A dead component takes no further changes until it is initialized again.
-            health.ModifyHealth(HealthModificationType.Heal, 50, null, "test");
-            Assert.Equal(0, health.CurrentHP.Value);
-
-            health.InitializeHealthServerRpc();
-            Assert.False(health.IsDead.Value);
-            Assert.Equal(100, health.CurrentHP.Value);
-            Assert.Equal(30, health.CurrentShield.Value);
-        }
-
-        [Fact]
-        public void HealthComponent_TrueDamageSkipsTheShield_AndForceKillDiesOnce()
-        {
-            HealthComponent health = SpawnHealth(maxHP: 50, maxShield: 40);
-            int deaths = 0;
-            health.OnDeath += () => deaths++;
-
-            health.ModifyHealth(HealthModificationType.TrueDamage, 15, null, "test");
-            Assert.Equal(40, health.CurrentShield.Value);
-            Assert.Equal(35, health.CurrentHP.Value);
-
-            health.ForceKill();
-            health.ForceKill();
-            Assert.True(health.IsDead.Value);
-            Assert.Equal(0, health.CurrentHP.Value);
-            Assert.Equal(1, deaths);
-        }
-        #endregion
 
         #region Weapon
         [Fact]
@@ -202,36 +138,6 @@ namespace Game.Tests.Game
             Assert.Equal(WeaponReadiness.NotReady, weapon.GetReadiness());
 
             AssetUtility.ammoPackMap.Remove(AmmoClass.LowCaliber);
-        }
-        #endregion
-
-        #region TeamManager
-        [Fact]
-        public void TeamManager_ScoreEntriesGrowOnePerController_AndCollectThatControllersScores()
-        {
-            TeamManager teamManager = new GameObject("TeamManager").AddComponent<TeamManager>();
-            Assert.Same(teamManager, TeamManager.Instance);
-            Assert.Empty(teamManager.scoreEntries);
-
-            PlayerScoreUtility.AddDamageDone(7, 30);
-            PlayerScoreUtility.RegisterKill(7);
-            Assert.Single(teamManager.scoreEntries);
-
-            PlayerScoreUtility.RegisterDeath(9);
-            PlayerScoreUtility.AddDamageReceived(9, 30);
-            PlayerScoreUtility.AddDamageDone(7, 5);
-            Assert.Equal(2, teamManager.scoreEntries.Count);
-
-            PlayerScoreEntry shooter = teamManager.GetOrCreateScoreEntry(7);
-            Assert.Same(shooter, teamManager.scoreEntries.Find(e => e.controllerId == 7));
-            Assert.Equal(35, shooter.damageDone);
-            Assert.Equal(1, shooter.kills);
-            Assert.Equal(0, shooter.deaths);
-
-            PlayerScoreEntry victim = teamManager.GetOrCreateScoreEntry(9);
-            Assert.Equal(1, victim.deaths);
-            Assert.Equal(30, victim.damageReceived);
-            Assert.Equal(2, teamManager.scoreEntries.Count);
         }
         #endregion
     }

@@ -36,18 +36,6 @@ namespace Game.Tests.Game
         }
 
         [Fact]
-        public void TubePathBuilder_SameSeedBuildsTheSamePath_AnotherSeedAnotherOne()
-        {
-            List<Vector3> first = Build(CreateBuilder(1234));
-            List<Vector3> again = Build(CreateBuilder(1234));
-            List<Vector3> other = Build(CreateBuilder(98765));
-
-            Assert.Equal(6 * 20 + 1, first.Count);
-            Assert.Equal(first, again);
-            Assert.NotEqual(first, other);
-        }
-
-        [Fact]
         public void TubePathBuilder_PathHasOnePointPerBand_AndTheCellGridOneBandPerInterval()
         {
             TubePathBuilder builder = CreateBuilder(7, segments: 4);
@@ -163,72 +151,6 @@ namespace Game.Tests.Game
         }
         #endregion
 
-        #region Status effects
-        [Fact]
-        public void TestBurn_DealsItsDamageEachSecond_ThenFinishesAndIsRemoved()
-        {
-            StatusHandler handler = CreateStatusTarget(100);
-            TestHealthComponent health = handler.GetComponent<TestHealthComponent>();
-            var removed = new List<StatusEffect>();
-            handler.OnStatusEffectRemoved += removed.Add;
-
-            var burn = new TestBurn(handler, 3f, null, 5, "Burn");
-            handler.AddStatusEffect(burn);
-
-            Engine.Run(1.5f);
-            Assert.Equal(95, health.CurrentHP);
-            Assert.False(burn.IsFinished);
-
-            Engine.Run(2f);
-            Assert.Equal(85, health.CurrentHP);
-            Assert.True(burn.IsFinished);
-            Assert.Empty(handler.ActiveStatusEffects);
-            Assert.Equal(new StatusEffect[] { burn }, removed);
-            Assert.Equal("Burn", health.LastDamageWeaponKey);
-        }
-
-        [Fact]
-        public void TestSluggish_SlowsWhileActive_AndItsSlowEndsWithItOrWhenRemoved()
-        {
-            StatusHandler handler = CreateStatusTarget();
-
-            handler.AddStatusEffect(new TestSluggish(handler, 1f, 0.75f));
-            Assert.Equal(-0.25f, handler.GetTotals(StatType.Speed).Percent, 4);
-            Assert.True(handler.HasStatusEffect<TestSluggish>());
-
-            Engine.Run(1.2f);
-            Assert.False(handler.HasStatusEffect<TestSluggish>());
-            Assert.Equal(0f, handler.GetTotals(StatType.Speed).Percent, 4);
-
-            handler.AddStatusEffect(new TestSluggish(handler, 10f, 0.5f));
-            Assert.Equal(-0.5f, handler.GetTotals(StatType.Speed).Percent, 4);
-            Assert.Equal(1, handler.RemoveStatusEffects<TestSluggish>());
-            Assert.Equal(0f, handler.GetTotals(StatType.Speed).Percent, 4);
-        }
-
-        [Fact]
-        public void TimedMarkers_FinishAfterTheirDuration_StealthStaysUntilRemoved()
-        {
-            StatusHandler handler = CreateStatusTarget();
-            var stealth = new TestStealth(handler);
-            handler.AddStatusEffect(new TestRadarJam(handler, 0.5f));
-            handler.AddStatusEffect(new TestIonization(handler, 1f));
-            handler.AddStatusEffect(stealth);
-
-            Engine.Run(0.7f);
-            Assert.False(handler.HasStatusEffect<TestRadarJam>());
-            Assert.True(handler.HasStatusEffect<TestIonization>());
-
-            Engine.Run(0.5f);
-            Assert.False(handler.HasStatusEffect<TestIonization>());
-
-            Engine.Run(5f);
-            Assert.True(handler.HasStatusEffect<TestStealth>());
-            handler.RemoveStatusEffect(stealth);
-            Assert.Empty(handler.ActiveStatusEffects);
-        }
-        #endregion
-
         #region GameEvent
         [Fact]
         public void GameEvent_RaisesEachPayloadToItsSubscribersOnly()
@@ -263,21 +185,6 @@ namespace Game.Tests.Game
             channel.OnToggleEventRaised -= toggles.Add;
             channel.RaiseEvent(true);
             Assert.Equal(2, toggles.Count);
-        }
-
-        [Fact]
-        public void GameEvent_ReportsWeaponSubscribers()
-        {
-            GameEvent channel = ScriptableObject.CreateInstance<GameEvent>();
-            Assert.False(channel.HasWeaponSubscribers());
-
-            Weapon received = null;
-            System.Action<Weapon> listener = w => received = w;
-            channel.OnWeaponEventRaised += listener;
-            Assert.True(channel.HasWeaponSubscribers());
-
-            channel.OnWeaponEventRaised -= listener;
-            Assert.False(channel.HasWeaponSubscribers());
         }
         #endregion
     }

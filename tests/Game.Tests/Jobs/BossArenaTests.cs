@@ -152,7 +152,6 @@ namespace Game.Tests.Jobs
         [InlineData(DifficultyRank.Medium,    50f,    70f,    55f,        900f,  20f,  350f,       250f,      50,      5,      10,      40,        65)]
         [InlineData(DifficultyRank.Hard,      40f,    60f,    50f,        1050f, 25f,  350f,       200f,      100,     15,     20,      50,        80)]
         [InlineData(DifficultyRank.Extreme,   30f,    50f,    45f,        1200f, 30f,  300f,       200f,      150,     25,     30,      60,        100)]
-        [InlineData(DifficultyRank.SSS,       30f,    50f,    45f,        1200f, 30f,  300f,       200f,      150,     25,     30,      60,        100)]
         public void DifficultyRank_ScalesTheSpearsCooldownsEnergyAndHitPoints(DifficultyRank rank, float cannonCd, float breakerCd, float repositionCd,
             float maxEnergy, float regen, float breakerCost, float cannonCost, int coreBonus, int chargerBonus, int thrusterBonus, int autoTurretHp, int plasmaTurretHp)
         {

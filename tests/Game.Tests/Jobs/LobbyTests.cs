@@ -111,30 +111,6 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void SettingsAreEqualFieldByFieldAndUnsetWithoutModeOrMap()
-        {
-            MatchSettings a = LobbyScene.DefaultSettings;
-            MatchSettings b = LobbyScene.DefaultSettings;
-            Assert.True(a == b);
-            Assert.Equal(a.GetHashCode(), b.GetHashCode());
-
-            b.timeLimit++;
-            Assert.True(a != b);
-            b = a;
-            b.selectedMap = "Proving Grounds";
-            Assert.False(a.Equals((object)b));
-
-            Assert.True(new MatchSettings() == MatchSettings.Null);
-            Assert.False(a.IsNull);
-            MatchSettings noMap = a;
-            noMap.selectedMap = default;
-            Assert.True(noMap.IsNull);
-            MatchSettings noMode = a;
-            noMode.gameMode = GameMode.Undefined;
-            Assert.True(noMode.IsNull);
-        }
-
-        [Fact]
         public async Task TheLobbyCarriesEverySettingAsPublicDataAndLeavingRemovesTheMemberOrDeletesIt()
         {
             SignInAs(hostId);

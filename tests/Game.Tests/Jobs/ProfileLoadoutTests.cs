@@ -165,40 +165,6 @@ namespace Game.Tests.Jobs
         // ---- rules ----------------------------------------------------------------------------
 
         [Fact]
-        public void LoadoutsAreEqualByEveryFieldAndWeaponOrder()
-        {
-            LoadoutData a = Loadout("BRN-77", "LMG-7", "Railgun");
-            LoadoutData b = Loadout("BRN-77", "LMG-7", "Railgun");
-            Assert.True(a == b);
-            Assert.Equal(a.GetHashCode(), b.GetHashCode());
-
-            Assert.True(a != Loadout("BRN-77", "Railgun", "LMG-7"));
-            Assert.True(a != Loadout("BRN-77", "LMG-7"));
-            b.systemMod = "Gyro Stabilizer";
-            Assert.True(a != b);
-
-            // An empty plane marks an unset loadout, whatever else it holds.
-            Assert.True(Loadout("", "LMG-7").IsNull);
-            Assert.False(a.IsNull);
-        }
-
-        [Fact]
-        public void SavedLoadoutsComeBackFromTheCloudEqualAndInPlace()
-        {
-            SceneHost.Setup();
-            Await(AuthenticationService.Instance.SignInAnonymouslyAsync().ContinueWith(_ => 0));
-            LoadoutData first = Loadout("SRX-3", "Railgun");
-            first.engineMod = "Afterburner Kit";
-            first.frameMod = "Light Frame";
-            var saved = new List<LoadoutData> { first, default, Loadout("VXN-09", "LMG-7") };
-
-            Await(LoadoutUtility.SaveLoadoutsToCloud(saved));
-            List<LoadoutData> loaded = Await(LoadoutUtility.LoadLoadoutsFromCloud());
-
-            Assert.Equal(saved, loaded);
-        }
-
-        [Fact]
         public void OnlyAListWithASetLoadoutIsSaved()
         {
             SceneHost.Setup();

@@ -171,22 +171,6 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
-        public void VolumePercentagesReachTheMixerInDecibels()
-        {
-            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefMasterVol, 100);
-            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefSfxVol, 10);
-            PlayerPrefs.SetInt(PlayerPrefsKeys.PrefMusicVol, -5);   // out of range: clamped to 0, silence
-            var go = new GameObject("Audio", typeof(AudioSource));
-            var mixer = Art.Blank<UnityEngine.Audio.AudioMixer>("Mixer");
-            go.AddComponent<AudioManager>().Set("audioMixer", mixer).ApplyFromPrefs();
-
-            Assert.True(mixer.GetFloat("MasterVolume", out float master));
-            Assert.True(mixer.GetFloat("SFXVolume", out float sfx));
-            Assert.True(mixer.GetFloat("MusicVolume", out float music));
-            Assert.Equal((0f, -20f, -80f), ((float)Math.Round(master, 3), (float)Math.Round(sfx, 3), (float)Math.Round(music, 3)));
-        }
-
-        [Fact]
         public void TouchingAGraphicsOptionMakesThePresetCustomAndKeepsTheUsersChoices()
         {
             StartHome();

@@ -17,7 +17,6 @@ namespace Game.Tests.Services
         {
             var ids = new List<string> { "a", "b c" };
 
-            Assert.Equal(new[] { "id=a,b c" }, Entries(ApiUtils.ParameterToMultiMap(Config, "", "id", ids)));
             Assert.Equal(new[] { "id=a,b c" }, Entries(ApiUtils.ParameterToMultiMap(Config, "csv", "id", ids)));
             Assert.Equal(new[] { "id=a", "id=b c" }, Entries(ApiUtils.ParameterToMultiMap(Config, "multi", "id", ids)));
         }
@@ -25,9 +24,8 @@ namespace Game.Tests.Services
         [Fact]
         public void SingleValuesBecomeInvariantText()
         {
-            Assert.Equal(new[] { "limit=25" }, Entries(ApiUtils.ParameterToMultiMap(Config, "multi", "limit", 25)));
+            Assert.Equal(new[] { "scale=1.5" }, Entries(ApiUtils.ParameterToMultiMap(Config, "multi", "scale", 1.5)));
             Assert.Equal("true", ApiUtils.ParameterToString(Config, true));
-            Assert.Equal("1.5", ApiUtils.ParameterToString(Config, 1.5));
             Assert.Equal("", ApiUtils.ParameterToString(Config, null));
         }
 

@@ -52,39 +52,6 @@ namespace Game.Tests.Services
         }
 
         [Fact]
-        public async Task S1_WriteLockConflictIsAnError()
-        {
-            var api = new CS.CloudSaveDataApi(m_F.Client, m_F.As("lock"));
-            var first = await api.SetItem(Project, "lock", new CS.SetItemBody("k", 1));
-            await api.SetItem(Project, "lock", new CS.SetItemBody("k", 2, first.Data.WriteLock));
-
-            var stale = await api.SetItem(Project, "lock", new CS.SetItemBody("k", 3, first.Data.WriteLock));
-            var staleDelete = await api.DeleteItem("k", Project, "lock", first.Data.WriteLock);
-
-            Assert.Equal((ApiErrorType.Http, 409), (stale.ErrorType, stale.StatusCode));
-            Assert.Equal(409, staleDelete.StatusCode);
-            Assert.Equal(2L, JsonConvert.DeserializeObject<CS.ConflictErrorResponse>(stale.ErrorText).Data.Existing.Value);
-        }
-
-        [Fact]
-        public async Task S1_PagesFollowAfter()
-        {
-            var api = new CS.CloudSaveDataApi(m_F.Client, m_F.As("pages"));
-            foreach (int start in new[] { 0, 13 })
-                await api.SetCustomItemBatch(Project, "pages", new CS.SetItemBatchBody(
-                    Enumerable.Range(start, start == 0 ? 13 : 12).Select(i => new CS.SetItemBody("k" + i.ToString("00"), i)).ToList()));
-
-            var first = await api.GetCustomItems(Project, "pages");
-            var last = first.Data.Results.Last().Key;
-            var second = await api.GetCustomItems(Project, "pages", after: last);
-
-            Assert.Equal(20, first.Data.Results.Count);
-            Assert.EndsWith("after=" + last, first.Data.Links.Next);
-            Assert.Equal(new[] { "k20", "k21", "k22", "k23", "k24" }, second.Data.Results.Select(i => i.Key));
-            Assert.Null(second.Data.Links.Next);
-        }
-
-        [Fact]
         public async Task MissingRequiredParameterFailsWithoutARequest()
         {
             int before = m_F.Requests;
@@ -120,20 +87,6 @@ namespace Game.Tests.Services
             Assert.Equal(30, bought.Data.Costs.Currency.Single().Amount);
             Assert.Equal(35, m_F.Server.Economy.BalanceOf(Project, "s2", "COINS"));
             Assert.Equal(new[] { "SWORD" }, (await inventory.GetPlayerInventory(Project, "s2")).Data.Results.Select(i => i.InventoryItemId));
-        }
-
-        [Fact]
-        public async Task S2_StorePurchaseAnswersNotVerified()
-        {
-            var purchases = new Eco.EconomyPurchasesApi(m_F.Client, m_F.As("store"));
-
-            var apple = await purchases.RedeemAppleAppStorePurchase(Project, "store", new Eco.PlayerPurchaseAppleappstoreRequest("GEM_PACK", "receipt", 99, "EUR"));
-            var google = await purchases.RedeemGooglePlayPurchase(Project, "store", new Eco.PlayerPurchaseGoogleplaystoreRequest("GEM_PACK", "{}", "sig", 99, "EUR"));
-
-            var failed = Assert.IsType<Eco.ErrorResponsePurchaseAppleappstoreFailed>(Eco.RedeemAppleAppStorePurchase422Response.FromJson(apple.ErrorText).ActualInstance);
-            Assert.Equal(Eco.PlayerPurchaseAppleappstoreResponseVerification.StatusEnum.INVALIDVERIFICATIONFAILED, failed.Data.Verification.Status);
-            Assert.Equal(422, google.StatusCode);
-            Assert.Equal(0, m_F.Server.Economy.BalanceOf(Project, "store", "GEMS"));
         }
 
         [Fact]

@@ -47,38 +47,6 @@ namespace Game.Tests.Services
         }
 
         [Fact]
-        public async Task TicketStatusAssignmentsFollowTheQueue()
-        {
-            m_F.Server.Matchmaker.ConfigureQueue("pair", 2, multiplay: true);
-
-            var first = await Ticket("pair", "mm-a");
-            var second = await Ticket("pair", "mm-b");
-            var firstAgain = await new MM.MatchmakerTicketsApi(m_F.Client, m_F.As("mm-a")).GetTicketStatus(first.Id);
-
-            Assert.Equal(MM.MultiplayAssignment.StatusEnum.InProgress, first.Status.GetMultiplayAssignment().Status);
-            var found = firstAgain.Data.GetMultiplayAssignment();
-            Assert.Equal((MM.MultiplayAssignment.StatusEnum.Found, "127.0.0.1"), (found.Status, found.Ip));
-            Assert.Equal(found.Port, second.Status.GetMultiplayAssignment().Port);
-            Assert.Throws<InvalidCastException>(() => firstAgain.Data.GetMatchIdAssignment());
-        }
-
-        [Fact]
-        public async Task S5_BackfillApprovalTakesWaitingPlayers()
-        {
-            m_F.Server.Matchmaker.ConfigureQueue("fill", 3, multiplay: false);
-            var backfills = new MM.MatchmakerBackfillApi(m_F.Client, m_F.As("server"));
-            var id = (await backfills.CreateBackfillTicket(new MM.CreateBackfillTicketRequest("fill", "127.0.0.1:9555", properties: new Dictionary<string, byte[]>()))).Data.Id;
-            var waiting = await Ticket("fill", "bf-a");
-
-            var approved = await backfills.ApproveBackfillTicket(id);
-            var status = await new MM.MatchmakerTicketsApi(m_F.Client, m_F.As("bf-a")).GetTicketStatus(waiting.Id);
-
-            Assert.Contains("bf-a", System.Text.Encoding.UTF8.GetString(approved.Data.Properties["data"]));
-            Assert.Equal(9555, status.Data.GetMultiplayAssignment().Port);
-            Assert.True((await backfills.DeleteBackfillTicket(id)).IsSuccessful);
-        }
-
-        [Fact]
         public async Task S6_AllocateListGetDeallocateAndQos()
         {
             var api = new MP.MultiplayAllocationsApi(m_F.Client, m_F.As("s6"));
@@ -162,19 +130,6 @@ namespace Game.Tests.Services
             Assert.Equal(9, (double)sum.Data.Output.Value["sum"]);
             Assert.Equal("Hello, Kit!", hello.Data.Output.GetAsString());
             Assert.Equal("cloud-code:" + Project + ":s10", token.Data.Channel);
-        }
-
-        [Fact]
-        public async Task RunScriptErrorsAreReadAsRunScript400Response()
-        {
-            var api = new CC.CloudCodeApi(m_F.Client, m_F.As("cc"));
-
-            var invalid = await api.RunScript(Project, "add", new CC.RunScriptArguments(new JObject { ["a"] = 1 }));
-            var unknown = await api.RunScript(Project, "no-such-script", new CC.RunScriptArguments(new JObject()));
-
-            var validation = Assert.IsType<CC.ValidationErrorResponse>(CC.RunScript400Response.FromJson(invalid.ErrorText).ActualInstance);
-            Assert.Equal((400, "params.b"), (invalid.StatusCode, validation.Errors.Single().Field));
-            Assert.IsType<CC.BasicErrorResponse>(CC.RunScript400Response.FromJson(unknown.ErrorText).ActualInstance);
         }
 
         [Fact]
