@@ -35,7 +35,6 @@ namespace Unity.Services.Authentication
 
     public class SignInOptions
     {
-        public bool CreateAccount { get; set; }
     }
 
     /// <summary>A sign-in call failed.</summary>

@@ -32,8 +32,6 @@ namespace Unity.Services.CloudSave
     public class CloudSaveException : RequestFailedException
     {
         public CloudSaveException(int errorCode, string message) : base(errorCode, message) { }
-
-        public CloudSaveException(int errorCode, string message, Exception innerException) : base(errorCode, message, innerException) { }
     }
 
     internal sealed class StandInCloudSaveService : ICloudSaveService

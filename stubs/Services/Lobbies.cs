@@ -44,8 +44,6 @@ namespace Unity.Services.Lobbies
     public class LobbyServiceException : RequestFailedException
     {
         public LobbyServiceException(int errorCode, string message) : base(errorCode, message) { }
-
-        public LobbyServiceException(int errorCode, string message, Exception innerException) : base(errorCode, message, innerException) { }
     }
 
     public class CreateLobbyOptions
@@ -292,13 +290,6 @@ namespace Unity.Services.Lobbies.Models
             GE = 7,
         }
 
-        public QueryFilter(FieldOptions field, string value, OpOptions op)
-        {
-            Field = field;
-            Value = value;
-            Op = op;
-        }
-
         public FieldOptions Field { get; set; }
         public string Value { get; set; }
         public OpOptions Op { get; set; }
@@ -323,12 +314,6 @@ namespace Unity.Services.Lobbies.Models
             N3 = 13,
             N4 = 14,
             N5 = 15,
-        }
-
-        public QueryOrder(bool asc, FieldOptions field)
-        {
-            Asc = asc;
-            Field = field;
         }
 
         public bool Asc { get; set; }

@@ -1,8 +1,8 @@
 // Stand-in for the Unity Leaderboards service; not the real service. Answers the routes of 003
 // LeaderboardsApi: add a player's score, ranked pages, a player's score and the range around it,
 // scores by player ids, tiers, and archived versions with the same reads. A leaderboard is made on
-// its first score (highest first, keep best) unless Configure defined it; Reset archives the
-// current scores as a version, as the dashboard's reset would. Ranks start at 0; ties go to the
+// its first score (highest first, keep best); Reset archives the current scores as a version, as
+// the dashboard's reset would. Ranks start at 0; ties go to the
 // earlier score. Errors: problem+json {type, title, status, code, detail} (+ errors).
 using System;
 using System.Collections.Generic;
@@ -60,21 +60,6 @@ namespace ServicesServer
             server.Map("POST", board + "/versions/{versionId}/scores/players", r => ByPlayerIds(r, ArchivedVersion(r)));
             server.Map("GET", board + "/versions/{versionId}/scores/players/{playerId}", r => PlayerScore(r, ArchivedVersion(r)));
             server.Map("GET", board + "/versions/{versionId}/scores/players/{playerId}/range", r => Range(r, ArchivedVersion(r)));
-        }
-
-        /// <summary>
-        /// Defines a leaderboard (as the dashboard would): sort order, update type ("keepBest",
-        /// "keepLatest" or "aggregate"), tiers as (id, score cutoff) from the best tier down, and an
-        /// optional reset interval that only shows as the versions' nextReset.
-        /// </summary>
-        public void Configure(string projectId, string leaderboardId, bool ascending = false, string updateType = "keepBest",
-            (string Id, double Cutoff)[] tiers = null, TimeSpan? resetInterval = null)
-        {
-            var b = Get(projectId, leaderboardId, true);
-            b.Ascending = ascending;
-            b.UpdateType = updateType;
-            b.Tiers = (tiers ?? Array.Empty<(string, double)>()).ToList();
-            b.ResetInterval = resetInterval;
         }
 
         /// <summary>Archives the current scores as a version and starts an empty one; returns the archived version's id.</summary>

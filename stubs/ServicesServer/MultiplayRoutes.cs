@@ -1,8 +1,8 @@
 // Stand-in for the Unity Multiplay Hosting service (allocations and fleets); not the real service.
 // Answers the routes of 003 MultiplayAllocationsApi (allocate, list, get, deallocate) and
 // MultiplayFleetsApi (a fleet's QoS regions). An allocation is fulfilled at once on a loopback
-// "server" with its own game port; a fleet serves every region of the stand-in unless
-// SetFleetRegions says otherwise. The Matchmaker stand-in allocates its Multiplay matches here.
+// "server" with its own game port; a fleet serves every region of the stand-in. The Matchmaker
+// stand-in allocates its Multiplay matches here.
 // Errors: problem+json {title, status, detail, requestId (, details)}.
 using System;
 using System.Collections.Generic;
@@ -33,7 +33,6 @@ namespace ServicesServer
 
         readonly StandInServer m_Server;
         readonly List<Allocation> m_Allocations = new List<Allocation>();
-        readonly Dictionary<string, List<string>> m_FleetRegions = new Dictionary<string, List<string>>();
 
         internal MultiplayRoutes(StandInServer server)
         {
@@ -46,15 +45,8 @@ namespace ServicesServer
             server.Map("GET", "/v1/fleets/fleets/{fleetId}/qos-regions", FleetRegions);
         }
 
-        /// <summary>Limits a fleet to the given stand-in region ids (see StandInServer.Regions).</summary>
-        public void SetFleetRegions(string fleetId, params string[] regionIds)
-        {
-            m_FleetRegions[fleetId] = regionIds.ToList();
-        }
-
-        /// <summary>The stand-in regions a fleet serves.</summary>
-        public List<StandInRegion> RegionsOf(string fleetId) =>
-            m_FleetRegions.TryGetValue(fleetId, out var ids) ? m_Server.Regions.Where(x => ids.Contains(x.Id)).ToList() : m_Server.Regions.ToList();
+        /// <summary>The stand-in regions a fleet serves: every one.</summary>
+        public List<StandInRegion> RegionsOf(string fleetId) => m_Server.Regions.ToList();
 
         static ProblemException Problem(int status, string title, string detail)
         {

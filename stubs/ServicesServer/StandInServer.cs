@@ -7,7 +7,7 @@
 //          server.BaseUrl                               // "http://127.0.0.1:<port>"
 // Base paths: take each client's default BasePath and swap its scheme and host for BaseUrl, so
 //          every client uses BaseUrl as is, except Lobbies, whose default ends in /v1:
-//          server.LobbyBasePath == BaseUrl + "/v1" (server.BasePathFor(defaultBasePath) does it).
+//          server.LobbyBasePath == BaseUrl + "/v1".
 // Player:  the player id comes from the bearer token in the Authorization header:
 //          "player:<id>" gives <id>; a JWT (three dot-separated parts) gives its "sub" claim; any
 //          other token text is itself the player id. StandInServer.TokenFor(id) makes "player:<id>".
@@ -131,15 +131,6 @@ namespace ServicesServer
             int port = ((IPEndPoint)probe.LocalEndpoint).Port;
             probe.Stop();
             return port;
-        }
-
-        /// <summary>BaseUrl plus the path part of a client's default BasePath.</summary>
-        public string BasePathFor(string defaultBasePath)
-        {
-            if (string.IsNullOrEmpty(defaultBasePath))
-                return BaseUrl;
-            var path = Uri.TryCreate(defaultBasePath, UriKind.Absolute, out var uri) ? uri.AbsolutePath : defaultBasePath;
-            return BaseUrl + path.TrimEnd('/');
         }
 
         /// <summary>The token form that the stand-in reads as the player id.</summary>
@@ -605,8 +596,6 @@ namespace ServicesServer
 
         public static string Str(JToken token, string name) =>
             token is JObject o && o[name] != null && o[name].Type != JTokenType.Null ? (string)o[name] : null;
-
-        public static JToken Clone(JToken token) => token?.DeepClone();
 
         /// <summary>Compares two JSON values: numbers by value, strings ordinally, booleans false &lt; true.</summary>
         public static int? Compare(JToken a, JToken b)

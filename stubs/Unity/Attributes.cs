@@ -8,12 +8,7 @@ namespace UnityEngine
     [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
     public abstract class PropertyAttribute : Attribute
     {
-        public int order { get; set; }
-
         protected PropertyAttribute() { }
-        protected PropertyAttribute(bool applyToCollection) { this.applyToCollection = applyToCollection; }
-
-        public bool applyToCollection { get; }
     }
 
     /// <summary>Makes a private field serialized.</summary>
@@ -82,8 +77,6 @@ namespace UnityEngine
     {
         public readonly bool showAlpha = true;
         public readonly bool hdr = false;
-
-        public ColorUsageAttribute(bool showAlpha) { this.showAlpha = showAlpha; }
         public ColorUsageAttribute(bool showAlpha, bool hdr) { this.showAlpha = showAlpha; this.hdr = hdr; }
     }
 

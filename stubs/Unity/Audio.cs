@@ -17,26 +17,14 @@ namespace UnityEngine
 
     public sealed class AudioClip : Object
     {
-        private int m_Samples;
-        private int m_Channels = 1;
         private int m_Frequency = 44100;
 
         private AudioClip() { }
 
-        /// <summary>A silent clip of lengthSamples samples per channel at frequency Hz.</summary>
-        public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool stream)
-            => new AudioClip
-            {
-                name = name,
-                m_Samples = Math.Max(0, lengthSamples),
-                m_Channels = Math.Max(1, channels),
-                m_Frequency = Math.Max(1, frequency),
-            };
-
-        public int samples => m_Samples;
-        public int channels => m_Channels;
+        /// <summary>Clips are blank placeholders: no samples.</summary>
+        public int samples => 0;
         public int frequency => m_Frequency;
-        public float length => (float)m_Samples / m_Frequency;
+        public float length => (float)samples / m_Frequency;
     }
 
     public sealed class AudioSource : Behaviour

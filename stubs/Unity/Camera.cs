@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (cameras and the screen), not the real engine.
 // Written from Unity's public documentation and from how the project calls it. The screen has a
-// fixed size; the projection maths is real perspective (or orthographic) maths over it.
+// fixed size; the projection maths is real perspective maths over it.
 using System;
 using System.Collections.Generic;
 
@@ -31,9 +31,6 @@ namespace UnityEngine
 
         private float m_FieldOfView = 60f;
         private float m_NearClipPlane = 0.3f;
-        private float m_FarClipPlane = 1000f;
-        private bool m_Orthographic;
-        private float m_OrthographicSize = 5f;
         private bool m_AllowHDR = true;
 
         public Camera()
@@ -59,11 +56,6 @@ namespace UnityEngine
             get => m_FieldOfView;
             set => m_FieldOfView = Mathf.Clamp(value, 1e-5f, 179f);
         }
-
-        public float nearClipPlane { get => m_NearClipPlane; set => m_NearClipPlane = value; }
-        public float farClipPlane { get => m_FarClipPlane; set => m_FarClipPlane = value; }
-        public bool orthographic { get => m_Orthographic; set => m_Orthographic = value; }
-        public float orthographicSize { get => m_OrthographicSize; set => m_OrthographicSize = value; }
         public bool allowHDR { get => m_AllowHDR; set => m_AllowHDR = value; }
 
         public int pixelWidth => Screen.width;
@@ -76,8 +68,6 @@ namespace UnityEngine
             var t = transform;
             Vector3 local = Quaternion.Inverse(t.rotation) * (position - t.position);
             float z = local.z;
-            if (m_Orthographic)
-                return new Vector3(local.x / (m_OrthographicSize * aspect) * 0.5f + 0.5f, local.y / m_OrthographicSize * 0.5f + 0.5f, z);
             float tan = (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
             float w = Math.Abs(z) < 1e-7f ? (z < 0f ? -1e-7f : 1e-7f) : z;
             return new Vector3(local.x / (w * tan * aspect) * 0.5f + 0.5f, local.y / (w * tan) * 0.5f + 0.5f, z);
@@ -96,11 +86,6 @@ namespace UnityEngine
             float nx = pos.x / pixelWidth * 2f - 1f;
             float ny = pos.y / pixelHeight * 2f - 1f;
             var t = transform;
-            if (m_Orthographic)
-            {
-                Vector3 o = new Vector3(nx * m_OrthographicSize * aspect, ny * m_OrthographicSize, m_NearClipPlane);
-                return new Ray(t.position + t.rotation * o, t.rotation * Vector3.forward);
-            }
             float tan = (float)Math.Tan(m_FieldOfView * 0.5f * Mathf.Deg2Rad);
             Vector3 local = new Vector3(nx * tan * aspect, ny * tan, 1f);
             return new Ray(t.position + t.rotation * (local * m_NearClipPlane), t.rotation * local.normalized);

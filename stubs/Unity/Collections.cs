@@ -32,17 +32,6 @@ namespace Unity.Collections
             return (ushort)count;
         }
 
-        /// <summary>Copies the bytes of another fixed string, throwing when they do not fit.</summary>
-        internal static ushort Copy(Span<byte> buffer, ReadOnlySpan<byte> source, int capacity, string typeName)
-        {
-            buffer.Clear();
-            if (source.Length > capacity)
-                throw new ArgumentException(
-                    $"A string of {source.Length} UTF-8 bytes is more than the {capacity} bytes a {typeName} can hold.");
-            source.CopyTo(buffer);
-            return (ushort)source.Length;
-        }
-
         internal static string Decode(ReadOnlySpan<byte> bytes) => bytes.Length == 0 ? "" : s_Utf8.GetString(bytes);
 
         internal static int Hash(ReadOnlySpan<byte> bytes)
@@ -93,17 +82,8 @@ namespace Unity.Collections
             utf8LengthInBytes = FixedStringUtility.Copy(bytes, source, k_Capacity, nameof(FixedString32Bytes));
         }
 
-        internal FixedString32Bytes(ReadOnlySpan<byte> utf8)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, utf8, k_Capacity, nameof(FixedString32Bytes));
-        }
-
         [UnscopedRef]
         internal readonly ReadOnlySpan<byte> Bytes => ((ReadOnlySpan<byte>)bytes).Slice(0, utf8LengthInBytes);
-
-        /// <summary>The number of UTF-8 bytes this string can hold (29).</summary>
-        public readonly int Capacity => k_Capacity;
 
         /// <summary>The length of the text in UTF-8 bytes.</summary>
         public readonly int Length => utf8LengthInBytes;
@@ -113,15 +93,6 @@ namespace Unity.Collections
         public void Clear() => this = default;
 
         public static implicit operator FixedString32Bytes(string b) => new FixedString32Bytes(b);
-
-        /// <summary>A FixedString64Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString64Bytes(in FixedString32Bytes fs) => new FixedString64Bytes(fs.Bytes);
-
-        /// <summary>A FixedString128Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString128Bytes(in FixedString32Bytes fs) => new FixedString128Bytes(fs.Bytes);
-
-        /// <summary>A FixedString512Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString512Bytes(in FixedString32Bytes fs) => new FixedString512Bytes(fs.Bytes);
 
         public override readonly string ToString() => FixedStringUtility.Decode(Bytes);
 
@@ -137,57 +108,17 @@ namespace Unity.Collections
         };
 
         public override readonly int GetHashCode() => FixedStringUtility.Hash(Bytes);
-
-        public static bool operator ==(in FixedString32Bytes a, in FixedString32Bytes b) => a.Equals(b);
-
-        public static bool operator !=(in FixedString32Bytes a, in FixedString32Bytes b) => !a.Equals(b);
     }
 
     /// <summary>An unmanaged UTF-8 string stored directly in a 64-byte struct (61 bytes of text).</summary>
     [Serializable]
     public struct FixedString64Bytes : IEquatable<FixedString64Bytes>, IEquatable<string>
     {
-        private const int k_Capacity = 61;
-
         internal ushort utf8LengthInBytes;
         internal FixedBytes62 bytes;
 
-        /// <summary>Copies source; throws ArgumentException when it is more than 61 UTF-8 bytes.</summary>
-        public FixedString64Bytes(string source)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, source, k_Capacity, nameof(FixedString64Bytes));
-        }
-
-        internal FixedString64Bytes(ReadOnlySpan<byte> utf8)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, utf8, k_Capacity, nameof(FixedString64Bytes));
-        }
-
         [UnscopedRef]
         internal readonly ReadOnlySpan<byte> Bytes => ((ReadOnlySpan<byte>)bytes).Slice(0, utf8LengthInBytes);
-
-        /// <summary>The number of UTF-8 bytes this string can hold (61).</summary>
-        public readonly int Capacity => k_Capacity;
-
-        /// <summary>The length of the text in UTF-8 bytes.</summary>
-        public readonly int Length => utf8LengthInBytes;
-
-        public readonly bool IsEmpty => utf8LengthInBytes == 0;
-
-        public void Clear() => this = default;
-
-        public static implicit operator FixedString64Bytes(string b) => new FixedString64Bytes(b);
-
-        /// <summary>A FixedString32Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString32Bytes(in FixedString64Bytes fs) => new FixedString32Bytes(fs.Bytes);
-
-        /// <summary>A FixedString128Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString128Bytes(in FixedString64Bytes fs) => new FixedString128Bytes(fs.Bytes);
-
-        /// <summary>A FixedString512Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString512Bytes(in FixedString64Bytes fs) => new FixedString512Bytes(fs.Bytes);
 
         public override readonly string ToString() => FixedStringUtility.Decode(Bytes);
 
@@ -203,10 +134,6 @@ namespace Unity.Collections
         };
 
         public override readonly int GetHashCode() => FixedStringUtility.Hash(Bytes);
-
-        public static bool operator ==(in FixedString64Bytes a, in FixedString64Bytes b) => a.Equals(b);
-
-        public static bool operator !=(in FixedString64Bytes a, in FixedString64Bytes b) => !a.Equals(b);
     }
 
     /// <summary>An unmanaged UTF-8 string stored directly in a 128-byte struct (125 bytes of text).</summary>
@@ -225,35 +152,10 @@ namespace Unity.Collections
             utf8LengthInBytes = FixedStringUtility.Copy(bytes, source, k_Capacity, nameof(FixedString128Bytes));
         }
 
-        internal FixedString128Bytes(ReadOnlySpan<byte> utf8)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, utf8, k_Capacity, nameof(FixedString128Bytes));
-        }
-
         [UnscopedRef]
         internal readonly ReadOnlySpan<byte> Bytes => ((ReadOnlySpan<byte>)bytes).Slice(0, utf8LengthInBytes);
 
-        /// <summary>The number of UTF-8 bytes this string can hold (125).</summary>
-        public readonly int Capacity => k_Capacity;
-
-        /// <summary>The length of the text in UTF-8 bytes.</summary>
-        public readonly int Length => utf8LengthInBytes;
-
-        public readonly bool IsEmpty => utf8LengthInBytes == 0;
-
-        public void Clear() => this = default;
-
         public static implicit operator FixedString128Bytes(string b) => new FixedString128Bytes(b);
-
-        /// <summary>A FixedString32Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString32Bytes(in FixedString128Bytes fs) => new FixedString32Bytes(fs.Bytes);
-
-        /// <summary>A FixedString64Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString64Bytes(in FixedString128Bytes fs) => new FixedString64Bytes(fs.Bytes);
-
-        /// <summary>A FixedString512Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString512Bytes(in FixedString128Bytes fs) => new FixedString512Bytes(fs.Bytes);
 
         public override readonly string ToString() => FixedStringUtility.Decode(Bytes);
 
@@ -269,57 +171,17 @@ namespace Unity.Collections
         };
 
         public override readonly int GetHashCode() => FixedStringUtility.Hash(Bytes);
-
-        public static bool operator ==(in FixedString128Bytes a, in FixedString128Bytes b) => a.Equals(b);
-
-        public static bool operator !=(in FixedString128Bytes a, in FixedString128Bytes b) => !a.Equals(b);
     }
 
     /// <summary>An unmanaged UTF-8 string stored directly in a 512-byte struct (509 bytes of text).</summary>
     [Serializable]
     public struct FixedString512Bytes : IEquatable<FixedString512Bytes>, IEquatable<string>
     {
-        private const int k_Capacity = 509;
-
         internal ushort utf8LengthInBytes;
         internal FixedBytes510 bytes;
 
-        /// <summary>Copies source; throws ArgumentException when it is more than 509 UTF-8 bytes.</summary>
-        public FixedString512Bytes(string source)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, source, k_Capacity, nameof(FixedString512Bytes));
-        }
-
-        internal FixedString512Bytes(ReadOnlySpan<byte> utf8)
-        {
-            this = default;
-            utf8LengthInBytes = FixedStringUtility.Copy(bytes, utf8, k_Capacity, nameof(FixedString512Bytes));
-        }
-
         [UnscopedRef]
         internal readonly ReadOnlySpan<byte> Bytes => ((ReadOnlySpan<byte>)bytes).Slice(0, utf8LengthInBytes);
-
-        /// <summary>The number of UTF-8 bytes this string can hold (509).</summary>
-        public readonly int Capacity => k_Capacity;
-
-        /// <summary>The length of the text in UTF-8 bytes.</summary>
-        public readonly int Length => utf8LengthInBytes;
-
-        public readonly bool IsEmpty => utf8LengthInBytes == 0;
-
-        public void Clear() => this = default;
-
-        public static implicit operator FixedString512Bytes(string b) => new FixedString512Bytes(b);
-
-        /// <summary>A FixedString32Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString32Bytes(in FixedString512Bytes fs) => new FixedString32Bytes(fs.Bytes);
-
-        /// <summary>A FixedString64Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString64Bytes(in FixedString512Bytes fs) => new FixedString64Bytes(fs.Bytes);
-
-        /// <summary>A FixedString128Bytes copy of fs; throws ArgumentException when its text does not fit.</summary>
-        public static implicit operator FixedString128Bytes(in FixedString512Bytes fs) => new FixedString128Bytes(fs.Bytes);
 
         public override readonly string ToString() => FixedStringUtility.Decode(Bytes);
 
@@ -335,10 +197,6 @@ namespace Unity.Collections
         };
 
         public override readonly int GetHashCode() => FixedStringUtility.Hash(Bytes);
-
-        public static bool operator ==(in FixedString512Bytes a, in FixedString512Bytes b) => a.Equals(b);
-
-        public static bool operator !=(in FixedString512Bytes a, in FixedString512Bytes b) => !a.Equals(b);
     }
 
     /// <summary>
@@ -371,8 +229,6 @@ namespace Unity.Collections
                 length = (ushort)value;
             }
         }
-
-        public readonly bool IsEmpty => length == 0;
 
         public T this[int index]
         {

@@ -97,8 +97,6 @@ namespace UnityEngine
         private float m_Radius = 0.5f;
         private float m_Height = 2f;
         private int m_Direction = 1;
-
-        public Vector3 center { get => m_Center; set => m_Center = value; }
         public float radius { get => m_Radius; set => m_Radius = value; }
         public float height { get => m_Height; set => m_Height = value; }
         /// <summary>Axis of the capsule: 0 = X, 1 = Y, 2 = Z (local).</summary>

@@ -15,14 +15,6 @@ namespace UnityEngine
         Clamp = 1,
     }
 
-    public enum WeightedMode
-    {
-        None = 0,
-        In = 1,
-        Out = 2,
-        Both = 3,
-    }
-
     /// <summary>A key of an AnimationCurve: time, value and the tangents on both sides.</summary>
     [Serializable]
     public struct Keyframe
@@ -31,9 +23,6 @@ namespace UnityEngine
         [SerializeField] private float m_Value;
         [SerializeField] private float m_InTangent;
         [SerializeField] private float m_OutTangent;
-        [SerializeField] private int m_WeightedMode;
-        [SerializeField] private float m_InWeight;
-        [SerializeField] private float m_OutWeight;
 
         public Keyframe(float time, float value) : this(time, value, 0f, 0f) { }
 
@@ -43,26 +32,12 @@ namespace UnityEngine
             m_Value = value;
             m_InTangent = inTangent;
             m_OutTangent = outTangent;
-            m_WeightedMode = 0;
-            m_InWeight = 1f / 3f;
-            m_OutWeight = 1f / 3f;
-        }
-
-        public Keyframe(float time, float value, float inTangent, float outTangent, float inWeight, float outWeight)
-            : this(time, value, inTangent, outTangent)
-        {
-            m_WeightedMode = (int)WeightedMode.Both;
-            m_InWeight = inWeight;
-            m_OutWeight = outWeight;
         }
 
         public float time { get { return m_Time; } set { m_Time = value; } }
         public float value { get { return m_Value; } set { m_Value = value; } }
         public float inTangent { get { return m_InTangent; } set { m_InTangent = value; } }
         public float outTangent { get { return m_OutTangent; } set { m_OutTangent = value; } }
-        public float inWeight { get { return m_InWeight; } set { m_InWeight = value; } }
-        public float outWeight { get { return m_OutWeight; } set { m_OutWeight = value; } }
-        public WeightedMode weightedMode { get { return (WeightedMode)m_WeightedMode; } set { m_WeightedMode = (int)value; } }
     }
 
     /// <summary>A curve of keys evaluated over time (weights are kept but not used).</summary>
@@ -91,96 +66,10 @@ namespace UnityEngine
             }
         }
 
-        public int length => m_Keys.Length;
-
-        public Keyframe this[int index] => m_Keys[index];
-
-        public WrapMode preWrapMode { get { return m_PreWrapMode; } set { m_PreWrapMode = value; } }
-        public WrapMode postWrapMode { get { return m_PostWrapMode; } set { m_PostWrapMode = value; } }
-
-        public static AnimationCurve Constant(float timeStart, float timeEnd, float value)
-            => Linear(timeStart, value, timeEnd, value);
-
-        public static AnimationCurve Linear(float timeStart, float valueStart, float timeEnd, float valueEnd)
-        {
-            if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
-            float tangent = (valueEnd - valueStart) / (timeEnd - timeStart);
-            return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, tangent), new Keyframe(timeEnd, valueEnd, tangent, 0f));
-        }
-
         public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
         {
             if (timeStart == timeEnd) return new AnimationCurve(new Keyframe(timeStart, valueStart));
             return new AnimationCurve(new Keyframe(timeStart, valueStart, 0f, 0f), new Keyframe(timeEnd, valueEnd, 0f, 0f));
-        }
-
-        /// <summary>Adds a key with smooth tangents; returns its index, or -1 when a key is already at that time.</summary>
-        public int AddKey(float time, float value)
-        {
-            int index = AddKey(new Keyframe(time, value));
-            if (index >= 0) SmoothTangents(index, 0f);
-            return index;
-        }
-
-        /// <summary>Adds a key; returns its index, or -1 when a key is already at that time.</summary>
-        public int AddKey(Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Length; i++)
-            {
-                if (m_Keys[i].time == key.time) return -1;
-            }
-            var list = new List<Keyframe>(m_Keys);
-            int index = 0;
-            while (index < list.Count && list[index].time < key.time) index++;
-            list.Insert(index, key);
-            m_Keys = list.ToArray();
-            return index;
-        }
-
-        /// <summary>Replaces the key at index; returns the key's new index, or -1 when the time is taken.</summary>
-        public int MoveKey(int index, Keyframe key)
-        {
-            for (int i = 0; i < m_Keys.Length; i++)
-            {
-                if (i != index && m_Keys[i].time == key.time) return -1;
-            }
-            RemoveKey(index);
-            return AddKey(key);
-        }
-
-        public void RemoveKey(int index)
-        {
-            var list = new List<Keyframe>(m_Keys);
-            list.RemoveAt(index);
-            m_Keys = list.ToArray();
-        }
-
-        public void ClearKeys() { m_Keys = new Keyframe[0]; }
-
-        public void CopyFrom(AnimationCurve other)
-        {
-            m_Keys = (Keyframe[])other.m_Keys.Clone();
-            m_PreWrapMode = other.m_PreWrapMode;
-            m_PostWrapMode = other.m_PostWrapMode;
-        }
-
-        /// <summary>Sets the key's tangents so the curve passes smoothly through it (weight -1..1 bends them).</summary>
-        public void SmoothTangents(int index, float weight)
-        {
-            if (index < 0 || index >= m_Keys.Length) return;
-            Keyframe key = m_Keys[index];
-            float tangent = 0f;
-            if (index > 0 && index < m_Keys.Length - 1)
-            {
-                Keyframe prev = m_Keys[index - 1], next = m_Keys[index + 1];
-                float dtPrev = key.time - prev.time, dtNext = next.time - key.time;
-                float slopePrev = dtPrev != 0f ? (key.value - prev.value) / dtPrev : 0f;
-                float slopeNext = dtNext != 0f ? (next.value - key.value) / dtNext : 0f;
-                tangent = (slopePrev + slopeNext) * 0.5f * (1f - weight);
-            }
-            key.inTangent = tangent;
-            key.outTangent = tangent;
-            m_Keys[index] = key;
         }
 
         public float Evaluate(float time)
@@ -292,20 +181,6 @@ namespace UnityEngine
         [SerializeField] private GradientMode m_Mode = GradientMode.Blend;
 
         public Gradient() { }
-
-        public GradientColorKey[] colorKeys
-        {
-            get { return (GradientColorKey[])m_ColorKeys.Clone(); }
-            set { m_ColorKeys = SortColorKeys(value); }
-        }
-
-        public GradientAlphaKey[] alphaKeys
-        {
-            get { return (GradientAlphaKey[])m_AlphaKeys.Clone(); }
-            set { m_AlphaKeys = SortAlphaKeys(value); }
-        }
-
-        public GradientMode mode { get { return m_Mode; } set { m_Mode = value; } }
 
         public void SetKeys(GradientColorKey[] colorKeys, GradientAlphaKey[] alphaKeys)
         {

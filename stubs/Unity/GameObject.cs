@@ -56,8 +56,6 @@ namespace UnityEngine
                         AddComponent(t);
         }
 
-        public GameObject gameObject => this;
-
         public Transform transform => m_Transform;
 
         public bool activeSelf => m_ActiveSelf;
@@ -183,12 +181,6 @@ namespace UnityEngine
             return component != null && !(component is Object o && o == null);
         }
 
-        public bool TryGetComponent(Type type, out Component component)
-        {
-            component = GetComponent(type);
-            return component != null;
-        }
-
         public T[] GetComponents<T>()
         {
             var list = new List<T>();
@@ -203,27 +195,10 @@ namespace UnityEngine
                 if (c is T t && !c.m_Destroyed) results.Add(t);
         }
 
-        public Component[] GetComponents(Type type)
-        {
-            var list = new List<Component>();
-            foreach (var c in m_Components)
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed) list.Add(c);
-            return list.ToArray();
-        }
-
-        public void GetComponents(Type type, List<Component> results)
-        {
-            results.Clear();
-            foreach (var c in m_Components)
-                if (type.IsInstanceOfType(c) && !c.m_Destroyed) results.Add(c);
-        }
-
         public T GetComponentInChildren<T>() => GetComponentInChildren<T>(false);
 
         public T GetComponentInChildren<T>(bool includeInactive)
             => (T)(object)GetComponentInChildren(typeof(T), includeInactive);
-
-        public Component GetComponentInChildren(Type type) => GetComponentInChildren(type, false);
 
         /// <summary>
         /// Active for GetComponent(s)InChildren: active in the hierarchy, or, for a prefab asset
@@ -265,19 +240,10 @@ namespace UnityEngine
             return list.ToArray();
         }
 
-        public void GetComponentsInChildren<T>(List<T> results) => GetComponentsInChildren(false, results);
-
         public void GetComponentsInChildren<T>(bool includeInactive, List<T> results)
         {
             results.Clear();
             CollectInChildren(this, includeInactive, results);
-        }
-
-        public Component[] GetComponentsInChildren(Type type, bool includeInactive = false)
-        {
-            var list = new List<Component>();
-            CollectInChildren(this, includeInactive, list);
-            return list.FindAll(type.IsInstanceOfType).ToArray();
         }
 
         private static void CollectInChildren<T>(GameObject go, bool includeInactive, List<T> results)
@@ -289,12 +255,8 @@ namespace UnityEngine
                 CollectInChildren(child.m_GameObject, includeInactive, results);
         }
 
-        public T GetComponentInParent<T>() => GetComponentInParent<T>(false);
-
         public T GetComponentInParent<T>(bool includeInactive)
             => (T)(object)GetComponentInParent(typeof(T), includeInactive);
-
-        public Component GetComponentInParent(Type type) => GetComponentInParent(type, false);
 
         public Component GetComponentInParent(Type type, bool includeInactive)
         {
@@ -308,49 +270,13 @@ namespace UnityEngine
             return null;
         }
 
-        public T[] GetComponentsInParent<T>() => GetComponentsInParent<T>(false);
-
-        public T[] GetComponentsInParent<T>(bool includeInactive)
-        {
-            var list = new List<T>();
-            GetComponentsInParent(includeInactive, list);
-            return list.ToArray();
-        }
-
-        public void GetComponentsInParent<T>(bool includeInactive, List<T> results)
-        {
-            results.Clear();
-            for (Transform t = m_Transform; t != null; t = t.m_Parent)
-            {
-                var go = t.m_GameObject;
-                if (!includeInactive && !go.activeInHierarchy) continue;
-                foreach (var c in go.m_Components)
-                    if (c is T x && !c.m_Destroyed) results.Add(x);
-            }
-        }
-
         // ---- messages ----------------------------------------------------------------
-
-        public void SendMessage(string methodName) => SendMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, object value) => SendMessage(methodName, value, SendMessageOptions.RequireReceiver);
-        public void SendMessage(string methodName, SendMessageOptions options) => SendMessage(methodName, null, options);
 
         public void SendMessage(string methodName, object value, SendMessageOptions options)
         {
             bool received = Messages.Send(this, methodName, value, value != null);
             if (!received && options == SendMessageOptions.RequireReceiver)
                 Debug.LogError("SendMessage " + methodName + " has no receiver!");
-        }
-
-        public void BroadcastMessage(string methodName) => BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, object parameter) => BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver);
-        public void BroadcastMessage(string methodName, SendMessageOptions options) => BroadcastMessage(methodName, null, options);
-
-        public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options)
-        {
-            bool received = Broadcast(this, methodName, parameter);
-            if (!received && options == SendMessageOptions.RequireReceiver)
-                Debug.LogError("BroadcastMessage " + methodName + " has no receiver!");
         }
 
         private static bool Broadcast(GameObject go, string methodName, object parameter)
@@ -392,30 +318,6 @@ namespace UnityEngine
                 return true;
             });
             return found;
-        }
-
-        public static GameObject FindWithTag(string tag) => FindGameObjectWithTag(tag);
-
-        public static GameObject FindGameObjectWithTag(string tag)
-        {
-            GameObject found = null;
-            Lifecycle.VisitGameObjects(false, go =>
-            {
-                if (go.m_Tag == tag) { found = go; return false; }
-                return true;
-            });
-            return found;
-        }
-
-        public static GameObject[] FindGameObjectsWithTag(string tag)
-        {
-            var list = new List<GameObject>();
-            Lifecycle.VisitGameObjects(false, go =>
-            {
-                if (go.m_Tag == tag) list.Add(go);
-                return true;
-            });
-            return list.ToArray();
         }
 
         public static GameObject CreatePrimitive(PrimitiveType type)

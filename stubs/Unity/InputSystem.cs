@@ -82,23 +82,15 @@ namespace UnityEngine.InputSystem
                 m_Interaction = interaction;
             }
 
-            public InputAction action => m_Action;
-            public InputActionPhase phase => m_Phase;
-
             /// <summary>The interaction that drove this callback (null for an action without one).</summary>
             public IInputInteraction interaction => m_Interaction;
-
-            public double time => m_Time;
 
             public TValue ReadValue<TValue>() where TValue : struct => Convert<TValue>(m_Value, m_Action);
         }
 
         public string name => m_Name;
-        public InputActionType type => m_Type;
-        public string interactions => m_Interactions;
         public InputActionMap actionMap { get; internal set; }
         public bool enabled => m_Enabled;
-        public InputActionPhase phase => m_Phase;
 
         public event Action<CallbackContext> started;
         public event Action<CallbackContext> performed;
@@ -137,12 +129,6 @@ namespace UnityEngine.InputSystem
         public bool IsPressed() => m_Enabled && Magnitude(m_Value) >= InputSettingsDefaults.PressPoint;
 
         public override string ToString() => actionMap != null ? $"{actionMap.name}/{m_Name}" : m_Name;
-
-        internal void AddBinding(string path, string interactions)
-        {
-            m_Bindings.Add((path ?? string.Empty, interactions ?? string.Empty));
-            m_InteractionResolved = false;
-        }
 
         internal static List<InputAction> AllAlive()
         {
@@ -440,9 +426,6 @@ namespace UnityEngine.InputSystem
         public InputActionAsset asset { get; internal set; }
         public ReadOnlyArray<InputAction> actions => new ReadOnlyArray<InputAction>(m_Actions.ToArray());
 
-        /// <summary>True when any of the map's actions is enabled.</summary>
-        public bool enabled => m_Actions.Exists(a => a.enabled);
-
         public void Enable()
         {
             foreach (InputAction a in m_Actions)
@@ -479,14 +462,6 @@ namespace UnityEngine.InputSystem
 
         public ReadOnlyArray<InputActionMap> actionMaps => new ReadOnlyArray<InputActionMap>(m_Maps.ToArray());
 
-        public bool enabled => m_Maps.Exists(m => m.enabled);
-
-        public void Enable()
-        {
-            foreach (InputActionMap m in m_Maps)
-                m.Enable();
-        }
-
         public void Disable()
         {
             foreach (InputActionMap m in m_Maps)
@@ -521,8 +496,6 @@ namespace UnityEngine.InputSystem
             return found;
         }
 
-        public bool Contains(InputAction action) => action?.actionMap != null && action.actionMap.asset == this;
-
         internal void Add(InputActionMap map)
         {
             map.asset = this;
@@ -537,44 +510,6 @@ namespace UnityEngine.InputSystem
         }
 
         IEnumerator IEnumerable.GetEnumerator() => GetEnumerator();
-
-        /// <summary>
-        /// Builds an asset from the package's .inputactions JSON: "name", "maps" with "name",
-        /// "actions" (name, type, interactions) and "bindings" (path, interactions, action).
-        /// </summary>
-        public static InputActionAsset FromJson(string json)
-        {
-            var options = new JsonDocumentOptions { AllowTrailingCommas = true, CommentHandling = JsonCommentHandling.Skip };
-            using JsonDocument doc = JsonDocument.Parse(json, options);
-            JsonElement root = doc.RootElement;
-            InputActionAsset asset = CreateInstance<InputActionAsset>();
-            asset.name = Str(root, "name");
-            if (!root.TryGetProperty("maps", out JsonElement maps))
-                return asset;
-            foreach (JsonElement m in maps.EnumerateArray())
-            {
-                InputActionMap map = asset.AddActionMap(Str(m, "name"));
-                if (m.TryGetProperty("actions", out JsonElement actions))
-                {
-                    foreach (JsonElement a in actions.EnumerateArray())
-                    {
-                        Enum.TryParse(Str(a, "type"), true, out InputActionType type);
-                        map.AddAction(Str(a, "name"), type, interactions: Str(a, "interactions"));
-                    }
-                }
-                if (m.TryGetProperty("bindings", out JsonElement bindings))
-                {
-                    foreach (JsonElement b in bindings.EnumerateArray())
-                        map.FindAction(Str(b, "action"))?.AddBinding(Str(b, "path"), Str(b, "interactions"));
-                }
-            }
-            return asset;
-        }
-
-        private static string Str(JsonElement e, string property) =>
-            e.ValueKind == JsonValueKind.Object && e.TryGetProperty(property, out JsonElement v) && v.ValueKind == JsonValueKind.String
-                ? v.GetString()
-                : string.Empty;
     }
 
     /// <summary>Unity's InputActionSetupExtensions: building maps and actions in code.</summary>
@@ -586,8 +521,6 @@ namespace UnityEngine.InputSystem
             asset.Add(map);
             return map;
         }
-
-        public static void AddActionMap(this InputActionAsset asset, InputActionMap map) => asset.Add(map);
 
         public static InputAction AddAction(this InputActionMap map, string name, InputActionType type = default,
             string binding = null, string interactions = null, string processors = null, string groups = null,
@@ -676,8 +609,6 @@ namespace UnityEngine.InputSystem.Controls
         private bool m_IsPressed;
         private int m_PressFrame = -10;
         private bool m_PressIsLastEvent;
-
-        public bool isPressed => m_IsPressed;
 
         /// <summary>Pressed by the latest input event, which came in this frame (or just before it began).</summary>
         public bool wasPressedThisFrame => m_IsPressed && m_PressIsLastEvent && Time.frameCount - m_PressFrame <= 1;

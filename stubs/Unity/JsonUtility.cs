@@ -71,16 +71,6 @@ namespace UnityEngine
             return target;
         }
 
-        /// <summary>Overwrites the object's fields that the JSON names; other fields keep their values.</summary>
-        public static void FromJsonOverwrite(string json, object objectToOverwrite)
-        {
-            if (objectToOverwrite == null) throw new ArgumentNullException(nameof(objectToOverwrite));
-            if (string.IsNullOrEmpty(json)) return;
-            JObject root = Parse(json);
-            object target = objectToOverwrite;
-            ReadObject(root, objectToOverwrite.GetType(), ref target, 0);
-        }
-
         private static JObject Parse(string json)
         {
             JToken token;

@@ -42,13 +42,6 @@ namespace UnityEngine
             return mask;
         }
 
-        /// <summary>The name of the layer, or "" when the layer has no name.</summary>
-        public static string LayerToName(int layer)
-        {
-            if (layer < 0 || layer >= s_Layers.Length) return "";
-            return s_Layers[layer];
-        }
-
         /// <summary>The index of the named layer, or -1 when there is none.</summary>
         public static int NameToLayer(string layerName)
         {

@@ -14,14 +14,6 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public Matrix4x4(Vector4 column0, Vector4 column1, Vector4 column2, Vector4 column3)
-        {
-            m00 = column0.x; m01 = column1.x; m02 = column2.x; m03 = column3.x;
-            m10 = column0.y; m11 = column1.y; m12 = column2.y; m13 = column3.y;
-            m20 = column0.z; m21 = column1.z; m22 = column2.z; m23 = column3.z;
-            m30 = column0.w; m31 = column1.w; m32 = column2.w; m33 = column3.w;
-        }
-
         public float this[int row, int column]
         {
             get { return this[row + column * 4]; }
@@ -55,8 +47,6 @@ namespace UnityEngine
             }
         }
 
-        public static Matrix4x4 zero => new Matrix4x4();
-
         public static Matrix4x4 identity
         {
             get
@@ -68,60 +58,6 @@ namespace UnityEngine
         }
 
         public Vector4 GetColumn(int index) => new Vector4(this[0, index], this[1, index], this[2, index], this[3, index]);
-        public Vector4 GetRow(int index) => new Vector4(this[index, 0], this[index, 1], this[index, 2], this[index, 3]);
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x; this[1, index] = column.y; this[2, index] = column.z; this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x; this[index, 1] = row.y; this[index, 2] = row.z; this[index, 3] = row.w;
-        }
-
-        public Vector3 GetPosition() => new Vector3(m03, m13, m23);
-
-        public bool isIdentity => this == identity;
-
-        public Matrix4x4 transpose => Transpose(this);
-        public Matrix4x4 inverse => Inverse(this);
-        public float determinant => Determinant(this);
-
-        /// <summary>The rotation part, assuming a TRS matrix.</summary>
-        public Quaternion rotation
-        {
-            get
-            {
-                Vector3 c0 = new Vector3(m00, m10, m20).normalized;
-                Vector3 c1 = new Vector3(m01, m11, m21).normalized;
-                Vector3 c2 = new Vector3(m02, m12, m22).normalized;
-                if (c0.sqrMagnitude == 0f || c1.sqrMagnitude == 0f || c2.sqrMagnitude == 0f) return Quaternion.identity;
-                return Quaternion.FromBasis(c0, c1, c2);
-            }
-        }
-
-        /// <summary>The scale part, assuming a TRS matrix (negative when the basis is mirrored).</summary>
-        public Vector3 lossyScale
-        {
-            get
-            {
-                float sx = new Vector3(m00, m10, m20).magnitude;
-                float sy = new Vector3(m01, m11, m21).magnitude;
-                float sz = new Vector3(m02, m12, m22).magnitude;
-                if (Determinant3x3() < 0f) sx = -sx;
-                return new Vector3(sx, sy, sz);
-            }
-        }
-
-        private float Determinant3x3()
-            => m00 * (m11 * m22 - m12 * m21) - m01 * (m10 * m22 - m12 * m20) + m02 * (m10 * m21 - m11 * m20);
-
-        public bool ValidTRS()
-        {
-            float d = Determinant3x3();
-            return m30 == 0f && m31 == 0f && m32 == 0f && m33 == 1f && !float.IsNaN(d) && Math.Abs(d) > 1e-12f;
-        }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
@@ -136,34 +72,11 @@ namespace UnityEngine
             return res;
         }
 
-        public static Vector4 operator *(Matrix4x4 lhs, Vector4 vector)
-        {
-            Vector4 res;
-            res.x = lhs.m00 * vector.x + lhs.m01 * vector.y + lhs.m02 * vector.z + lhs.m03 * vector.w;
-            res.y = lhs.m10 * vector.x + lhs.m11 * vector.y + lhs.m12 * vector.z + lhs.m13 * vector.w;
-            res.z = lhs.m20 * vector.x + lhs.m21 * vector.y + lhs.m22 * vector.z + lhs.m23 * vector.w;
-            res.w = lhs.m30 * vector.x + lhs.m31 * vector.y + lhs.m32 * vector.z + lhs.m33 * vector.w;
-            return res;
-        }
-
         public static bool operator ==(Matrix4x4 lhs, Matrix4x4 rhs)
             => lhs.GetColumn(0) == rhs.GetColumn(0) && lhs.GetColumn(1) == rhs.GetColumn(1)
             && lhs.GetColumn(2) == rhs.GetColumn(2) && lhs.GetColumn(3) == rhs.GetColumn(3);
 
         public static bool operator !=(Matrix4x4 lhs, Matrix4x4 rhs) => !(lhs == rhs);
-
-        /// <summary>Transforms a point with the full matrix, dividing by w.</summary>
-        public Vector3 MultiplyPoint(Vector3 point)
-        {
-            Vector3 res;
-            res.x = m00 * point.x + m01 * point.y + m02 * point.z + m03;
-            res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
-            res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
-            float w = m30 * point.x + m31 * point.y + m32 * point.z + m33;
-            w = 1f / w;
-            res.x *= w; res.y *= w; res.z *= w;
-            return res;
-        }
 
         /// <summary>Transforms a point with the affine (3x4) part only.</summary>
         public Vector3 MultiplyPoint3x4(Vector3 point)
@@ -173,30 +86,6 @@ namespace UnityEngine
             res.y = m10 * point.x + m11 * point.y + m12 * point.z + m13;
             res.z = m20 * point.x + m21 * point.y + m22 * point.z + m23;
             return res;
-        }
-
-        /// <summary>Transforms a direction (no translation).</summary>
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            Vector3 res;
-            res.x = m00 * vector.x + m01 * vector.y + m02 * vector.z;
-            res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
-            res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
-            return res;
-        }
-
-        public static Matrix4x4 Scale(Vector3 vector)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = vector.x; m.m11 = vector.y; m.m22 = vector.z; m.m33 = 1f;
-            return m;
-        }
-
-        public static Matrix4x4 Translate(Vector3 vector)
-        {
-            Matrix4x4 m = identity;
-            m.m03 = vector.x; m.m13 = vector.y; m.m23 = vector.z;
-            return m;
         }
 
         public static Matrix4x4 Rotate(Quaternion q)
@@ -225,138 +114,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m)
-        {
-            Matrix4x4 t = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    t[r, c] = m[c, r];
-            return t;
-        }
-
-        public static float Determinant(Matrix4x4 m)
-        {
-            double[] a = ToArray(m);
-            return (float)Det4(a);
-        }
-
-        private static double[] ToArray(Matrix4x4 m)
-        {
-            double[] a = new double[16];
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    a[r * 4 + c] = m[r, c];
-            return a;
-        }
-
-        private static double Det4(double[] a)
-        {
-            double s0 = a[0] * a[5] - a[4] * a[1];
-            double s1 = a[0] * a[6] - a[4] * a[2];
-            double s2 = a[0] * a[7] - a[4] * a[3];
-            double s3 = a[1] * a[6] - a[5] * a[2];
-            double s4 = a[1] * a[7] - a[5] * a[3];
-            double s5 = a[2] * a[7] - a[6] * a[3];
-            double c5 = a[10] * a[15] - a[14] * a[11];
-            double c4 = a[9] * a[15] - a[13] * a[11];
-            double c3 = a[9] * a[14] - a[13] * a[10];
-            double c2 = a[8] * a[15] - a[12] * a[11];
-            double c1 = a[8] * a[14] - a[12] * a[10];
-            double c0 = a[8] * a[13] - a[12] * a[9];
-            return s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
-        }
-
-        /// <summary>The inverse; the zero matrix when m is singular.</summary>
-        public static Matrix4x4 Inverse(Matrix4x4 m)
-        {
-            double[] a = ToArray(m);
-            double s0 = a[0] * a[5] - a[4] * a[1];
-            double s1 = a[0] * a[6] - a[4] * a[2];
-            double s2 = a[0] * a[7] - a[4] * a[3];
-            double s3 = a[1] * a[6] - a[5] * a[2];
-            double s4 = a[1] * a[7] - a[5] * a[3];
-            double s5 = a[2] * a[7] - a[6] * a[3];
-            double c5 = a[10] * a[15] - a[14] * a[11];
-            double c4 = a[9] * a[15] - a[13] * a[11];
-            double c3 = a[9] * a[14] - a[13] * a[10];
-            double c2 = a[8] * a[15] - a[12] * a[11];
-            double c1 = a[8] * a[14] - a[12] * a[10];
-            double c0 = a[8] * a[13] - a[12] * a[9];
-            double det = s0 * c5 - s1 * c4 + s2 * c3 + s3 * c2 - s4 * c1 + s5 * c0;
-            if (Math.Abs(det) < 1e-30) return zero;
-            double inv = 1.0 / det;
-
-            double[] b = new double[16];
-            b[0] = (a[5] * c5 - a[6] * c4 + a[7] * c3) * inv;
-            b[1] = (-a[1] * c5 + a[2] * c4 - a[3] * c3) * inv;
-            b[2] = (a[13] * s5 - a[14] * s4 + a[15] * s3) * inv;
-            b[3] = (-a[9] * s5 + a[10] * s4 - a[11] * s3) * inv;
-            b[4] = (-a[4] * c5 + a[6] * c2 - a[7] * c1) * inv;
-            b[5] = (a[0] * c5 - a[2] * c2 + a[3] * c1) * inv;
-            b[6] = (-a[12] * s5 + a[14] * s2 - a[15] * s1) * inv;
-            b[7] = (a[8] * s5 - a[10] * s2 + a[11] * s1) * inv;
-            b[8] = (a[4] * c4 - a[5] * c2 + a[7] * c0) * inv;
-            b[9] = (-a[0] * c4 + a[1] * c2 - a[3] * c0) * inv;
-            b[10] = (a[12] * s4 - a[13] * s2 + a[15] * s0) * inv;
-            b[11] = (-a[8] * s4 + a[9] * s2 - a[11] * s0) * inv;
-            b[12] = (-a[4] * c3 + a[5] * c1 - a[6] * c0) * inv;
-            b[13] = (a[0] * c3 - a[1] * c1 + a[2] * c0) * inv;
-            b[14] = (-a[12] * s3 + a[13] * s1 - a[14] * s0) * inv;
-            b[15] = (a[8] * s3 - a[9] * s1 + a[10] * s0) * inv;
-
-            Matrix4x4 res = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    res[r, c] = (float)b[r * 4 + c];
-            return res;
-        }
-
-        /// <summary>Perspective projection (OpenGL convention); fov is vertical, in degrees.</summary>
-        public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
-        {
-            float cot = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = cot / aspect;
-            m.m11 = cot;
-            m.m22 = (zFar + zNear) / (zNear - zFar);
-            m.m23 = 2f * zFar * zNear / (zNear - zFar);
-            m.m32 = -1f;
-            return m;
-        }
-
-        /// <summary>Orthographic projection (OpenGL convention).</summary>
-        public static Matrix4x4 Ortho(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = identity;
-            m.m00 = 2f / (right - left);
-            m.m11 = 2f / (top - bottom);
-            m.m22 = -2f / (zFar - zNear);
-            m.m03 = -(right + left) / (right - left);
-            m.m13 = -(top + bottom) / (top - bottom);
-            m.m23 = -(zFar + zNear) / (zFar - zNear);
-            m.m33 = 1f;
-            return m;
-        }
-
-        public static Matrix4x4 Frustum(float left, float right, float bottom, float top, float zNear, float zFar)
-        {
-            Matrix4x4 m = new Matrix4x4();
-            m.m00 = 2f * zNear / (right - left);
-            m.m02 = (right + left) / (right - left);
-            m.m11 = 2f * zNear / (top - bottom);
-            m.m12 = (top + bottom) / (top - bottom);
-            m.m22 = -(zFar + zNear) / (zFar - zNear);
-            m.m23 = -2f * zFar * zNear / (zFar - zNear);
-            m.m32 = -1f;
-            return m;
-        }
-
-        /// <summary>Object-to-world matrix placed at from, with its z axis towards to.</summary>
-        public static Matrix4x4 LookAt(Vector3 from, Vector3 to, Vector3 up)
-            => TRS(from, Quaternion.LookRotation(to - from, up), Vector3.one);
-
         public override bool Equals(object other) => other is Matrix4x4 m && Equals(m);
 
         public bool Equals(Matrix4x4 other)
@@ -369,7 +126,6 @@ namespace UnityEngine
             => GetColumn(0).GetHashCode() ^ (GetColumn(1).GetHashCode() << 2) ^ (GetColumn(2).GetHashCode() >> 2) ^ (GetColumn(3).GetHashCode() >> 1);
 
         public override string ToString() => ToString(null, null);
-        public string ToString(string format) => ToString(format, null);
         public string ToString(string format, IFormatProvider formatProvider)
         {
             if (string.IsNullOrEmpty(format)) format = "F5";

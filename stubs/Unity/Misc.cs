@@ -8,6 +8,5 @@ namespace UnityEngine
     {
         public MissingComponentException() : base("A component is missing.") { }
         public MissingComponentException(string message) : base(message) { }
-        public MissingComponentException(string message, Exception innerException) : base(message, innerException) { }
     }
 }

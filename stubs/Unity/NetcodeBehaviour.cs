@@ -25,24 +25,18 @@ namespace Unity.Netcode
         /// <summary>The id given at spawn (unique among spawned objects; 0 before).</summary>
         public ulong NetworkObjectId => m_NetworkObjectId;
 
+        internal bool DestroyWithScene => m_DestroyWithScene;
+
         /// <summary>The client that owns this object; the server (0) unless spawned with or given another owner.</summary>
         public ulong OwnerClientId => m_OwnerClientId;
 
         public bool IsSpawned => m_IsSpawned;
-
-        public bool IsPlayerObject => m_IsPlayerObject;
 
         /// <summary>True for objects placed in a scene (spawned by the NetworkManager when the scene loads).</summary>
         internal bool IsSceneObject
         {
             get => m_IsSceneObject;
             set => m_IsSceneObject = value;
-        }
-
-        public bool DestroyWithScene
-        {
-            get => m_DestroyWithScene;
-            set => m_DestroyWithScene = value;
         }
 
         /// <summary>The NetworkManager that spawned this object, or the singleton.</summary>
@@ -56,10 +50,6 @@ namespace Unity.Netcode
                 return manager != null && m_OwnerClientId == manager.LocalClientId;
             }
         }
-
-        public bool IsOwnedByServer => m_OwnerClientId == NetworkManager.ServerClientId;
-
-        public bool IsLocalPlayer => m_IsPlayerObject && IsOwner;
 
         /// <summary>Spawns the object, owned by the server.</summary>
         public void Spawn(bool destroyWithScene = false)
@@ -87,53 +77,6 @@ namespace Unity.Netcode
             if (destroy)
                 Destroy(gameObject);
         }
-
-        /// <summary>Gives the object to another client (server only).</summary>
-        public void ChangeOwnership(ulong newOwnerClientId)
-        {
-            var manager = NetworkManager;
-            if (manager == null || !manager.IsServer)
-                throw new NotServerException("Only the server can change ownership");
-            if (!m_IsSpawned)
-                throw new SpawnStateException("Object is not spawned");
-            if (newOwnerClientId == m_OwnerClientId)
-                return;
-
-            ulong previous = m_OwnerClientId;
-            m_OwnerClientId = newOwnerClientId;
-            ulong local = manager.LocalClientId;
-            foreach (var behaviour in GetNetworkBehaviours())
-            {
-                if (previous == local) Call(behaviour.OnLostOwnership);
-                if (newOwnerClientId == local) Call(behaviour.OnGainedOwnership);
-            }
-        }
-
-        /// <summary>Parents this object under another spawned NetworkObject (server only).</summary>
-        public bool TrySetParent(Transform parent, bool worldPositionStays = true)
-        {
-            var parentObject = parent != null ? parent.GetComponent<NetworkObject>() : null;
-            return parentObject != null && TrySetParent(parentObject, worldPositionStays);
-        }
-
-        public bool TrySetParent(GameObject parent, bool worldPositionStays = true)
-        {
-            var parentObject = parent != null ? parent.GetComponent<NetworkObject>() : null;
-            return parentObject != null && TrySetParent(parentObject, worldPositionStays);
-        }
-
-        public bool TrySetParent(NetworkObject parent, bool worldPositionStays = true)
-        {
-            var manager = NetworkManager;
-            if (manager == null || !manager.IsServer || !m_IsSpawned)
-                return false;
-            if (parent != null && !parent.IsSpawned)
-                return false;
-            transform.SetParent(parent != null ? parent.transform : null, worldPositionStays);
-            return true;
-        }
-
-        public bool TryRemoveParent(bool worldPositionStays = true) => TrySetParent((NetworkObject)null, worldPositionStays);
 
         internal void SpawnInternal(ulong ownerClientId, bool playerObject, bool destroyWithScene)
         {
@@ -241,57 +184,12 @@ namespace Unity.Netcode
             }
         }
 
-        public bool IsClient
-        {
-            get
-            {
-                var manager = NetworkManager;
-                return manager != null && manager.IsClient;
-            }
-        }
-
-        public bool IsHost
-        {
-            get
-            {
-                var manager = NetworkManager;
-                return manager != null && manager.IsHost;
-            }
-        }
-
         public bool IsOwner
         {
             get
             {
                 var networkObject = NetworkObject;
                 return networkObject != null && networkObject.IsOwner;
-            }
-        }
-
-        public bool IsOwnedByServer
-        {
-            get
-            {
-                var networkObject = NetworkObject;
-                return networkObject != null && networkObject.IsOwnedByServer;
-            }
-        }
-
-        public bool IsLocalPlayer
-        {
-            get
-            {
-                var networkObject = NetworkObject;
-                return networkObject != null && networkObject.IsLocalPlayer;
-            }
-        }
-
-        public bool IsSpawned
-        {
-            get
-            {
-                var networkObject = NetworkObject;
-                return networkObject != null && networkObject.IsSpawned;
             }
         }
 
@@ -318,12 +216,6 @@ namespace Unity.Netcode
 
         /// <summary>Called when the NetworkObject is despawned (also when a spawned object is destroyed).</summary>
         public virtual void OnNetworkDespawn() { }
-
-        /// <summary>Called when the local client becomes the owner.</summary>
-        public virtual void OnGainedOwnership() { }
-
-        /// <summary>Called when the local client stops being the owner.</summary>
-        public virtual void OnLostOwnership() { }
 
         /// <summary>Unity's message; NetworkBehaviour declares it so subclasses override it.</summary>
         public virtual void OnDestroy() { }
@@ -398,12 +290,6 @@ namespace Unity.Netcode
     {
         private ulong m_NetworkObjectId;
 
-        public ulong NetworkObjectId
-        {
-            get => m_NetworkObjectId;
-            internal set => m_NetworkObjectId = value;
-        }
-
         public NetworkObjectReference(NetworkObject networkObject)
         {
             if (networkObject == null)
@@ -411,20 +297,6 @@ namespace Unity.Netcode
             if (!networkObject.IsSpawned)
                 throw new ArgumentException("NetworkObjectReference can only be created from spawned NetworkObjects.");
             m_NetworkObjectId = networkObject.NetworkObjectId;
-        }
-
-        public NetworkObjectReference(GameObject gameObject) : this(NetworkObjectOf(gameObject))
-        {
-        }
-
-        private static NetworkObject NetworkObjectOf(GameObject gameObject)
-        {
-            if (gameObject == null)
-                throw new ArgumentNullException(nameof(gameObject));
-            var networkObject = gameObject.GetComponent<NetworkObject>();
-            if (networkObject == null)
-                throw new ArgumentException("Cannot create NetworkObjectReference from GameObject without a NetworkObject component.");
-            return networkObject;
         }
 
         /// <summary>The spawned NetworkObject with this id, if there is one.</summary>
@@ -436,9 +308,6 @@ namespace Unity.Netcode
             return manager.SpawnManager.SpawnedObjects.TryGetValue(m_NetworkObjectId, out networkObject) && networkObject != null;
         }
 
-        public void NetworkSerialize<T>(BufferSerializer<T> serializer) where T : IReaderWriter
-            => serializer.SerializeValue(ref m_NetworkObjectId);
-
         public bool Equals(NetworkObjectReference other) => m_NetworkObjectId == other.m_NetworkObjectId;
 
         public override bool Equals(object obj) => obj is NetworkObjectReference other && Equals(other);
@@ -446,14 +315,6 @@ namespace Unity.Netcode
         public override int GetHashCode() => m_NetworkObjectId.GetHashCode();
 
         public static implicit operator NetworkObjectReference(NetworkObject networkObject) => new NetworkObjectReference(networkObject);
-
-        public static implicit operator NetworkObjectReference(GameObject gameObject) => new NetworkObjectReference(gameObject);
-
-        public static implicit operator NetworkObject(NetworkObjectReference networkObjectReference)
-            => networkObjectReference.TryGet(out var networkObject) ? networkObject : null;
-
-        public static implicit operator GameObject(NetworkObjectReference networkObjectReference)
-            => networkObjectReference.TryGet(out var networkObject) ? networkObject.gameObject : null;
     }
 
     /// <summary>Thrown when a server-only operation runs where there is no server.</summary>

@@ -3,7 +3,7 @@
 // Written from the package's public documentation and from how the project calls it. The whole
 // session runs in this process as host: StartHost makes this process server and client 0, spawns
 // the NetworkObjects placed in the loaded scenes (and in scenes loaded later), spawns the player
-// prefab for client 0 and reports it connected. There are no remote peers: StartClient fails.
+// prefab for client 0 and reports it connected. There are no remote peers.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -34,13 +34,6 @@ namespace Unity.Netcode
         public readonly Dictionary<ulong, NetworkObject> SpawnedObjects = new Dictionary<ulong, NetworkObject>();
 
         public readonly HashSet<NetworkObject> SpawnedObjectsList = new HashSet<NetworkObject>();
-
-        /// <summary>The player object of clientId, or null.</summary>
-        public NetworkObject GetPlayerNetworkObject(ulong clientId)
-            => m_Manager.ConnectedClients.TryGetValue(clientId, out var client) ? client.PlayerObject : null;
-
-        /// <summary>The local client's player object, or null.</summary>
-        public NetworkObject GetLocalPlayerObject() => GetPlayerNetworkObject(m_Manager.LocalClientId);
 
         internal ulong NextNetworkObjectId() => m_NextId++;
 
@@ -76,15 +69,7 @@ namespace Unity.Netcode
             m_TimeSec = timeSec;
         }
 
-        /// <summary>Seconds since the server started.</summary>
-        public double Time => m_TimeSec;
-
         public float TimeAsFloat => (float)m_TimeSec;
-
-        public uint TickRate => m_TickRate;
-
-        /// <summary>The length of one tick in seconds.</summary>
-        public float FixedDeltaTime => 1f / m_TickRate;
 
         /// <summary>Whole ticks since the server started.</summary>
         public int Tick => (int)Math.Floor(m_TimeSec * m_TickRate);
@@ -103,13 +88,6 @@ namespace Unity.Netcode
         public uint TickRate = 30;
     }
 
-    public enum SceneEventProgressStatus
-    {
-        None,
-        Started,
-        ServerOnlyAction,
-    }
-
     /// <summary>Loads scenes for the whole session (server only).</summary>
     public class NetworkSceneManager
     {
@@ -124,12 +102,12 @@ namespace Unity.Netcode
         /// Loads the scene (as SceneManager.LoadScene does); its NetworkObjects spawn once it is
         /// loaded. On a single-mode load, spawned objects not spawned with destroyWithScene stay.
         /// </summary>
-        public SceneEventProgressStatus LoadScene(string sceneName, LoadSceneMode loadSceneMode)
+        public void LoadScene(string sceneName, LoadSceneMode loadSceneMode)
         {
             if (!m_Manager.IsServer)
             {
                 Debug.LogWarning("[Netcode] Only the server can load scenes.");
-                return SceneEventProgressStatus.ServerOnlyAction;
+                return;
             }
             if (loadSceneMode == LoadSceneMode.Single)
             {
@@ -140,7 +118,6 @@ namespace Unity.Netcode
                 }
             }
             UnityEngine.SceneManagement.SceneManager.LoadScene(sceneName, loadSceneMode);
-            return SceneEventProgressStatus.Started;
         }
     }
 
@@ -160,7 +137,6 @@ namespace Unity.Netcode
 
         [NonSerialized] private readonly Dictionary<ulong, NetworkClient> m_Clients = new Dictionary<ulong, NetworkClient>();
         [NonSerialized] private readonly List<NetworkClient> m_ClientList = new List<NetworkClient>();
-        [NonSerialized] private readonly List<ulong> m_ClientIds = new List<ulong>();
         [NonSerialized] private NetworkSpawnManager m_SpawnManager;
         [NonSerialized] private NetworkSceneManager m_SceneManager;
         [NonSerialized] private double m_StartTime;
@@ -170,7 +146,6 @@ namespace Unity.Netcode
         [NonSerialized] private ulong m_LocalClientId;
 
         public bool IsServer => m_IsServer;
-        public bool IsClient => m_IsClient;
         public bool IsHost => m_IsServer && m_IsClient;
         public bool IsListening => m_IsListening;
 
@@ -179,13 +154,9 @@ namespace Unity.Netcode
 
         public ulong LocalClientId => m_LocalClientId;
 
-        public NetworkClient LocalClient => m_Clients.TryGetValue(m_LocalClientId, out var client) ? client : null;
-
         public IReadOnlyDictionary<ulong, NetworkClient> ConnectedClients => m_Clients;
 
         public IReadOnlyList<NetworkClient> ConnectedClientsList => m_ClientList;
-
-        public IReadOnlyList<ulong> ConnectedClientsIds => m_ClientIds;
 
         public NetworkSpawnManager SpawnManager => m_SpawnManager ??= new NetworkSpawnManager(this);
 
@@ -193,9 +164,6 @@ namespace Unity.Netcode
 
         /// <summary>Network time on the server: unscaled seconds since the server started.</summary>
         public NetworkTime ServerTime => new NetworkTime(TickRate, m_IsListening ? Time.unscaledTime - m_StartTime : 0d);
-
-        /// <summary>Network time of the local client; the same clock as ServerTime in one process.</summary>
-        public NetworkTime LocalTime => ServerTime;
 
         /// <summary>Raised on the server when a client connects, with its id.</summary>
         public event Action<ulong> OnClientConnectedCallback;
@@ -233,21 +201,6 @@ namespace Unity.Netcode
         /// <summary>Starts this process as server and client 0.</summary>
         public bool StartHost() => Start(true);
 
-        /// <summary>Starts this process as a server without a local client.</summary>
-        public bool StartServer() => Start(false);
-
-        /// <summary>There is no remote server in this process: fails with a warning.</summary>
-        public bool StartClient()
-        {
-            if (m_IsListening)
-            {
-                Debug.LogError("[Netcode] Cannot start Client while an instance is already running.");
-                return false;
-            }
-            Debug.LogWarning("[Netcode] StartClient: the stand-in runs the session in this process as host; there is no server to connect to.");
-            return false;
-        }
-
         private bool Start(bool host)
         {
             if (m_IsListening)
@@ -259,7 +212,6 @@ namespace Unity.Netcode
             SpawnManager.Clear();
             m_Clients.Clear();
             m_ClientList.Clear();
-            m_ClientIds.Clear();
             m_IsServer = true;
             m_IsClient = host;
             m_IsListening = true;
@@ -294,7 +246,6 @@ namespace Unity.Netcode
             SpawnManager.Clear();
             m_Clients.Clear();
             m_ClientList.Clear();
-            m_ClientIds.Clear();
             m_IsServer = false;
             m_IsClient = false;
             m_IsListening = false;
@@ -335,7 +286,6 @@ namespace Unity.Netcode
             }
             m_Clients.Remove(clientId);
             m_ClientList.Remove(client);
-            m_ClientIds.Remove(clientId);
             if (OnClientDisconnectCallback != null)
             {
                 try { OnClientDisconnectCallback(clientId); }
@@ -349,7 +299,6 @@ namespace Unity.Netcode
             var client = new NetworkClient { ClientId = clientId };
             m_Clients[clientId] = client;
             m_ClientList.Add(client);
-            m_ClientIds.Add(clientId);
 
             var prefab = NetworkConfig != null ? NetworkConfig.PlayerPrefab : null;
             if (prefab != null)

@@ -143,12 +143,6 @@ namespace Unity.Netcode
             Raise(NetworkListEvent<T>.EventType.Add, item, m_List.Count - 1);
         }
 
-        public void Insert(int index, T item)
-        {
-            m_List.Insert(index, item);
-            Raise(NetworkListEvent<T>.EventType.Insert, item, index);
-        }
-
         /// <summary>Removes the first element equal to item; false when there is none.</summary>
         public bool Remove(T item)
         {
@@ -166,15 +160,7 @@ namespace Unity.Netcode
             Raise(NetworkListEvent<T>.EventType.RemoveAt, removed, index);
         }
 
-        public void Clear()
-        {
-            m_List.Clear();
-            Raise(NetworkListEvent<T>.EventType.Clear, default, 0);
-        }
-
         public bool Contains(T item) => m_List.Contains(item);
-
-        public int IndexOf(T item) => m_List.IndexOf(item);
 
         public List<T>.Enumerator GetEnumerator() => m_List.GetEnumerator();
 

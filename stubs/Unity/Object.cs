@@ -121,21 +121,6 @@ namespace UnityEngine
 
         // ---- Instantiate -------------------------------------------------------------
 
-        public static Object Instantiate(Object original)
-            => Cloner.Instantiate(original, null, false, null, null);
-
-        public static Object Instantiate(Object original, Transform parent)
-            => Cloner.Instantiate(original, parent, false, null, null);
-
-        public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace)
-            => Cloner.Instantiate(original, parent, instantiateInWorldSpace, null, null);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
-            => Cloner.Instantiate(original, null, true, position, rotation);
-
-        public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent)
-            => Cloner.Instantiate(original, parent, true, position, rotation);
-
         public static T Instantiate<T>(T original) where T : Object
             => (T)Cloner.Instantiate(original, null, false, null, null);
 
@@ -181,31 +166,9 @@ namespace UnityEngine
 
         // ---- Find --------------------------------------------------------------------
 
-        public static T FindObjectOfType<T>() where T : Object => FindFirst<T>(false);
-        public static T FindObjectOfType<T>(bool includeInactive) where T : Object => FindFirst<T>(includeInactive);
-        public static Object FindObjectOfType(Type type) => FindFirst(type, false);
-        public static Object FindObjectOfType(Type type, bool includeInactive) => FindFirst(type, includeInactive);
-
         public static T FindAnyObjectByType<T>() where T : Object => FindFirst<T>(false);
         public static T FindAnyObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
             => FindFirst<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static Object FindAnyObjectByType(Type type) => FindFirst(type, false);
-        public static Object FindAnyObjectByType(Type type, FindObjectsInactive findObjectsInactive)
-            => FindFirst(type, findObjectsInactive == FindObjectsInactive.Include);
-
-        public static T FindFirstObjectByType<T>() where T : Object => FindFirst<T>(false);
-        public static T FindFirstObjectByType<T>(FindObjectsInactive findObjectsInactive) where T : Object
-            => FindFirst<T>(findObjectsInactive == FindObjectsInactive.Include);
-        public static Object FindFirstObjectByType(Type type) => FindFirst(type, false);
-        public static Object FindFirstObjectByType(Type type, FindObjectsInactive findObjectsInactive)
-            => FindFirst(type, findObjectsInactive == FindObjectsInactive.Include);
-
-        public static T[] FindObjectsOfType<T>() where T : Object => FindAll<T>(false, FindObjectsSortMode.InstanceID);
-        public static T[] FindObjectsOfType<T>(bool includeInactive) where T : Object
-            => FindAll<T>(includeInactive, FindObjectsSortMode.InstanceID);
-        public static Object[] FindObjectsOfType(Type type) => FindAll(type, false, FindObjectsSortMode.InstanceID);
-        public static Object[] FindObjectsOfType(Type type, bool includeInactive)
-            => FindAll(type, includeInactive, FindObjectsSortMode.InstanceID);
 
         public static T[] FindObjectsByType<T>() where T : Object
             => FindAll<T>(false, FindObjectsSortMode.None);
@@ -213,10 +176,6 @@ namespace UnityEngine
             => FindAll<T>(false, sortMode);
         public static T[] FindObjectsByType<T>(FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode) where T : Object
             => FindAll<T>(findObjectsInactive == FindObjectsInactive.Include, sortMode);
-        public static Object[] FindObjectsByType(Type type, FindObjectsSortMode sortMode)
-            => FindAll(type, false, sortMode);
-        public static Object[] FindObjectsByType(Type type, FindObjectsInactive findObjectsInactive, FindObjectsSortMode sortMode)
-            => FindAll(type, findObjectsInactive == FindObjectsInactive.Include, sortMode);
 
         private static T FindFirst<T>(bool includeInactive) where T : Object
             => (T)FindFirst(typeof(T), includeInactive);
@@ -232,15 +191,6 @@ namespace UnityEngine
         {
             var list = new List<T>();
             Lifecycle.VisitSceneObjects(typeof(T), includeInactive, o => { list.Add((T)o); return true; });
-            if (sortMode == FindObjectsSortMode.InstanceID)
-                list.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
-            return list.ToArray();
-        }
-
-        private static Object[] FindAll(Type type, bool includeInactive, FindObjectsSortMode sortMode)
-        {
-            var list = new List<Object>();
-            Lifecycle.VisitSceneObjects(type, includeInactive, o => { list.Add(o); return true; });
             if (sortMode == FindObjectsSortMode.InstanceID)
                 list.Sort((a, b) => a.GetInstanceID().CompareTo(b.GetInstanceID()));
             return list.ToArray();

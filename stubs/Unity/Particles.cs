@@ -41,7 +41,6 @@ namespace UnityEngine
         private float m_Duration = 5f;
         private bool m_Loop = true;
         // emission module
-        private bool m_EmissionEnabled = true;
         private MinMaxCurve m_RateOverTime = 10f;
         // shape module
         private float m_ShapeAngle = 25f;
@@ -70,8 +69,6 @@ namespace UnityEngine
                 return m_Playing;
             }
         }
-
-        public bool isStopped => !isPlaying && !IsAliveSelf();
 
         public void Play() => Play(true);
 
@@ -141,8 +138,6 @@ namespace UnityEngine
             private readonly ParticleSystem m_System;
 
             internal EmissionModule(ParticleSystem system) { m_System = system; }
-
-            public bool enabled { get => m_System.m_EmissionEnabled; set => m_System.m_EmissionEnabled = value; }
             public MinMaxCurve rateOverTime { get => m_System.m_RateOverTime; set => m_System.m_RateOverTime = value; }
 
             /// <summary>Scales the rate curve; reading gives the curve's constant (its multiplier in curve modes).</summary>
@@ -187,16 +182,6 @@ namespace UnityEngine
                 m_ConstantMax = constant;
             }
 
-            public MinMaxCurve(float min, float max)
-            {
-                m_Mode = ParticleSystemCurveMode.TwoConstants;
-                m_CurveMultiplier = 0f;
-                m_CurveMin = null;
-                m_CurveMax = null;
-                m_ConstantMin = min;
-                m_ConstantMax = max;
-            }
-
             public ParticleSystemCurveMode mode { get => m_Mode; set => m_Mode = value; }
             public float constant { get => m_ConstantMax; set => m_ConstantMax = value; }
             public float constantMin { get => m_ConstantMin; set => m_ConstantMin = value; }
@@ -224,31 +209,21 @@ namespace UnityEngine
             public static implicit operator MinMaxCurve(float constant) => new MinMaxCurve(constant);
         }
 
-        /// <summary>A colour given as one colour, two colours, a gradient or two gradients.</summary>
+        /// <summary>A particle colour, given as one colour.</summary>
         [Serializable]
         public struct MinMaxGradient
         {
             private ParticleSystemGradientMode m_Mode;
-            private Color m_ColorMin;
             private Color m_ColorMax;
-            private Gradient m_GradientMin;
-            private Gradient m_GradientMax;
 
             public MinMaxGradient(Color color)
             {
                 m_Mode = ParticleSystemGradientMode.Color;
-                m_ColorMin = default;
                 m_ColorMax = color;
-                m_GradientMin = null;
-                m_GradientMax = null;
             }
 
             public ParticleSystemGradientMode mode { get => m_Mode; set => m_Mode = value; }
             public Color color { get => m_ColorMax; set => m_ColorMax = value; }
-            public Color colorMin { get => m_ColorMin; set => m_ColorMin = value; }
-            public Color colorMax { get => m_ColorMax; set => m_ColorMax = value; }
-            public Gradient gradientMin { get => m_GradientMin; set => m_GradientMin = value; }
-            public Gradient gradientMax { get => m_GradientMax; set => m_GradientMax = value; }
 
             public static implicit operator MinMaxGradient(Color color) => new MinMaxGradient(color);
         }

@@ -35,7 +35,6 @@ namespace UnityEngine
         public Vector3 normal { get => m_Normal; set => m_Normal = value; }
         public float distance { get => m_Distance; set => m_Distance = value; }
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Collider != null ? m_Collider.attachedRigidbody : null;
 
         /// <summary>The hit rigidbody's transform, or the collider's when it has none.</summary>
         public Transform transform
@@ -56,9 +55,6 @@ namespace UnityEngine
         internal Rigidbody m_Rigidbody;
 
         public Collider collider => m_Collider;
-        public Rigidbody rigidbody => m_Rigidbody;
-        public GameObject gameObject => m_Collider != null ? m_Collider.gameObject : null;
-        public Transform transform => m_Rigidbody != null ? m_Rigidbody.transform : m_Collider != null ? m_Collider.transform : null;
     }
 
     public static class Physics

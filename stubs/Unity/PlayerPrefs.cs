@@ -1,6 +1,6 @@
 // Stand-in for Unity's engine (UnityEngine.PlayerPrefs), not the real engine.
 // Preferences live in one JSON file in Application.persistentDataPath. They are loaded on first
-// use (and again whenever that folder changes or Reload is called) and written on every change.
+// use (and again whenever that folder changes) and written on every change.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -8,11 +8,6 @@ using Newtonsoft.Json;
 
 namespace UnityEngine
 {
-    public sealed class PlayerPrefsException : Exception
-    {
-        public PlayerPrefsException(string error) : base(error) { }
-    }
-
     public class PlayerPrefs
     {
         /// <summary>Name of the preferences file inside Application.persistentDataPath.</summary>
@@ -31,16 +26,6 @@ namespace UnityEngine
 
         /// <summary>Full path of the preferences file for the current data folder.</summary>
         internal static string FilePath => Path.Combine(Application.persistentDataPath, FileName);
-
-        /// <summary>Forgets the values in memory; the next call reads the file again.</summary>
-        internal static void Reload()
-        {
-            lock (s_Lock)
-            {
-                s_Store = null;
-                s_LoadedFrom = null;
-            }
-        }
 
         private static Store Current()
         {
@@ -143,50 +128,6 @@ namespace UnityEngine
         }
 
         public static float GetFloat(string key) => GetFloat(key, 0f);
-
-        /// <summary>The string stored under key; defaultValue when there is none (or it is not a string).</summary>
-        public static string GetString(string key, string defaultValue)
-        {
-            lock (s_Lock)
-            {
-                return key != null && Current().strings.TryGetValue(key, out string v) ? v : defaultValue;
-            }
-        }
-
-        public static string GetString(string key) => GetString(key, "");
-
-        public static bool HasKey(string key)
-        {
-            if (key == null) return false;
-            lock (s_Lock)
-            {
-                Store store = Current();
-                return store.ints.ContainsKey(key) || store.floats.ContainsKey(key) || store.strings.ContainsKey(key);
-            }
-        }
-
-        public static void DeleteKey(string key)
-        {
-            if (key == null) return;
-            lock (s_Lock)
-            {
-                Store store = Current();
-                RemoveEverywhere(store, key);
-                Write(store);
-            }
-        }
-
-        public static void DeleteAll()
-        {
-            lock (s_Lock)
-            {
-                Store store = Current();
-                store.ints.Clear();
-                store.floats.Clear();
-                store.strings.Clear();
-                Write(store);
-            }
-        }
 
         /// <summary>Writes all preferences to disk (they are also written on every change).</summary>
         public static void Save()

@@ -7,26 +7,6 @@ namespace UnityEngine
 {
     public static class Random
     {
-        /// <summary>The generator's full state; save it and assign it back to replay a sequence.</summary>
-        [Serializable]
-        public struct State
-        {
-            [SerializeField] private uint s0;
-            [SerializeField] private uint s1;
-            [SerializeField] private uint s2;
-            [SerializeField] private uint s3;
-
-            internal State(uint s0, uint s1, uint s2, uint s3)
-            {
-                this.s0 = s0; this.s1 = s1; this.s2 = s2; this.s3 = s3;
-            }
-
-            internal uint S0 => s0;
-            internal uint S1 => s1;
-            internal uint S2 => s2;
-            internal uint S3 => s3;
-        }
-
         /// <summary>The seed used until someone calls InitState.</summary>
         internal const int DefaultSeed = 0;
 
@@ -45,12 +25,6 @@ namespace UnityEngine
             s_Y = s_X * 1812433253u + 1u;
             s_Z = s_Y * 1812433253u + 1u;
             s_W = s_Z * 1812433253u + 1u;
-        }
-
-        public static State state
-        {
-            get { return new State(s_X, s_Y, s_Z, s_W); }
-            set { s_X = value.S0; s_Y = value.S1; s_Z = value.S2; s_W = value.S3; }
         }
 
         private static uint NextUInt()
@@ -112,37 +86,6 @@ namespace UnityEngine
                 return new Vector3(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle), z);
             }
         }
-
-        /// <summary>A random point inside or on a circle of radius 1.</summary>
-        public static Vector2 insideUnitCircle
-        {
-            get
-            {
-                float angle = Range(0f, 2f * Mathf.PI);
-                float r = (float)Math.Sqrt(NextFloat01());
-                return new Vector2(r * (float)Math.Cos(angle), r * (float)Math.Sin(angle));
-            }
-        }
-
-        /// <summary>A random rotation, uniformly distributed.</summary>
-        public static Quaternion rotationUniform
-        {
-            get
-            {
-                float u1 = NextFloat01(), u2 = NextFloat01() * 2f * Mathf.PI, u3 = NextFloat01() * 2f * Mathf.PI;
-                float a = (float)Math.Sqrt(1f - u1), b = (float)Math.Sqrt(u1);
-                return new Quaternion(a * (float)Math.Sin(u2), a * (float)Math.Cos(u2), b * (float)Math.Sin(u3), b * (float)Math.Cos(u3));
-            }
-        }
-
-        /// <summary>A random rotation.</summary>
-        public static Quaternion rotation => rotationUniform;
-
-        public static Color ColorHSV() => ColorHSV(0f, 1f, 0f, 1f, 0f, 1f, 1f, 1f);
-        public static Color ColorHSV(float hueMin, float hueMax) => ColorHSV(hueMin, hueMax, 0f, 1f, 0f, 1f, 1f, 1f);
-
-        public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax)
-            => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, 0f, 1f, 1f, 1f);
 
         public static Color ColorHSV(float hueMin, float hueMax, float saturationMin, float saturationMax, float valueMin, float valueMax)
             => ColorHSV(hueMin, hueMax, saturationMin, saturationMax, valueMin, valueMax, 1f, 1f);

@@ -36,18 +36,11 @@ namespace UnityEngine
         // Which materials are this renderer's own copies; a clone starts with none of its own.
         [NonSerialized] private bool[] m_Instanced = Array.Empty<bool>();
         private MaterialPropertyBlock m_Block = new MaterialPropertyBlock();
-        private ShadowCastingMode m_ShadowCastingMode = ShadowCastingMode.On;
 
         public bool enabled
         {
             get => m_Enabled;
             set => m_Enabled = value;
-        }
-
-        public ShadowCastingMode shadowCastingMode
-        {
-            get => m_ShadowCastingMode;
-            set => m_ShadowCastingMode = value;
         }
 
         public Material sharedMaterial
@@ -146,16 +139,11 @@ namespace UnityEngine
 
     public class SkinnedMeshRenderer : Renderer
     {
-        private Mesh m_SharedMesh;
         private Dictionary<int, float> m_BlendShapeWeights = new Dictionary<int, float>();
-
-        public Mesh sharedMesh { get => m_SharedMesh; set => m_SharedMesh = value; }
 
         public float GetBlendShapeWeight(int index) => m_BlendShapeWeights.TryGetValue(index, out float w) ? w : 0f;
 
         public void SetBlendShapeWeight(int index, float value) => m_BlendShapeWeights[index] = value;
-
-        internal override Mesh GetMeshForBounds() => m_SharedMesh;
     }
 
     public class LineRenderer : Renderer
@@ -180,8 +168,6 @@ namespace UnityEngine
         {
             if (index >= 0 && index < m_Positions.Length) m_Positions[index] = position;
         }
-
-        public Vector3 GetPosition(int index) => index >= 0 && index < m_Positions.Length ? m_Positions[index] : Vector3.zero;
 
         public bool useWorldSpace { get => m_UseWorldSpace; set => m_UseWorldSpace = value; }
         public float startWidth { get => m_StartWidth; set => m_StartWidth = value; }
@@ -286,11 +272,6 @@ namespace UnityEngine
 
         private Material() { }
 
-        public Material(Shader shader)
-        {
-            m_Shader = shader;
-        }
-
         /// <summary>A copy of source: its shader, properties and keywords.</summary>
         public Material(Material source)
         {
@@ -302,8 +283,6 @@ namespace UnityEngine
             m_Keywords = new HashSet<string>(source.m_Keywords);
             m_GlobalIlluminationFlags = source.m_GlobalIlluminationFlags;
         }
-
-        public Shader shader { get => m_Shader; set => m_Shader = value; }
 
         public Color color
         {
@@ -338,19 +317,15 @@ namespace UnityEngine
     {
         private Dictionary<int, object> m_Values = new Dictionary<int, object>();
 
-        public bool isEmpty => m_Values.Count == 0;
-
         public void Clear() => m_Values.Clear();
 
         public void SetFloat(string name, float value) => SetFloat(Shader.PropertyToID(name), value);
         public void SetFloat(int nameID, float value) => m_Values[nameID] = value;
-        public void SetInt(string name, int value) => SetInt(Shader.PropertyToID(name), value);
         public void SetInt(int nameID, int value) => m_Values[nameID] = (float)value;
         public void SetColor(string name, Color value) => SetColor(Shader.PropertyToID(name), value);
         public void SetColor(int nameID, Color value) => m_Values[nameID] = value;
         public void SetVector(string name, Vector4 value) => SetVector(Shader.PropertyToID(name), value);
         public void SetVector(int nameID, Vector4 value) => m_Values[nameID] = value;
-        public void SetTexture(string name, Texture value) => SetTexture(Shader.PropertyToID(name), value);
         public void SetTexture(int nameID, Texture value) => m_Values[nameID] = value;
 
         internal void CopyFrom(MaterialPropertyBlock other)
@@ -389,20 +364,11 @@ namespace UnityEngine
 
     public sealed class Sprite : Object
     {
-        private Texture2D m_Texture;
-        private Rect m_Rect;
-        private Vector2 m_Pivot;
-
         private Sprite() { }
 
-        /// <summary>A sprite showing rect of texture; pivot is relative to rect (0..1).</summary>
-        public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot)
-            => new Sprite { m_Texture = texture, m_Rect = rect, m_Pivot = pivot };
-
-        public Texture2D texture => m_Texture;
-        public Rect rect => m_Rect;
-        public Rect textureRect => m_Rect;
-        public Vector2 pivot => new Vector2(m_Pivot.x * m_Rect.width, m_Pivot.y * m_Rect.height);
+        /// <summary>Sprites are blank placeholders: no texture.</summary>
+        public Texture2D texture => null;
+        public Rect textureRect => default;
     }
 
     public sealed class Light : Behaviour

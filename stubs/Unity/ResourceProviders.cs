@@ -17,8 +17,6 @@ namespace UnityEngine.ResourceManagement.Util
     /// <summary>An object the resource manager builds from data and then initializes with its id and data.</summary>
     public interface IInitializableObject
     {
-        /// <summary>Initializes a constructed object; returns true on success.</summary>
-        bool Initialize(string id, string data);
     }
 }
 

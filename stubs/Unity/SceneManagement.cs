@@ -19,20 +19,7 @@ namespace UnityEngine
 
         public float progress => m_Progress;
 
-        public int priority { get; set; }
-
         public bool allowSceneActivation { get; set; } = true;
-
-        /// <summary>Raised when the operation completes; a handler added after completion runs at once.</summary>
-        public event Action<AsyncOperation> completed
-        {
-            add
-            {
-                if (m_IsDone) value?.Invoke(this);
-                else m_Completed += value;
-            }
-            remove => m_Completed -= value;
-        }
 
         internal void Complete()
         {
@@ -59,12 +46,6 @@ namespace UnityEngine.SceneManagement
         Additive = 1,
     }
 
-    public enum UnloadSceneOptions
-    {
-        None = 0,
-        UnloadAllEmbeddedSceneObjects = 1,
-    }
-
     public struct Scene : IEquatable<Scene>
     {
         internal readonly SceneManager.SceneData m_Data;
@@ -73,20 +54,8 @@ namespace UnityEngine.SceneManagement
 
         public int handle => m_Data?.handle ?? 0;
         public string name => m_Data?.name;
-        public string path => m_Data?.path;
-        public int buildIndex => m_Data?.buildIndex ?? -1;
-        public bool isLoaded => m_Data != null && m_Data.isLoaded;
-        public int rootCount => m_Data?.roots.Count ?? 0;
 
         public bool IsValid() => m_Data != null;
-
-        public GameObject[] GetRootGameObjects() => m_Data == null ? new GameObject[0] : m_Data.roots.ToArray();
-
-        public void GetRootGameObjects(List<GameObject> rootGameObjects)
-        {
-            rootGameObjects.Clear();
-            if (m_Data != null) rootGameObjects.AddRange(m_Data.roots);
-        }
 
         public bool Equals(Scene other) => ReferenceEquals(m_Data, other.m_Data);
         public override bool Equals(object obj) => obj is Scene s && Equals(s);
@@ -151,39 +120,7 @@ namespace UnityEngine.SceneManagement
             path = buildIndex < 0 ? "" : "Assets/Scenes/" + name + ".unity",
         };
 
-        public static int sceneCount => s_Loaded.Count;
-
-        public static int loadedSceneCount => s_Loaded.FindAll(s => s.isLoaded).Count;
-
-        public static int sceneCountInBuildSettings => SceneRegistry.Count;
-
         public static Scene GetActiveScene() => new Scene(s_Active);
-
-        public static bool SetActiveScene(Scene scene)
-        {
-            if (scene.m_Data == null || !scene.m_Data.isLoaded || !s_Loaded.Contains(scene.m_Data)) return false;
-            if (ReferenceEquals(scene.m_Data, s_Active)) return true;
-            var old = s_Active;
-            s_Active = scene.m_Data;
-            Raise(() => activeSceneChanged?.Invoke(new Scene(old), scene));
-            return true;
-        }
-
-        public static Scene GetSceneAt(int index) => new Scene(s_Loaded[index]);
-
-        public static Scene GetSceneByName(string name)
-        {
-            foreach (var s in s_Loaded)
-                if (s.name == name || s.path == name) return new Scene(s);
-            return default;
-        }
-
-        public static Scene GetSceneByBuildIndex(int buildIndex)
-        {
-            foreach (var s in s_Loaded)
-                if (s.buildIndex == buildIndex) return new Scene(s);
-            return default;
-        }
 
         public static void LoadScene(string sceneName) => LoadScene(sceneName, LoadSceneMode.Single);
 
@@ -191,15 +128,6 @@ namespace UnityEngine.SceneManagement
         {
             var name = SceneRegistry.Resolve(sceneName);
             if (name == null) { NotInBuild(sceneName); return; }
-            s_Pending.Add(new PendingLoad { name = name, mode = mode });
-        }
-
-        public static void LoadScene(int sceneBuildIndex) => LoadScene(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var name = SceneRegistry.NameAt(sceneBuildIndex);
-            if (name == null) { NotInBuild("#" + sceneBuildIndex); return; }
             s_Pending.Add(new PendingLoad { name = name, mode = mode });
         }
 
@@ -212,42 +140,6 @@ namespace UnityEngine.SceneManagement
             var op = new AsyncOperation();
             s_Pending.Add(new PendingLoad { name = name, mode = mode, op = op });
             return op;
-        }
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) => LoadSceneAsync(sceneBuildIndex, LoadSceneMode.Single);
-
-        public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode)
-        {
-            var name = SceneRegistry.NameAt(sceneBuildIndex);
-            if (name == null) { NotInBuild("#" + sceneBuildIndex); return null; }
-            var op = new AsyncOperation();
-            s_Pending.Add(new PendingLoad { name = name, mode = mode, op = op });
-            return op;
-        }
-
-        public static AsyncOperation UnloadSceneAsync(string sceneName) => UnloadSceneAsync(GetSceneByName(sceneName));
-
-        public static AsyncOperation UnloadSceneAsync(int sceneBuildIndex) => UnloadSceneAsync(GetSceneByBuildIndex(sceneBuildIndex));
-
-        public static AsyncOperation UnloadSceneAsync(Scene scene)
-        {
-            var data = scene.m_Data;
-            if (data == null || !s_Loaded.Contains(data) || s_Loaded.Count - (s_DontDestroy != null ? 1 : 0) <= 1)
-            {
-                Debug.LogError("Unloading the last loaded scene or an invalid scene is not supported.");
-                return null;
-            }
-            var op = new AsyncOperation();
-            Unload(data);
-            op.Complete();
-            return op;
-        }
-
-        public static void MoveGameObjectToScene(GameObject go, Scene scene)
-        {
-            if (go == null || scene.m_Data == null || go.transform.parent != null) return;
-            RemoveRoot(go);
-            AddRoot(go, scene.m_Data);
         }
 
         private static void NotInBuild(string sceneName)
@@ -276,8 +168,6 @@ namespace UnityEngine.SceneManagement
             go.m_Scene?.roots.Remove(go);
             go.m_Scene = null;
         }
-
-        internal static int RootIndex(GameObject go) => go.m_Scene?.roots.IndexOf(go) ?? 0;
 
         internal static void SetRootIndex(GameObject go, int index)
         {

@@ -25,23 +25,5 @@ namespace UnityEngine
             Lifecycle.ScriptableObjectCreated(so);
             return so;
         }
-
-        public static ScriptableObject CreateInstance(string className)
-        {
-            foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
-            {
-                foreach (var t in SafeTypes(asm))
-                    if (t.Name == className && typeof(ScriptableObject).IsAssignableFrom(t))
-                        return CreateInstance(t);
-            }
-            Debug.LogError("Instance of " + className + " couldn't be created because there is no script with that name.");
-            return null;
-        }
-
-        private static Type[] SafeTypes(System.Reflection.Assembly asm)
-        {
-            try { return asm.GetTypes(); }
-            catch (System.Reflection.ReflectionTypeLoadException e) { return Array.FindAll(e.Types, t => t != null); }
-        }
     }
 }

@@ -190,8 +190,6 @@ namespace UnityEngine.StandIn
 
         public static IReadOnlyList<string> Names => s_Scenes.ConvertAll(s => s.name);
 
-        internal static int Count => s_Scenes.Count;
-
         internal static string Resolve(string nameOrPath)
         {
             if (string.IsNullOrEmpty(nameOrPath)) return null;
@@ -202,8 +200,6 @@ namespace UnityEngine.StandIn
             if (n.EndsWith(".unity", StringComparison.OrdinalIgnoreCase)) n = n.Substring(0, n.Length - 6);
             return s_Scenes.Exists(s => s.name == n) ? n : null;
         }
-
-        internal static string NameAt(int index) => index >= 0 && index < s_Scenes.Count ? s_Scenes[index].name : null;
 
         internal static int IndexOf(string name) => s_Scenes.FindIndex(s => s.name == name);
 

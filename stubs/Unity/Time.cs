@@ -39,8 +39,6 @@ namespace UnityEngine
 
         public static float unscaledDeltaTime => s_UnscaledDeltaTime;
 
-        public static float fixedTime => (float)s_FixedTime;
-
         public static float fixedDeltaTime
         {
             get => s_FixedDeltaTime;

@@ -21,7 +21,6 @@ namespace UnityEngine
         [NonSerialized] internal Vector3 m_LocalPosition = Vector3.zero;
         [NonSerialized] internal Quaternion m_LocalRotation = Quaternion.identity;
         [NonSerialized] internal Vector3 m_LocalScale = Vector3.one;
-        [NonSerialized] private bool m_HasChanged = true;
 
         internal Transform() { }
 
@@ -42,36 +41,24 @@ namespace UnityEngine
             m_Parent = null;
         }
 
-        private void Changed()
-        {
-            m_HasChanged = true;
-            foreach (var c in m_Children) c.Changed();
-        }
-
-        public bool hasChanged
-        {
-            get => m_HasChanged;
-            set => m_HasChanged = value;
-        }
-
         // ---- local values ------------------------------------------------------------
 
         public Vector3 localPosition
         {
             get => m_LocalPosition;
-            set { m_LocalPosition = value; Changed(); }
+            set => m_LocalPosition = value;
         }
 
         public Quaternion localRotation
         {
             get => m_LocalRotation;
-            set { m_LocalRotation = value; Changed(); }
+            set => m_LocalRotation = value;
         }
 
         public Vector3 localScale
         {
             get => m_LocalScale;
-            set { m_LocalScale = value; Changed(); }
+            set => m_LocalScale = value;
         }
 
         public Vector3 localEulerAngles
@@ -84,7 +71,6 @@ namespace UnityEngine
         {
             m_LocalPosition = localPosition;
             m_LocalRotation = localRotation;
-            Changed();
         }
 
         public void GetLocalPositionAndRotation(out Vector3 localPosition, out Quaternion localRotation)
@@ -154,8 +140,6 @@ namespace UnityEngine
             }
         }
 
-        public Matrix4x4 worldToLocalMatrix => localToWorldMatrix.inverse;
-
         // ---- conversions -------------------------------------------------------------
 
         public Vector3 TransformPoint(Vector3 position)
@@ -164,23 +148,15 @@ namespace UnityEngine
             return m_Parent == null ? v : m_Parent.TransformPoint(v);
         }
 
-        public Vector3 TransformPoint(float x, float y, float z) => TransformPoint(new Vector3(x, y, z));
-
         public Vector3 InverseTransformPoint(Vector3 position)
         {
             var v = m_Parent == null ? position : m_Parent.InverseTransformPoint(position);
             return DivideScale(Quaternion.Inverse(m_LocalRotation) * (v - m_LocalPosition), m_LocalScale);
         }
 
-        public Vector3 InverseTransformPoint(float x, float y, float z) => InverseTransformPoint(new Vector3(x, y, z));
-
         public Vector3 TransformDirection(Vector3 direction) => rotation * direction;
 
-        public Vector3 TransformDirection(float x, float y, float z) => TransformDirection(new Vector3(x, y, z));
-
         public Vector3 InverseTransformDirection(Vector3 direction) => Quaternion.Inverse(rotation) * direction;
-
-        public Vector3 InverseTransformDirection(float x, float y, float z) => InverseTransformDirection(new Vector3(x, y, z));
 
         public Vector3 TransformVector(Vector3 vector)
         {
@@ -199,26 +175,6 @@ namespace UnityEngine
 
         // ---- movement ----------------------------------------------------------------
 
-        public void Translate(Vector3 translation) => Translate(translation, Space.Self);
-
-        public void Translate(Vector3 translation, Space relativeTo)
-        {
-            if (relativeTo == Space.World) position += translation;
-            else position += TransformDirection(translation);
-        }
-
-        public void Translate(float x, float y, float z) => Translate(new Vector3(x, y, z), Space.Self);
-
-        public void Translate(float x, float y, float z, Space relativeTo) => Translate(new Vector3(x, y, z), relativeTo);
-
-        public void Translate(Vector3 translation, Transform relativeTo)
-        {
-            if (relativeTo != null) position += relativeTo.TransformDirection(translation);
-            else position += translation;
-        }
-
-        public void Rotate(Vector3 eulers) => Rotate(eulers, Space.Self);
-
         public void Rotate(Vector3 eulers, Space relativeTo)
         {
             var q = Quaternion.Euler(eulers);
@@ -231,27 +187,12 @@ namespace UnityEngine
         public void Rotate(float xAngle, float yAngle, float zAngle, Space relativeTo)
             => Rotate(new Vector3(xAngle, yAngle, zAngle), relativeTo);
 
-        public void Rotate(Vector3 axis, float angle) => Rotate(axis, angle, Space.Self);
-
         public void Rotate(Vector3 axis, float angle, Space relativeTo)
         {
             var q = Quaternion.AngleAxis(angle, axis);
             if (relativeTo == Space.Self) localRotation = m_LocalRotation * q;
             else rotation = q * rotation;
         }
-
-        public void RotateAround(Vector3 point, Vector3 axis, float angle)
-        {
-            var q = Quaternion.AngleAxis(angle, axis);
-            position = point + q * (position - point);
-            rotation = q * rotation;
-        }
-
-        public void LookAt(Transform target) => LookAt(target.position, Vector3.up);
-
-        public void LookAt(Transform target, Vector3 worldUp) => LookAt(target.position, worldUp);
-
-        public void LookAt(Vector3 worldPosition) => LookAt(worldPosition, Vector3.up);
 
         public void LookAt(Vector3 worldPosition, Vector3 worldUp)
         {
@@ -310,7 +251,6 @@ namespace UnityEngine
                 m_LocalRotation = parent == null ? worldRot : Quaternion.Inverse(parent.rotation) * worldRot;
                 m_LocalScale = parent == null ? worldScale : DivideScale(worldScale, parent.lossyScale);
             }
-            Changed();
 
             bool nowActive = m_GameObject.activeInHierarchy;
             if (wasActive != nowActive) Lifecycle.HierarchyActiveChanged(m_GameObject, nowActive);
@@ -355,17 +295,6 @@ namespace UnityEngine
             return current;
         }
 
-        public void DetachChildren()
-        {
-            foreach (var c in m_Children.ToArray()) c.SetParent(null, true);
-        }
-
-        public int GetSiblingIndex()
-        {
-            if (m_Parent != null) return m_Parent.m_Children.IndexOf(this);
-            return SceneManagement.SceneManager.RootIndex(m_GameObject);
-        }
-
         public void SetSiblingIndex(int index)
         {
             var list = m_Parent != null ? m_Parent.m_Children : null;
@@ -376,29 +305,11 @@ namespace UnityEngine
             list.Insert(index, this);
         }
 
-        public void SetAsFirstSibling() => SetSiblingIndex(0);
-
-        public void SetAsLastSibling() => SetSiblingIndex(int.MaxValue);
-
         public IEnumerator GetEnumerator() => m_Children.ToArray().GetEnumerator();
     }
 
     public sealed class RectTransform : Transform
     {
-        public enum Axis
-        {
-            Horizontal = 0,
-            Vertical = 1,
-        }
-
-        public enum Edge
-        {
-            Left = 0,
-            Right = 1,
-            Top = 2,
-            Bottom = 3,
-        }
-
         [NonSerialized] private Vector2 m_AnchorMin = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 m_AnchorMax = new Vector2(0.5f, 0.5f);
         [NonSerialized] private Vector2 m_SizeDelta = new Vector2(100f, 100f);
@@ -421,24 +332,6 @@ namespace UnityEngine
             }
         }
 
-        public Vector2 anchorMin
-        {
-            get => m_AnchorMin;
-            set { var ap = anchoredPosition; m_AnchorMin = value; anchoredPosition = ap; }
-        }
-
-        public Vector2 anchorMax
-        {
-            get => m_AnchorMax;
-            set { var ap = anchoredPosition; m_AnchorMax = value; anchoredPosition = ap; }
-        }
-
-        public Vector2 pivot
-        {
-            get => m_Pivot;
-            set { var ap = anchoredPosition; m_Pivot = value; anchoredPosition = ap; }
-        }
-
         public Vector2 sizeDelta
         {
             get => m_SizeDelta;
@@ -456,16 +349,6 @@ namespace UnityEngine
             {
                 var r = AnchorReference;
                 localPosition = new Vector3(value.x + r.x, value.y + r.y, m_LocalPosition.z);
-            }
-        }
-
-        public Vector3 anchoredPosition3D
-        {
-            get { var a = anchoredPosition; return new Vector3(a.x, a.y, m_LocalPosition.z); }
-            set
-            {
-                var r = AnchorReference;
-                localPosition = new Vector3(value.x + r.x, value.y + r.y, value.z);
             }
         }
 
@@ -512,33 +395,6 @@ namespace UnityEngine
                 m_SizeDelta = new Vector2(m_SizeDelta.x + d.x, m_SizeDelta.y + d.y);
                 anchoredPosition = new Vector2(ap.x + d.x * m_Pivot.x, ap.y + d.y * m_Pivot.y);
             }
-        }
-
-        public void SetSizeWithCurrentAnchors(Axis axis, float size)
-        {
-            var ps = ParentSize;
-            var sd = m_SizeDelta;
-            int i = (int)axis;
-            if (i == 0) sd.x = size - ps.x * (m_AnchorMax.x - m_AnchorMin.x);
-            else sd.y = size - ps.y * (m_AnchorMax.y - m_AnchorMin.y);
-            m_SizeDelta = sd;
-        }
-
-        public void GetLocalCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4) return;
-            var r = rect;
-            fourCornersArray[0] = new Vector3(r.xMin, r.yMin, 0f);
-            fourCornersArray[1] = new Vector3(r.xMin, r.yMax, 0f);
-            fourCornersArray[2] = new Vector3(r.xMax, r.yMax, 0f);
-            fourCornersArray[3] = new Vector3(r.xMax, r.yMin, 0f);
-        }
-
-        public void GetWorldCorners(Vector3[] fourCornersArray)
-        {
-            if (fourCornersArray == null || fourCornersArray.Length < 4) return;
-            GetLocalCorners(fourCornersArray);
-            for (int i = 0; i < 4; i++) fourCornersArray[i] = TransformPoint(fourCornersArray[i]);
         }
     }
 }

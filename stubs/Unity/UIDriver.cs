@@ -47,44 +47,6 @@ namespace UnityEngine.StandIn
         }
 
         /// <summary>
-        /// Raises one pointer event on the named object: "enter", "exit", "down", "up", "click",
-        /// "begindrag", "drag" or "enddrag" ("up" also clicks when it releases a press made on the
-        /// same handler, as Unity does). Returns true when a handler took it.
-        /// </summary>
-        public static bool Pointer(string objectName, string kind)
-        {
-            GameObject go = Reachable(objectName);
-            if (go == null)
-                return false;
-
-            bool entered = false;
-            PointerEventData data = kind == "exit" ? NewData(go) : MoveTo(go, out entered);
-            switch ((kind ?? string.Empty).ToLowerInvariant())
-            {
-                case "enter":
-                    return entered;
-                case "exit":
-                    bool any = ExecuteUpTo(go, null, data, ExecuteEvents.pointerExitHandler);
-                    if (s_Hover == go) s_Hover = null;
-                    return any;
-                case "down":
-                    return Down(go, data) != null;
-                case "up":
-                    return Up(go, data);
-                case "click":
-                    return ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.pointerClickHandler) != null;
-                case "begindrag":
-                    return ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.beginDragHandler) != null;
-                case "drag":
-                    return ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.dragHandler) != null;
-                case "enddrag":
-                    return ExecuteEvents.ExecuteHierarchy(go, data, ExecuteEvents.endDragHandler) != null;
-                default:
-                    throw new ArgumentException($"Unknown pointer event '{kind}'", nameof(kind));
-            }
-        }
-
-        /// <summary>
         /// Sets the value of the named object's control as a player would (events fire): Slider and
         /// Scrollbar take a number, Toggle a bool, TMP_Dropdown an index, ScrollRect a number
         /// (horizontal position) or a Vector2. Returns false when there is no such control, or it is

@@ -36,12 +36,6 @@ namespace UnityEngine.Rendering
             set => m_Value = value;
         }
 
-        public bool overrideState
-        {
-            get => m_OverrideState;
-            set => m_OverrideState = value;
-        }
-
         /// <summary>Turns the override on and sets the value.</summary>
         public void Override(T x)
         {
@@ -204,9 +198,6 @@ namespace UnityEngine.Rendering
     /// </summary>
     public class Volume : MonoBehaviour
     {
-        public bool isGlobal = true;
-        public float priority;
-        public float weight = 1f;
         public VolumeProfile sharedProfile;
         [NonSerialized] private VolumeProfile m_InternalProfile;
 

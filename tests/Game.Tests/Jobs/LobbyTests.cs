@@ -82,10 +82,10 @@ namespace Game.Tests.Jobs
             Assert.True(StepUntil(() => LobbyUIManager.Instance.CurrentLobby != null), "the lobby was never created");
 
             Click("Start Match Button");
-            Assert.True(StepUntil(() => TeamManager.Instance && TeamManager.Instance.IsSpawned), "the match never opened");
+            Assert.True(StepUntil(() => TeamManager.Instance && TeamManager.Instance.NetworkObject.IsSpawned), "the match never opened");
             Assert.Equal(5, TeamManager.Instance.CurrentMatchSettings.Value.timeLimit);
             Assert.Equal(LobbyScene.DefaultSettings.maxBots, TeamManager.Instance.CurrentMatchSettings.Value.maxBots);
-            Assert.NotNull(NetworkManager.Singleton.LocalClient.PlayerObject);
+            Assert.NotNull(NetworkManager.Singleton.ConnectedClients[NetworkManager.Singleton.LocalClientId].PlayerObject);
         }
 
         [Fact]
