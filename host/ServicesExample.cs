@@ -164,7 +164,7 @@ namespace Host
 
         /// <summary>Prints a 002 reply: its status and, when it succeeded, what describe reads from it, else its body.</summary>
         static void Show(string what, HttpClientResponse reply, Func<string> describe) =>
-            Line(what + " " + reply.StatusCode + ": " + (reply.IsHttpError ? reply.Text : describe()));
+            Line(what + " " + reply.StatusCode + ": " + (reply.StatusCode / 100 != 2 ? reply.Text : describe()));
 
         /// <summary>Sends 002's Cloud Save requests with 002's own HttpClient (IHttpClient).</summary>
         sealed class CloudSaveInternalSender : IAccessToken

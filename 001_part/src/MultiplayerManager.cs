@@ -59,13 +59,4 @@ public class MultiplayerManager : MonoBehaviour
         NetworkCallbackHandler.Initialize();
         return NetworkManager.Singleton.StartHost();
     }
-
-    /// <summary>
-    /// Leaves the networked session, if one is running.
-    /// </summary>
-    public void Shutdown()
-    {
-        NetworkCallbackHandler.Cleanup();
-        if (NetworkManager.Singleton) NetworkManager.Singleton.Shutdown();
-    }
 }

@@ -24,15 +24,6 @@ namespace Unity.Services.Apis
             m_TypedTask = task;
         }
 
-        /// <summary>The response; null while the request is still running.</summary>
-        public new ApiResponse<T> Response => m_TypedTask.IsCompletedSuccessfully ? m_TypedTask.Result : null;
-
-        /// <summary>The operation as a task of its typed response.</summary>
-        public new Task<ApiResponse<T>> AsTask()
-        {
-            return m_TypedTask;
-        }
-
         public new TaskAwaiter<ApiResponse<T>> GetAwaiter()
         {
             return m_TypedTask.GetAwaiter();

@@ -15,12 +15,6 @@ namespace Unity.Services.Apis
         /// <summary>Number of distinct keys.</summary>
         public int Count => m_Keys.Count;
 
-        /// <summary>The keys in the order they were first added.</summary>
-        public IEnumerable<TKey> Keys => m_Keys;
-
-        /// <summary>The values of <paramref name="key"/>; throws KeyNotFoundException when absent.</summary>
-        public IList<TValue> this[TKey key] => m_Values[key];
-
         /// <summary>Appends one value to <paramref name="key"/>.</summary>
         public void Add(TKey key, TValue value)
         {
@@ -43,30 +37,6 @@ namespace Unity.Services.Apis
                 foreach (var value in pair.Value)
                     Add(pair.Key, value);
             }
-        }
-
-        public bool ContainsKey(TKey key)
-        {
-            return m_Values.ContainsKey(key);
-        }
-
-        public bool TryGetValue(TKey key, out IList<TValue> values)
-        {
-            if (m_Values.TryGetValue(key, out var list))
-            {
-                values = list;
-                return true;
-            }
-            values = null;
-            return false;
-        }
-
-        public bool Remove(TKey key)
-        {
-            if (!m_Values.Remove(key))
-                return false;
-            m_Keys.Remove(key);
-            return true;
         }
 
         public IEnumerator<KeyValuePair<TKey, IList<TValue>>> GetEnumerator()

@@ -1,9 +1,9 @@
 // Stand-in for the Unity Leaderboards service; not the real service. Answers the routes of 003
 // LeaderboardsApi: add a player's score, ranked pages, a player's score and the range around it,
-// scores by player ids, tiers, and archived versions with the same reads. A leaderboard is made on
-// its first score (highest first, keep best); Reset archives the current scores as a version, as
-// the dashboard's reset would. Ranks start at 0; ties go to the
-// earlier score. Errors: problem+json {type, title, status, code, detail} (+ errors).
+// scores by player ids, tier pages (no tiers are defined, so a tier is not found), and archived
+// versions with the same reads. A leaderboard is made on its first score (highest first, keep
+// best); Reset archives the current scores as a version, as the dashboard's reset would. Ranks
+// start at 0; ties go to the earlier score. Errors: problem+json {type, title, status, code, detail} (+ errors).
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -31,14 +31,10 @@ namespace ServicesServer
 
         sealed class Board
         {
-            public bool Ascending;
-            public string UpdateType = "keepBest";
-            public List<(string Id, double Cutoff)> Tiers = new List<(string, double)>();
             public Dictionary<string, Entry> Scores = new Dictionary<string, Entry>();
             public string VersionId;
             public DateTime VersionStart;
             public List<Version> Archived = new List<Version>();
-            public TimeSpan? ResetInterval;
         }
 
         readonly StandInServer m_Server;
@@ -93,16 +89,8 @@ namespace ServicesServer
         Board Get(Request r, bool create = false) => Get(r["projectId"], r["leaderboardId"], create);
 
         List<Entry> Ranked(Board b, IEnumerable<Entry> entries) =>
-            (b.Ascending ? entries.OrderBy(e => e.Score) : entries.OrderByDescending(e => e.Score))
+            entries.OrderByDescending(e => e.Score)
                 .ThenBy(e => e.Updated).ThenBy(e => e.PlayerId, StringComparer.Ordinal).ToList();
-
-        string TierOf(Board b, double score)
-        {
-            foreach (var tier in b.Tiers)
-                if (b.Ascending ? score <= tier.Cutoff : score >= tier.Cutoff)
-                    return tier.Id;
-            return null;
-        }
 
         JObject EntryJson(Board b, Entry e, int rank, bool metadata, bool updated)
         {
@@ -113,9 +101,6 @@ namespace ServicesServer
                 ["rank"] = rank,
                 ["score"] = e.Score
             };
-            var tier = TierOf(b, e.Score);
-            if (tier != null)
-                json["tier"] = tier;
             if (metadata && e.Metadata != null)
                 json["metadata"] = e.Metadata;
             if (updated)
@@ -149,14 +134,8 @@ namespace ServicesServer
             var ranked = Entries(b, v).Select((e, i) => (Entry: e, Rank: i)).ToList();
             var tierId = r["tierId"];
             if (tierId != null)
-            {
-                if (b.Tiers.All(t => t.Id != tierId))
-                    throw Problems.NotFound("Tier '" + tierId + "' not found", 21006);
-                ranked = ranked.Where(x => TierOf(b, x.Entry.Score) == tierId).ToList();
-            }
+                throw Problems.NotFound("Tier '" + tierId + "' not found", 21006);
             var page = new JObject();
-            if (tierId != null)
-                page["tier"] = tierId;
             if (v != null)
                 page["version"] = VersionJson(v);
             page["offset"] = offset;
@@ -248,13 +227,9 @@ namespace ServicesServer
             }
             else
             {
-                bool better = b.Ascending ? score < entry.Score : score > entry.Score;
-                if (b.UpdateType == "aggregate")
-                    entry.Score += score;
-                else if (b.UpdateType == "keepLatest" || better)
-                    entry.Score = score;
-                if (b.UpdateType != "keepBest" || better)
+                if (score > entry.Score)
                 {
+                    entry.Score = score;
                     entry.Metadata = metadata;
                     entry.Updated = now;
                 }
@@ -273,7 +248,7 @@ namespace ServicesServer
             return Reply.Json(new JObject
             {
                 ["results"] = new JArray(b.Archived.Take(limit).Select(VersionJson)),
-                ["nextReset"] = b.ResetInterval.HasValue ? Js.Date(b.VersionStart + b.ResetInterval.Value) : null
+                ["nextReset"] = null
             });
         }
     }

@@ -54,9 +54,6 @@ namespace ServicesServer
         /// <summary>How long a lobby stays in query results after its last heartbeat or change.</summary>
         public TimeSpan InactiveAfter { get; set; } = TimeSpan.FromSeconds(30);
 
-        /// <summary>Number of lobbies held.</summary>
-        public int Count => m_Rooms.Count;
-
         internal LobbyRoutes(StandInServer server)
         {
             m_Server = server;

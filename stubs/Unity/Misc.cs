@@ -6,7 +6,6 @@ namespace UnityEngine
     /// <summary>Thrown when a component that the code needs is missing.</summary>
     public class MissingComponentException : SystemException
     {
-        public MissingComponentException() : base("A component is missing.") { }
         public MissingComponentException(string message) : base(message) { }
     }
 }

@@ -320,21 +320,18 @@ namespace Unity.Netcode
     /// <summary>Thrown when a server-only operation runs where there is no server.</summary>
     public class NotServerException : Exception
     {
-        public NotServerException() { }
         public NotServerException(string message) : base(message) { }
     }
 
     /// <summary>Thrown when the NetworkManager is needed but not listening.</summary>
     public class NotListeningException : Exception
     {
-        public NotListeningException() { }
         public NotListeningException(string message) : base(message) { }
     }
 
     /// <summary>Thrown when an object is spawned twice or despawned while not spawned.</summary>
     public class SpawnStateException : Exception
     {
-        public SpawnStateException() { }
         public SpawnStateException(string message) : base(message) { }
     }
 }

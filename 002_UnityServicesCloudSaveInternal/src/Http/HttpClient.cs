@@ -22,9 +22,9 @@ namespace Unity.Services.CloudSave.Internal.Http
             {
                 request = CreateRequest(method, url, body, headers);
             }
-            catch (Exception e)
+            catch (Exception)
             {
-                return new HttpClientResponse(null, 0, false, true, Array.Empty<byte>(), "The request could not be built: " + e.Message);
+                return new HttpClientResponse(null, 0, Array.Empty<byte>());
             }
 
             using (request)
@@ -40,19 +40,13 @@ namespace Unity.Services.CloudSave.Internal.Http
                         foreach (var header in response.Headers.Concat(response.Content.Headers))
                             responseHeaders[header.Key] = string.Join(", ", header.Value);
                         var data = await response.Content.ReadAsByteArrayAsync(timeout.Token).ConfigureAwait(false);
-                        var isHttpError = !response.IsSuccessStatusCode;
-                        return new HttpClientResponse(responseHeaders, (long)response.StatusCode, isHttpError, false, data,
-                            isHttpError ? $"HTTP/1.1 {(int)response.StatusCode} {response.ReasonPhrase}" : null);
+                        return new HttpClientResponse(responseHeaders, (long)response.StatusCode, data);
                     }
                 }
-                catch (OperationCanceledException)
+                catch (Exception)
                 {
-                    return new HttpClientResponse(null, 0, false, true, Array.Empty<byte>(), $"Request timeout after {requestTimeout} seconds.");
-                }
-                catch (Exception e)
-                {
-                    var message = e.InnerException != null ? e.Message + " " + e.InnerException.Message : e.Message;
-                    return new HttpClientResponse(null, 0, false, true, Array.Empty<byte>(), message);
+                    // Refused, unreachable or timed out: no answer.
+                    return new HttpClientResponse(null, 0, Array.Empty<byte>());
                 }
             }
         }

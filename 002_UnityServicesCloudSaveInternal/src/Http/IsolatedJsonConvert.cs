@@ -36,11 +36,5 @@ namespace Unity.Services.CloudSave.Internal.Http
                 return serializer.Deserialize(reader, type);
             }
         }
-
-        /// <summary>Reads <paramref name="value"/> as <typeparamref name="T"/>.</summary>
-        public static T DeserializeObject<T>(string value, JsonSerializerSettings settings = null)
-        {
-            return (T)DeserializeObject(value, typeof(T), settings);
-        }
     }
 }

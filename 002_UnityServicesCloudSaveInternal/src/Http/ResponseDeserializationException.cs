@@ -8,10 +8,6 @@ namespace Unity.Services.CloudSave.Internal.Http
     [Serializable]
     internal class ResponseDeserializationException : Exception
     {
-        public ResponseDeserializationException() {}
-
         public ResponseDeserializationException(string message) : base(message) {}
-
-        public ResponseDeserializationException(string message, Exception inner) : base(message, inner) {}
     }
 }

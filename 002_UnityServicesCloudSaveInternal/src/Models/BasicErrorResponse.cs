@@ -80,59 +80,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "instance", EmitDefaultValue = false)]
         [UnityEngine.Scripting.Preserve]
         public string Instance { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Type != null)
-                 parameterString += "type" + "," + this.Type + ",";
-             if (this.Title != null)
-                 parameterString += "title" + "," + this.Title + ",";
-             parameterString += "status" + "," + this.Status + ",";
-             parameterString += "code" + "," + this.Code + ",";
-             if (this.Detail != null)
-                 parameterString += "detail" + "," + this.Detail + ",";
-             if (this.Instance != null)
-                 parameterString += "instance" + "," + this.Instance;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            if (Type != null)
-            {
-                 string typeAsQueryParam = this.Type.ToString();
-                 parameterList.Add("type", typeAsQueryParam);
-            }
-            if (Title != null)
-            {
-                 string titleAsQueryParam = this.Title.ToString();
-                 parameterList.Add("title", titleAsQueryParam);
-            }
-            string statusAsQueryParam = this.Status.ToString();
-            parameterList.Add("status", statusAsQueryParam);
-            string codeAsQueryParam = this.Code.ToString();
-            parameterList.Add("code", codeAsQueryParam);
-            if (Detail != null)
-            {
-                 string detailAsQueryParam = this.Detail.ToString();
-                 parameterList.Add("detail", detailAsQueryParam);
-            }
-            if (Instance != null)
-            {
-                 string instanceAsQueryParam = this.Instance.ToString();
-                 parameterList.Add("instance", instanceAsQueryParam);
-            }
-            return parameterList;
-        }
     }
 }

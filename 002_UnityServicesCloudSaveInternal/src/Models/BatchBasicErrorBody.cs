@@ -40,34 +40,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "messages", IsRequired = true, EmitDefaultValue = true)]
         [UnityEngine.Scripting.Preserve]
         public List<string> Messages { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Key != null)
-                 parameterString += "key" + "," + this.Key + ",";
-             if (this.Messages != null)
-                 parameterString += "messages" + "," + this.Messages;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            if (Key != null)
-            {
-                 string keyAsQueryParam = this.Key.ToString();
-                 parameterList.Add("key", keyAsQueryParam);
-            }
-            return parameterList;
-        }
     }
 }

@@ -60,44 +60,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "asc", IsRequired = true, EmitDefaultValue = true)]
         [UnityEngine.Scripting.Preserve]
         public bool Asc { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Key != null)
-                 parameterString += "key" + "," + this.Key + ",";
-             if (this.Value != null)
-                 parameterString += "value" + "," + this.Value + ",";
-             if (this.Op != null)
-                 parameterString += "op" + "," + this.Op + ",";
-             parameterString += "asc" + "," + this.Asc;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            if (Key != null)
-            {
-                 string keyAsQueryParam = this.Key.ToString();
-                 parameterList.Add("key", keyAsQueryParam);
-            }
-            if (Op != null)
-            {
-                 string opAsQueryParam = this.Op.ToString();
-                 parameterList.Add("op", opAsQueryParam);
-            }
-            string ascAsQueryParam = this.Asc.ToString();
-            parameterList.Add("asc", ascAsQueryParam);
-            return parameterList;
-        }
     }
 }

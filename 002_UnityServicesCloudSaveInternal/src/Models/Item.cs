@@ -72,45 +72,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "created", EmitDefaultValue = false)]
         [UnityEngine.Scripting.Preserve]
         public ModifiedMetadata Created { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Key != null)
-                 parameterString += "key" + "," + this.Key + ",";
-             if (this.Value != null)
-                 parameterString += "value" + "," + this.Value + ",";
-             if (this.WriteLock != null)
-                 parameterString += "writeLock" + "," + this.WriteLock + ",";
-             if (this.Modified != null)
-                 parameterString += "modified" + "," + this.Modified + ",";
-             if (this.Created != null)
-                 parameterString += "created" + "," + this.Created;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            if (Key != null)
-            {
-                 string keyAsQueryParam = this.Key.ToString();
-                 parameterList.Add("key", keyAsQueryParam);
-            }
-            if (WriteLock != null)
-            {
-                 string writeLockAsQueryParam = this.WriteLock.ToString();
-                 parameterList.Add("writeLock", writeLockAsQueryParam);
-            }
-            return parameterList;
-        }
     }
 }

@@ -30,27 +30,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "date", EmitDefaultValue = false)]
         [UnityEngine.Scripting.Preserve]
         public DateTime? Date { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Date != null)
-                 parameterString += "date" + "," + this.Date;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            return parameterList;
-        }
     }
 }

@@ -70,38 +70,5 @@ namespace Unity.Services.CloudSave.Internal.Models
         [DataMember(Name = "sampleSize", EmitDefaultValue = false)]
         [UnityEngine.Scripting.Preserve]
         public int SampleSize { get; }
-
-        /// <summary>
-        /// Returns the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal string SerializeAsPathParam()
-        {
-             string parameterString = "";
-             if (this.Fields != null)
-                 parameterString += "fields" + "," + this.Fields + ",";
-             if (this.ReturnKeys != null)
-                 parameterString += "returnKeys" + "," + this.ReturnKeys + ",";
-             parameterString += "offset" + "," + this.Offset + ",";
-             parameterString += "limit" + "," + this.Limit + ",";
-             parameterString += "sampleSize" + "," + this.SampleSize;
-             return parameterString;
-        }
-
-        /// <summary>
-        /// Gets the string presentation of the object
-        /// </summary>
-        /// <returns>String presentation of the object</returns>
-        internal Dictionary<string, string> GetAsQueryParam()
-        {
-            Dictionary<string, string> parameterList = new Dictionary<string, string>();
-            string offsetAsQueryParam = this.Offset.ToString();
-            parameterList.Add("offset", offsetAsQueryParam);
-            string limitAsQueryParam = this.Limit.ToString();
-            parameterList.Add("limit", limitAsQueryParam);
-            string sampleSizeAsQueryParam = this.SampleSize.ToString();
-            parameterList.Add("sampleSize", sampleSizeAsQueryParam);
-            return parameterList;
-        }
     }
 }

@@ -23,12 +23,6 @@ namespace Unity.Services.Apis.CloudCode
         /// <summary>The JSON value held.</summary>
         public JToken Value { get; }
 
-        /// <summary>The value converted to <typeparamref name="T"/>; throws when it does not fit.</summary>
-        public T GetAs<T>()
-        {
-            return Value.ToObject<T>();
-        }
-
         /// <summary>A string's own text; the JSON text of any other value (for example "42" or "{\"a\":1}").</summary>
         public string GetAsString()
         {
