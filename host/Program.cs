@@ -1,5 +1,5 @@
-// The host: the console program that plays Unity's part (DESIGN.md "Content and scenes").
-// `services [options]` runs the service libraries' example; scenes come with the host issue.
+// The host: the console program that plays Unity's part. `services [options]` runs the service
+// libraries' example; anything else goes to the scene host (a scene name, or `list`).
 using System;
 using System.Linq;
 

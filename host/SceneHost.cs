@@ -1,4 +1,4 @@
-// The scene host: plays the part of Unity's player for one scene (DESIGN.md "Content and scenes").
+// The scene host: plays the part of Unity's player for one scene.
 // It builds the content catalogue, registers the scene builders, loads the scene, runs frames,
 // presses input actions and clicks UI objects at the times given, prints the game's log lines and,
 // with --dump, the UI that shows at the end. It decides nothing about what the game does.

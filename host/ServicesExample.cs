@@ -1,4 +1,4 @@
-// The `services` example (DESIGN.md "Content and scenes", jobs S1-S14): starts the server stand-in
+// The `services` example: starts the server stand-in
 // (stubs/ServicesServer) on a free loopback port, points each 003 client's ApiConfiguration at it
 // and runs a short sequence per service with values from the command line, printing what comes
 // back; 002's Cloud Save requests go through a small sender built on 002's own HttpClient; 004's
@@ -225,7 +225,6 @@ namespace Host
                 }
             }
 
-            // S1
             async Task CloudSave()
             {
                 var data = new CS.CloudSaveDataApi(m_Client, As(m_Player));
@@ -280,7 +279,6 @@ namespace Host
                 }
             }
 
-            // S2
             async Task Economy()
             {
                 var config = await new Eco.EconomyConfigurationApi(m_Client, As(m_Player)).GetPlayerConfiguration(m_Project, m_Player);
@@ -317,7 +315,6 @@ namespace Host
                 Show("Google purchase GEM_PACK", google);
             }
 
-            // S3
             async Task Leaderboards()
             {
                 var board = m_O.Get("leaderboard", "high-scores");
@@ -346,7 +343,6 @@ namespace Host
                 Show("archived version", old, () => old.Data.Total + " scores, best " + old.Data.Results.First().PlayerId);
             }
 
-            // S4
             async Task Lobbies()
             {
                 var host = new Lob.LobbyApi(m_Client, As(m_Player, m_Server.LobbyBasePath));
@@ -374,7 +370,6 @@ namespace Host
                 Show("get after delete", await host.GetLobby(created.Data.Id));
             }
 
-            // S12
             async Task CloudSaveInternal()
             {
                 var sender = new CloudSaveInternalSender(m_Server.BaseUrl, StandInServer.TokenFor(m_Player));
@@ -399,7 +394,6 @@ namespace Host
                 Line("GetPublicKeysRequest " + pubReply.StatusCode + ": " + pubReply.Text);
             }
 
-            // S5
             async Task Matchmaker()
             {
                 var queue = m_O.Get("queue", "ranked");
@@ -433,7 +427,6 @@ namespace Host
                     Show("delete " + pair.Key + "'s ticket", await new MM.MatchmakerTicketsApi(m_Client, As(pair.Key)).DeleteTicket(pair.Value));
             }
 
-            // S6
             async Task Multiplay()
             {
                 var fleet = m_O.Get("fleet", "fleet-1");
@@ -460,7 +453,6 @@ namespace Host
                 Show("QoS servers of " + fleet, fleetServers, () => string.Join(", ", fleetServers.Data.Data.Servers.Select(s => s.Region)));
             }
 
-            // S7
             async Task RelaySection()
             {
                 var host = new Relay.RelayAllocationsApi(m_Client, As(m_Player));
@@ -476,7 +468,6 @@ namespace Host
                     + joined.Data.Data.Allocation.HostConnectionData.SequenceEqual(allocation.Data.Data.Allocation.ConnectionData));
             }
 
-            // S8
             async Task Friends()
             {
                 var mine = new Fr.FriendsRelationshipsApi(m_Client, As(m_Player));
@@ -501,7 +492,6 @@ namespace Host
                 Show("notifications auth", auth, () => "channel " + auth.Data.Channel);
             }
 
-            // S9
             async Task RemoteConfig()
             {
                 foreach (var setting in m_O.All("setting", "difficulty=string:normal", "maxLives=int:3", "spawnRate=float:1.5"))
@@ -533,7 +523,6 @@ namespace Host
                 Show("assigned for " + J(attributes) + ", keys " + string.Join(",", keys), assigned, () => J(assigned.Data.Configs.Settings) + " hash " + assigned.Data.Metadata.ConfigAssignmentHash);
             }
 
-            // S10
             async Task CloudCode()
             {
                 var api = new CC.CloudCodeApi(m_Client, As(m_Player));
@@ -555,7 +544,6 @@ namespace Host
                 Show("project subscription", projectToken, () => projectToken.Data.Channel);
             }
 
-            // S11
             async Task Analytics()
             {
                 var api = new An.AnalyticsApi(m_Client, As(m_Player));
@@ -572,7 +560,7 @@ namespace Host
                 Line("stored: " + m_Server.Analytics.Events(m_Project, "production").Count + " event(s)");
             }
 
-            // S13, S14
+            // 004's metric observer and 005's Play Asset Delivery provider
             void Tools()
             {
                 var observer = Unity.Multiplayer.Tools.MetricObserverFactory.Construct();

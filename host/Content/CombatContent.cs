@@ -1,5 +1,5 @@
-// Host content: what the battle scenes hold for the player's combat and hero abilities (JOBS.md
-// G11, G12): VXN-09's deployables (the offline emplacement prefabs of HarnessContent, over the
+// Host content: what the battle scenes hold for the player's combat and hero abilities:
+// VXN-09's deployables (the offline emplacement prefabs of HarnessContent, over the
 // shared emplacement data), and the arcade pool manager's pools as the scene file fills them: the
 // missiles of the seeker and rocket weapons (the ArkAngel's pods launch from it) and a few of each
 // VXN-09 emplacement, which the pool hands out on deploy and takes back when one dies.

@@ -1,4 +1,4 @@
-// Host content: the prefabs the test harness scenes hold (JOBS.md G15): the offline (Test*) stack's
+// Host content: the prefabs the test harness scenes hold: the offline (Test*) stack's
 // VXN-09 emplacements (the Discarded Masterpiece hunter turret, the Uncertain Refuge and the
 // ArkAngel Prototype escort, over the emplacement data of EmplacementContent), a VXN-09 owner
 // plane, a homing test missile and a checkpoint ring. Built on demand by the harness scenes.

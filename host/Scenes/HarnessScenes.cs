@@ -1,4 +1,4 @@
-// Host scenes: the test harness scenes of JOBS.md G15, as their scene files would hold them. Each
+// Host scenes: the game's test harness scenes, as their scene files would hold them. Each
 // holds its harness component with the references and prefabs wired; the harness sets itself up
 // from its own Start and the game's code does the rest.
 //   VxnHarness           VxnEmplacementCombatMockupHarness: a VXN-09 owner and moving mock targets;

@@ -1,6 +1,6 @@
 // Host scenes: the build's scene list. One builder per scene name the game loads (Home,
-// ArcadeBattleScene) and per start scene of the jobs; the engine stand-in runs a builder, inside
-// Engine.Batch, when SceneManager loads that name.
+// ArcadeBattleScene) and per scene the host starts directly; the engine stand-in runs a builder,
+// inside Engine.Batch, when SceneManager loads that name.
 using UnityEngine.StandIn;
 
 namespace Host.Scenes
