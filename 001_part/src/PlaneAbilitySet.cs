@@ -53,6 +53,15 @@ public abstract class PlaneAbilitySet : MonoBehaviour
         health.OnDeath -= DisablePassive;
     }
 
+    protected virtual void OnDestroy()
+    {
+        // The InputManager outlives the plane: its skill inputs go with it.
+        if (InputManager.Instance == null) return;
+        InputManager.Instance.OnSkill1 -= TryUseSkill1;
+        InputManager.Instance.OnSkill2 -= TryUseSkill2;
+        InputManager.Instance.OnUltimate -= TryUseUltimate;
+    }
+
     public virtual void Initialize(bool isBot)
     {
         if (planeData == null)
