@@ -251,8 +251,11 @@ namespace Game.Tests.Jobs
             Controller flying = SpawnManager.Instance.activeControllers.First(c => c.gameObject.activeSelf);
             lying.transform.position = flying.transform.position;
             Assert.True(StepUntil(() => !lying.isActive.Value, 1f));
-            Assert.Equal(ammoField.poolSize - 1, Lying());
-            Assert.True(StepUntil(() => Lying() == ammoField.poolSize, ammoField.spawnInterval + 1f), "the collected pickup was never replaced");
+            // Planes flying about may collect others meanwhile: a pickup that wasn't lying comes.
+            var left = ammoField.pooledPickups.Where(p => p.gameObject.activeSelf && p.isActive.Value).ToList();
+            Assert.True(left.Count < ammoField.poolSize);
+            Assert.True(StepUntil(() => ammoField.pooledPickups.Any(p => p.gameObject.activeSelf && p.isActive.Value && !left.Contains(p)),
+                ammoField.spawnInterval + 1f), "the collected pickup was never replaced");
         }
 
         [Fact]
