@@ -50,15 +50,16 @@ public class ProfileManager : MonoBehaviour
     }
 
     /// <summary>
-    /// Signs in (if needed) and loads the profile. Without a sign-in the cloud calls fall back to
-    /// the defaults, so the menus still work offline.
+    /// Signs in (if needed) and loads the profile. Without a sign-in or a reachable service the
+    /// cloud calls fall back to the defaults, so the menus still work offline.
     /// </summary>
     public async Task LoadProfileAsync()
     {
         await SignInAsync();
 
         var (name, level, picture, _, planes) = await PlayerDataUtility.LoadPlayerData();
-        await PlayerDataUtility.EnsureDefaultsExist(planes);
+        try { await PlayerDataUtility.EnsureDefaultsExist(planes); }
+        catch (Exception e) { Debug.LogError($"Cloud save failed: {e.Message}"); }
 
         PlayerName = name;
         PlayerLevel = level;

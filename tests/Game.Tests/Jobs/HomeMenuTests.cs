@@ -146,6 +146,17 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void G2_WithTheServicesUnreachableTheRunEndsWithTheDefaultProfile()
+        {
+            scene.Server.Dispose();
+            var run = System.Threading.Tasks.Task.Run(() => SceneHost.Run(new[] { HomeScene.Name, "--seconds", "0.1", "--click", "0.05:Hangar Tab" }));
+
+            Assert.True(run.Wait(TimeSpan.FromSeconds(60)), "the run never ended");
+            Assert.Equal(new[] { "VXN-09" }, ProfileManager.Instance.OwnedPlanes);
+            Assert.Equal(new[] { "VXN-09" }, Cards<PlaneScrollImage>("Plane Cards").Where(c => !c.transform.Find("Lock").gameObject.activeSelf).Select(c => c.GetCodename()));
+        }
+
+        [Fact]
         public void G3_ArmoryHasOneCardPerCatalogueWeapon_ClickingOneShowsItsStats()
         {
             LoadHome();
