@@ -1,6 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using Host;
 using Host.Content;
@@ -23,15 +22,12 @@ namespace Game.Tests.Jobs
     [Collection("Engine")]
     public class HeroAbilityTests : IDisposable
     {
-        private readonly string previousDataDir = Environment.GetEnvironmentVariable("GAME_DATA_DIR");
-        private readonly string dataDir = Path.Combine(Path.GetTempPath(), "hero-ability-test-" + Guid.NewGuid().ToString("N"));
+        private readonly JobScene scene = JobScene.Offline("hero-ability-test-", false);
         private readonly List<(TestHealthComponent health, TestHealthModificationRequest request, int hp, bool enemy)> hits =
             new List<(TestHealthComponent, TestHealthModificationRequest, int, bool)>();
 
         public HeroAbilityTests()
         {
-            Engine.Reset();
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", dataDir);
             SelectionCache.SelectedLevelData = null;
             SelectionCache.SelectedPlaneData = null;
             TestHealthComponent.AnyHealthModified += Record;
@@ -41,11 +37,9 @@ namespace Game.Tests.Jobs
         {
             TestHealthComponent.AnyHealthModified -= Record;
             InputDriver.Reset();
-            Engine.Reset();
+            scene.Dispose();
             SelectionCache.SelectedLevelData = null;
             SelectionCache.SelectedPlaneData = null;
-            Environment.SetEnvironmentVariable("GAME_DATA_DIR", previousDataDir);
-            if (Directory.Exists(dataDir)) Directory.Delete(dataDir, true);
         }
 
         private void Record(TestHealthComponent health, TestHealthModificationRequest request, int previousHp, int previousShield)
