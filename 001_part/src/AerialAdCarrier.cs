@@ -554,14 +554,16 @@ public sealed class AerialAdCarrier : MonoBehaviour
 
     private bool ApplyRotation(Quaternion targetRotation, float deltaTime, bool snapRotation)
     {
-        // The first placement, a zero turn rate and a zero deltaTime all snap straight to the
-        // target rotation.
-        if (snapRotation || !hasAppliedMotionTransform || turnRateDegreesPerSecond <= 0f || deltaTime <= 0f)
+        // The first placement and a zero turn rate snap straight to the target rotation; a zero
+        // deltaTime leaves the rotation as it is.
+        if (snapRotation || !hasAppliedMotionTransform || turnRateDegreesPerSecond <= 0f)
         {
             transform.rotation = targetRotation;
             hasAppliedMotionTransform = true;
             return true;
         }
+
+        if (deltaTime <= 0f) return Quaternion.Angle(transform.rotation, targetRotation) <= 0.01f;
 
         transform.rotation = Quaternion.RotateTowards(transform.rotation, targetRotation, turnRateDegreesPerSecond * deltaTime);
         hasAppliedMotionTransform = true;
