@@ -114,7 +114,8 @@ public sealed class AfterburnerUnit : MonoBehaviour
         driveIntensity *= Mathf.Clamp01(intensityMultiplier);
 
         transform.GetLocalPositionAndRotation(out newLocalPosition, out var newLocalRotationAsQuaternion);
-        newLocalRotation = newLocalRotationAsQuaternion.eulerAngles;
+        if (newLocalRotationAsQuaternion != Quaternion.Euler(newLocalRotation))
+            newLocalRotation = newLocalRotationAsQuaternion.eulerAngles;
 
         UpdateThrustCone(driveIntensity, flaring);
         UpdateHeatCone(driveIntensity, flaring);
@@ -302,7 +303,8 @@ public sealed class AfterburnerUnit : MonoBehaviour
     private void ApplyMinimumDriveState()
     {
         transform.GetLocalPositionAndRotation(out newLocalPosition, out var localRotation);
-        newLocalRotation = localRotation.eulerAngles;
+        if (localRotation != Quaternion.Euler(newLocalRotation))
+            newLocalRotation = localRotation.eulerAngles;
 
         if (thrusterCone != null)
         {
