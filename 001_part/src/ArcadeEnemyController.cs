@@ -417,7 +417,7 @@ public class ArcadeEnemyController : MonoBehaviour, IPathProgressProvider, IWeap
 
         fireRange = data.FireRange;
 
-        fireRangeSqr = fireRange * fireRange;
+        fireRangeSqr = fireRange > 0f ? fireRange * fireRange : float.PositiveInfinity;
         targetingDelay = data.TargetingDelay;
     }
 
