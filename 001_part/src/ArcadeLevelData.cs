@@ -823,7 +823,7 @@ public class ArcadeLevelData : ScriptableObject
         float fraction = Mathf.Clamp01(targetFraction);
         float minFraction = referenceBuckets > 0 ? (float)levelBuckets / referenceBuckets : 0f;
 
-        if (fraction <= minFraction + 1e-6f)
+        if (fraction >= minFraction - 1e-6f)
             return ReferenceRMin;
 
         float lo = ReferenceRMin;
