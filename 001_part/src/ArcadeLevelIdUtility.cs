@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 
 /// <summary>
 /// Parses area-stage level IDs.
@@ -42,8 +43,8 @@ public static class ArcadeLevelIdUtility
             return false;
         }
 
-        // int.TryParse uses the current culture and accepts a leading sign.
-        if (!int.TryParse(stageSegment, out int stage))
+        // int.TryParse uses the invariant culture and accepts digits only, with no sign.
+        if (!int.TryParse(stageSegment, NumberStyles.None, CultureInfo.InvariantCulture, out int stage))
         {
             error = $"Level ID '{levelId}' has a non-numeric stage segment.";
             return false;
