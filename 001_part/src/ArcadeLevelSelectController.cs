@@ -618,7 +618,10 @@ public sealed class ArcadeLevelSelectController : MonoBehaviour
                 _ => visualLibrary ? visualLibrary.ObstacleSprite : null
             };
             tile.ApplyVisuals(entry.Icon, entry.Id, badgeSprite);
-            tile.SetSelected(false);
+            bool isSelectedEntry = entry == selectedCatalogEntry;
+            tile.SetSelected(isSelectedEntry);
+            if (isSelectedEntry)
+                selectedCatalogTile = tile;
 
             if (tile.Button)
             {
