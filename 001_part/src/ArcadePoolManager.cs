@@ -33,6 +33,7 @@ public sealed class ArcadePoolManager : MonoBehaviour
     private readonly Dictionary<string, List<TestMissile>> missilePools = new(System.StringComparer.OrdinalIgnoreCase);
     private readonly Dictionary<EmplacementData, List<TestEmplacement>> emplacementPools = new();
     private readonly List<TestMissile> activeMissiles = new();
+    private readonly Dictionary<ParticleSystem, Vector3> rockyExplosionBaseScales = new();
 
     private int tracerCursor;
     private int sonicBoomCursor;
@@ -218,7 +219,11 @@ public sealed class ArcadePoolManager : MonoBehaviour
             yield break;
 
         Transform explosionTransform = explosion.transform;
-        Vector3 originalScale = explosionTransform.localScale;
+        if (!rockyExplosionBaseScales.TryGetValue(explosion, out Vector3 originalScale))
+        {
+            originalScale = explosionTransform.localScale;
+            rockyExplosionBaseScales[explosion] = originalScale;
+        }
         float sizeMultiplier = obstacleSize > 0f ? obstacleSize : 1f;
         explosionTransform.localScale = originalScale * sizeMultiplier;
 
