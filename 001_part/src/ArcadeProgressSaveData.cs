@@ -213,7 +213,7 @@ public sealed class ArcadeProgressSaveData
                 continue;
             }
 
-            int incomingScore = Mathf.Max(0, entry.highScore);
+            int incomingScore = entry.highScore;
             if (highScoreByLevelId.TryGetValue(entry.levelId, out int existingScore))
             {
                 Debug.LogError(
