@@ -351,7 +351,7 @@ public class ArcadeSceneManager : MonoBehaviour
 	{
 		if (!ValidateLevelBuildDependencies("Cannot build level")) { return; }
         EnsureSpawnRoots();
-		if (progressionManager != null) { progressionManager.PrepareLevelScoreTracking(); }
+		PrepareRuntimeLevelBuild();
 
 		BuildPathAndGrid();
 		if (pathBuilder != null && pathBuilder.HasCellGrid)
@@ -371,6 +371,7 @@ public class ArcadeSceneManager : MonoBehaviour
 		if (!ValidateLevelBuildDependencies("Cannot build level"))
 		{
 			FinalizeLoadingUi();
+			yield return null;
 			levelBuildRoutine = null;
 			yield break;
 		}
@@ -2479,7 +2480,7 @@ public class ArcadeSceneManager : MonoBehaviour
 	{
 		if (runPhase == RunPhase.Completed || levelData == null) { return; }
 		if (levelData.winCondition != EndWinCondition.BossDefeated) { return; }
-		if (activeBossesRemaining > 0) { return; }
+		if (activeBossesRemaining > 0 || bossWaveRoutine != null) { return; }
 
 		CompleteRun(true);
 	}
@@ -2642,6 +2643,8 @@ public class ArcadeSceneManager : MonoBehaviour
 			{ for (int count = Mathf.Max(0, spawn.count), i = 0; i < count; i++) SpawnArenaBoss(spawn); }
 		}
 
+		yield return null;
+		bossWaveRoutine = null;
 		TryCompleteBossDefeated();
 	}
 

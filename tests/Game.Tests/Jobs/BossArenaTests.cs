@@ -119,6 +119,38 @@ namespace Game.Tests.Jobs
             Assert.Equal(progression.CurrentFinalScore, ArcadeProgressSaveData.LoadOrCreate().GetHighScore(BossArenaScene.LevelId));
         }
 
+        [Fact]
+        public void G13_ALaterBossWave_StillToCome_KeepsTheRunOpenUntilItsBossFalls()
+        {
+            JobScene.Load(BossArenaScene.Name);
+            Engine.Step();
+            var manager = UnityEngine.Object.FindAnyObjectByType<ArcadeSceneManager>();
+
+            // Two waves of one Spear each: the first at once, the second 3 s later.
+            ArenaBossWave Wave(float delay) => new ArenaBossWave
+            {
+                delaySeconds = delay,
+                spawns = new List<ArenaBossSpawn> { new ArenaBossSpawn { archetype = ArcadeContent.Bosses[0], count = 1, presetDifficultyRank = DifficultyRank.F } },
+            };
+            manager.levelData.bossWaves = new List<ArenaBossWave> { Wave(0f), Wave(3f) };
+
+            SpearOfEternity first = null;
+            Assert.True(StepUntil(() => (first = UnityEngine.Object.FindAnyObjectByType<SpearOfEternity>()) != null, 1500));
+
+            // The first boss down while the second wave waits on its delay: the run goes on.
+            Kill(first.BossCoreHealth);
+            Assert.True(first.GetComponent<BossController>().IsDefeated);
+            Engine.Step();
+            Assert.Equal(RunPhase.BossFight, manager.CurrentRunPhase);
+
+            // The second wave's boss comes; its defeat completes the run.
+            SpearOfEternity second = null;
+            Assert.True(StepUntil(() => (second = UnityEngine.Object.FindObjectsByType<SpearOfEternity>().FirstOrDefault(s => s != first)) != null, 300));
+            Assert.Equal(RunPhase.BossFight, manager.CurrentRunPhase);
+            Kill(second.BossCoreHealth);
+            Assert.True(StepUntil(() => manager.CurrentRunPhase == RunPhase.Completed, 60));
+        }
+
         // ---- rules ---------------------------------------------------------------------------------
 
         /// <summary>The Spear of Eternity prefab spawned as the arena spawns it, at <paramref name="rank"/>, with no scene around it.</summary>
