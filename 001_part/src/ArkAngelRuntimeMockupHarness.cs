@@ -103,6 +103,22 @@ public sealed class ArkAngelRuntimeMockupHarness : MonoBehaviour
         UpdateTargetMovement();
     }
 
+    private void OnEnable()
+    {
+        if (!setupApplied)
+        {
+            return;
+        }
+
+        RegisterTarget();
+        SubscribeTargetHealth();
+
+        if (targetHealth && targetHealth.IsDead)
+        {
+            HandleTargetDeath();
+        }
+    }
+
     private void OnDisable()
     {
         UnregisterTarget();
