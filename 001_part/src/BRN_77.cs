@@ -103,7 +103,7 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
                 VentHeat();
                 currentHeat = 0f;
             }
-            if (!ultimateActive && currentHeat > 0f) currentHeat = Mathf.Max(0f, currentHeat - heatDecayRate * Time.deltaTime);
+            if (!ultimateActive && currentHeat > 0f && currentHeat < MaxHeat) currentHeat = Mathf.Max(0f, currentHeat - heatDecayRate * Time.deltaTime);
         }
 
         ApplyPassiveBuffs();
@@ -204,7 +204,7 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
     void OnHealthModified(HealthComponent comp, HealthModificationType type, int amount, int previousAmount, Controller source, string weaponName)
     {
         if (comp != health || type != HealthModificationType.Damage) return;
-        GainHeat(amount);
+        GainHeat(amount * heatGainOnDamage);
         idleTimer = 0f;
     }
 
