@@ -139,7 +139,7 @@ public class BossArenaManager : MonoBehaviour
         // candidate plus (0,1,0).
         Vector3 localCenterOffset = localTargetBounds.center - target.transform.position;
         Vector3 halfExtents = localTargetBounds.extents;
-        Quaternion rotation = target.transform.rotation;
+        Quaternion rotation = Quaternion.identity;
         // Candidates are drawn from the axis-aligned box around the collider. Points outside its
         // real shape are rejected by the corner test.
         Bounds spawnBoundsWorld = spawnBounds.bounds;
@@ -190,8 +190,8 @@ public class BossArenaManager : MonoBehaviour
     /// </summary>
     private bool IsBoundsVolumeInsideSpawn(Vector3 boundsCenter, Vector3 halfExtents)
     {
-        // Checks all eight corners of an axis-aligned box, whereas HasOverlap tests the same
-        // extents rotated by the target's rotation.
+        // Checks all eight corners of an axis-aligned box, the same world-aligned box that
+        // HasOverlap tests.
         for (int xSign = -1; xSign <= 1; xSign += 2)
         {
             for (int ySign = -1; ySign <= 1; ySign += 2)
