@@ -125,6 +125,8 @@ public static class BotStateUtility
         if (bot.IsHPLow()) bot.currentState = BotCombatState.Flee;
         else if (bot.GetWeaponReadiness() == WeaponReadiness.FullyReady)
             bot.currentState = BotCombatState.EnemyHunt;
+        else if (bot.GetWeaponReadiness() == WeaponReadiness.NotReady)
+            bot.currentState = BotCombatState.AmmoHunt;
     }
 
     private static void Flee(BotController bot)

@@ -343,6 +343,7 @@ namespace Game.Tests.Jobs
             Assert.Equal(BotCombatState.AmmoHunt, Next(BotCombatState.EnemyHunt, enemyPlane.transform));
             Assert.Equal(BotCombatState.AmmoHunt, Next(BotCombatState.Flee));
             Assert.Equal(BotCombatState.Evade, Next(BotCombatState.PlaneDogfight, enemyPlane.transform));
+            Assert.Equal(BotCombatState.AmmoHunt, Next(BotCombatState.Evade));
 
             Hull(true);
             Armed(true);
