@@ -628,7 +628,10 @@ public class DemoFlightSceneManager : MonoBehaviour
 
         PlayExplosion(controller.transform.position);
 
-        TestLifeline sourceLifeline = teamLifelines[controller.Team][0];
+        if (!teamLifelines.TryGetValue(controller.Team, out List<TestLifeline> lifelines) || lifelines.Count == 0)
+            return;
+
+        TestLifeline sourceLifeline = lifelines[0];
 
         if (sourceLifeline.GetComponent<TestHealthComponent>().IsDead)
             return;
