@@ -12,7 +12,9 @@ public static class DeviceInfo
     public static void Initialize()
     {
         float dpi = Screen.dpi;
-        float fallback = DesktopFallbackDpi;
+        float fallback = Application.platform == RuntimePlatform.IPhonePlayer ? IosFallbackDpi
+            : Application.platform == RuntimePlatform.Android ? AndroidFallbackDpi
+            : DesktopFallbackDpi;
 
         EffectiveDpi = dpi > 0f ? dpi : fallback;
 

@@ -1,4 +1,4 @@
-// Stand-in for Unity's engine (UnityEngine.Application and LogType), not the real engine.
+// Stand-in for Unity's engine (UnityEngine.Application, RuntimePlatform and LogType), not the real engine.
 // The host plays the part of a running player: isPlaying is true, the platform is a desktop one.
 using System;
 using System.IO;
@@ -13,6 +13,14 @@ namespace UnityEngine
         Warning = 2,
         Log = 3,
         Exception = 4
+    }
+
+    /// <summary>The platforms a player can run on.</summary>
+    public enum RuntimePlatform
+    {
+        LinuxPlayer,
+        IPhonePlayer,
+        Android
     }
 
     /// <summary>Access to application run-time data.</summary>
@@ -32,6 +40,9 @@ namespace UnityEngine
 
         /// <summary>The host is a desktop program; tests may switch this on to exercise mobile paths.</summary>
         public static bool isMobilePlatform { get; internal set; }
+
+        /// <summary>The platform the host runs on: a desktop one.</summary>
+        public static RuntimePlatform platform => RuntimePlatform.LinuxPlayer;
 
         /// <summary>Version text of the engine the game runs on.</summary>
         public static string unityVersion => "6000.0.0f1";
