@@ -20,7 +20,7 @@ public class EmissionPulse : MonoBehaviour
 
 	private void Awake()
 	{
-		materialRef = GetComponent<Renderer>().sharedMaterial;
+		materialRef = GetComponent<Renderer>().material;
 		currentColor = UnityEngine.Random.ColorHSV(0f, 1f, 0.8f, 1f, 0.8f, 1f);
 		targetColor = UnityEngine.Random.ColorHSV(0f, 1f, 0.8f, 1f, 0.8f, 1f);
 	}
@@ -42,5 +42,13 @@ public class EmissionPulse : MonoBehaviour
 
 		Color lerpedColor = Color.Lerp(currentColor, targetColor, colorLerpTimer);
 		materialRef.SetColor(emissionProperty, lerpedColor * intensity);
+	}
+
+	private void OnDestroy()
+	{
+		if (materialRef != null)
+		{
+			Destroy(materialRef);
+		}
 	}
 }
