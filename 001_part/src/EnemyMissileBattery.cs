@@ -97,7 +97,9 @@ public sealed class EnemyMissileBattery : MonoBehaviour
             return false;
         }
 
+        int savedLaunchIndex = launchIndex;
         Vector3 from = GetLaunchPosition();
+        launchIndex = savedLaunchIndex;
         Vector3 to = GetTargetPoint(from);
 
         Vector3 delta = to - from;
@@ -434,6 +436,19 @@ public sealed class EnemyMissileBattery : MonoBehaviour
         if (hitCount <= 0)
         {
             return true;
+        }
+
+        for (int s = 1; s < hitCount; s++)
+        {
+            RaycastHit h = RayHits[s];
+            int j = s - 1;
+            while (j >= 0 && RayHits[j].distance > h.distance)
+            {
+                RayHits[j + 1] = RayHits[j];
+                j--;
+            }
+
+            RayHits[j + 1] = h;
         }
 
         for (int i = 0; i < hitCount; i++)
