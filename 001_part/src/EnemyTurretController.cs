@@ -858,29 +858,39 @@ public sealed class EnemyTurretController : MonoBehaviour, IWeaponUser
         if (hitCount <= 0)
             return true;
 
+        int nearestIndex = -1;
+        float nearestDistance = float.MaxValue;
+
         for (int i = 0; i < hitCount; i++)
         {
             Collider col = RayHits[i].collider;
             if (col == null)
                 continue;
 
-            Transform hitT = col.transform;
-
-            if (targetHealth != null)
+            if (RayHits[i].distance < nearestDistance)
             {
-                Transform targetHealthTransform = targetHealth.transform;
-                if (hitT == targetHealthTransform || hitT.IsChildOf(targetHealthTransform))
-                    return true;
+                nearestDistance = RayHits[i].distance;
+                nearestIndex = i;
             }
-
-            if (targetTransform == null)
-                return false;
-
-            Transform targetTransformRef = targetTransform;
-            return hitT == targetTransformRef || hitT.IsChildOf(targetTransformRef);
         }
 
-        return true;
+        if (nearestIndex < 0)
+            return true;
+
+        Transform hitT = RayHits[nearestIndex].collider.transform;
+
+        if (targetHealth != null)
+        {
+            Transform targetHealthTransform = targetHealth.transform;
+            if (hitT == targetHealthTransform || hitT.IsChildOf(targetHealthTransform))
+                return true;
+        }
+
+        if (targetTransform == null)
+            return false;
+
+        Transform targetTransformRef = targetTransform;
+        return hitT == targetTransformRef || hitT.IsChildOf(targetTransformRef);
     }
 
     private static float ApplyAimLimits(float value, MinMaxFloat limits, bool inclusive)
