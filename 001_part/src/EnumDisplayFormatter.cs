@@ -22,10 +22,10 @@ public static class EnumDisplayFormatter
             return displayName;
 
         //  Remove spaces, join camel case
-        var words = displayName.ToLower().Split(' ');
+        var words = displayName.ToLowerInvariant().Split(new[] { ' ' }, System.StringSplitOptions.RemoveEmptyEntries);
         if (words.Length == 0)
             return string.Empty;
 
-        return string.Concat(words.Select(w => char.ToUpper(w[0]) + w.Substring(1)));
+        return string.Concat(words.Select(w => char.ToUpperInvariant(w[0]) + w.Substring(1)));
     }
 }
