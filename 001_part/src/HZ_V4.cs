@@ -232,7 +232,7 @@ public class HZ_V4 : PlaneAbilitySet, IStatModSource
 
             Vector3 dir = col.transform.position - transform.position;
 
-            col.GetComponent<HealthComponent>().ModifyHealth(HealthModificationType.Damage, skill1Damage, controller, sourceSkill1);
+            if (col.TryGetComponent(out HealthComponent hp)) hp.ModifyHealth(HealthModificationType.Damage, skill1Damage, controller, sourceSkill1);
 
             KnockbackUtility.ApplyForce(col.attachedRigidbody, dir, KnockbackStrength.Medium);
         }
@@ -247,6 +247,7 @@ public class HZ_V4 : PlaneAbilitySet, IStatModSource
         for (int i = 0; i < hitCount; ++i)
         {
             Rigidbody rb = hitBuffer[i].attachedRigidbody;
+            if (rb == null) continue;
 
             Vector3 dir = transform.position - rb.position;
 
