@@ -189,7 +189,11 @@ public sealed class HologramAdBanner : MonoBehaviour
     private void OnValidate()
     {
         EnsurePropertyBlock();
-        SyncProfileSubscription();
+        if (isActiveAndEnabled)
+        {
+            SyncProfileSubscription();
+        }
+
         ApplyProfileValuesFromAssignedProfile();
         ClampSerializedValues();
         TryAutoAssignReferences();
@@ -765,7 +769,9 @@ public sealed class HologramAdBanner : MonoBehaviour
         float imageWidth = Mathf.Max(1f, textureRect.width);
         float imageHeight = Mathf.Max(1f, textureRect.height);
         float imageAspect = imageWidth / imageHeight;
-        float regionAspect = regionWidth / regionHeight;
+        Vector2 panelSize = GetActivePanelSize();
+        float panelAspect = Mathf.Max(0.0001f, panelSize.x) / Mathf.Max(0.0001f, panelSize.y);
+        float regionAspect = regionWidth * panelAspect / regionHeight;
 
         if (Mathf.Approximately(imageAspect, regionAspect))
         {
@@ -774,7 +780,7 @@ public sealed class HologramAdBanner : MonoBehaviour
 
         if (imageAspect > regionAspect)
         {
-            float fittedHeight = regionWidth / imageAspect;
+            float fittedHeight = regionWidth * panelAspect / imageAspect;
             float verticalInset = (regionHeight - fittedHeight) * 0.5f;
 
             return new Vector4(
@@ -784,7 +790,7 @@ public sealed class HologramAdBanner : MonoBehaviour
                 baseRect.w - verticalInset);
         }
 
-        float fittedWidth = regionHeight * imageAspect;
+        float fittedWidth = regionHeight * imageAspect / panelAspect;
         float horizontalInset = (regionWidth - fittedWidth) * 0.5f;
 
         return new Vector4(
@@ -824,7 +830,7 @@ public sealed class HologramAdBanner : MonoBehaviour
 
     private void UnsubscribeFromProfileValidation()
     {
-        if (!subscribedProfile)
+        if (ReferenceEquals(subscribedProfile, null))
         {
             return;
         }
