@@ -42,6 +42,12 @@ public class InputManager : MonoBehaviour
         playerInputs?.Disable();
     }
 
+    private void OnDestroy()
+    {
+        playerInputs?.Dispose();
+        playerInputs = null;
+    }
+
     // --- Event triggers ---
     public event PressEvent OnStartFirePrimaryWeapon;
     public event PressEvent OnEndFirePrimaryWeapon;

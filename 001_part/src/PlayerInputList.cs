@@ -26,6 +26,8 @@ public class PlayerInputList
 
     public void Disable() => asset.Disable();
 
+    public void Dispose() => Object.Destroy(asset);
+
     /// <summary>Flight controls.</summary>
     public sealed class BaseActions
     {
