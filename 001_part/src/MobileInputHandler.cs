@@ -126,10 +126,10 @@ public sealed class MobileInputHandler : MonoBehaviour
         // Gyro is on only when the stored value is exactly 1; a missing key leaves it off.
         UseGyro = PlayerPrefs.GetInt("Settings_UseGyro", 0) == 1;
 
-        // A missing key falls back to 0.45, which the 0.2 factor turns into 0.09.
+        // A missing key falls back to 0.45, mapped to min..max the same way as SetGyroSensitivity01.
         float storedValue = PlayerPrefs.GetFloat("Settings_GyroSensitivity", 0.45f);
         if (applyGyroSettings)
-            gyroSensitivity = storedValue * 0.2f;
+            gyroSensitivity = Mathf.Lerp(0.001f, 0.2f, storedValue);
     }
 
     public void SetTouchInputEnabled(bool isEnabled)
