@@ -10,6 +10,7 @@ public class MovingTargetDummy : MonoBehaviour
 
     Vector3 currentTarget;
     Rigidbody rb;
+    bool waitingForNext;
 
 
     void Awake()
@@ -28,7 +29,11 @@ public class MovingTargetDummy : MonoBehaviour
 
         if (dist <= targetReachThreshold)
         {
-            StartCoroutine(WaitAndPickNew());
+            if (!waitingForNext)
+            {
+                waitingForNext = true;
+                StartCoroutine(WaitAndPickNew());
+            }
         }
         else
         {
@@ -43,6 +48,13 @@ public class MovingTargetDummy : MonoBehaviour
     {
         yield return new WaitForSeconds(pauseBetweenMoves);
         PickNewDestination();
+        waitingForNext = false;
+    }
+
+    void OnDisable()
+    {
+        StopAllCoroutines();
+        waitingForNext = false;
     }
 
     void PickNewDestination()
