@@ -96,6 +96,9 @@ public class MuffledAudioEffect : MonoBehaviour
     void OnDisable()
     {
         StopAllCoroutines();
+        transitionRoutine = null;
+        audioRoutine = null;
+        isMuffled = false;
         ApplyInstant(0f);
     }
 
