@@ -80,5 +80,19 @@ public class ObjectCopier : MonoBehaviour
                 field.SetValue(target, value);
             }
         }
+
+        // Built-in engine components keep their settings in native properties rather than fields.
+        if (source is MonoBehaviour) return;
+        foreach (PropertyInfo property in source.GetType().GetProperties(BindingFlags.Public | BindingFlags.Instance))
+        {
+            if (!property.CanRead || !property.CanWrite || property.GetIndexParameters().Length > 0
+                || property.DeclaringType == typeof(Component) || property.DeclaringType == typeof(UnityEngine.Object)
+                || property.IsDefined(typeof(ObsoleteAttribute), true)
+                || property.Name == "position" || property.Name == "rotation"
+                || property.Name == "material" || property.Name == "materials")
+                continue;
+            try { property.SetValue(target, property.GetValue(source)); }
+            catch (Exception) { }
+        }
     }
 }
