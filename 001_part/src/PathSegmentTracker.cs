@@ -270,7 +270,8 @@ using UnityEngine;
         private void SetProgress01(float progress01)
         {
             float clamped = Mathf.Clamp01(progress01);
-            if (Mathf.Abs(clamped - NormalizedPathProgress) <= ProgressEpsilon)
+            if (Mathf.Abs(clamped - NormalizedPathProgress) <= ProgressEpsilon
+                && (clamped < 1f || NormalizedPathProgress >= 1f))
                 return;
 
             NormalizedPathProgress = clamped;
