@@ -140,7 +140,7 @@ public class PlanePartHandler : MonoBehaviour
         {
             if (!Mathf.Approximately(nozzleValues[i], target))
                 nozzleValues[i] = Mathf.MoveTowards(nozzleValues[i], target, nozzleTurnResponseSpeed * Time.fixedDeltaTime);
-            nozzleBody.SetBlendShapeWeight(nozzleBlendShapeIndexes[i], target);
+            nozzleBody.SetBlendShapeWeight(nozzleBlendShapeIndexes[i], nozzleValues[i]);
         }
     }
 
