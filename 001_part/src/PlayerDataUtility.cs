@@ -90,14 +90,12 @@ public static class PlayerDataUtility
         if (!NetworkManager.Singleton || !NetworkManager.Singleton.IsConnectedClient)
             return null;
 
-        foreach (var client in NetworkManager.Singleton.ConnectedClientsList)
+        var client = NetworkManager.Singleton.LocalClient;
+        if (client != null &&
+            client.PlayerObject &&
+            client.PlayerObject.TryGetComponent<PlayerNetworkData>(out var data))
         {
-            if (client.ClientId == NetworkManager.Singleton.LocalClientId &&
-                client.PlayerObject &&
-                client.PlayerObject.TryGetComponent<PlayerNetworkData>(out var data))
-            {
-                return data;
-            }
+            return data;
         }
         return null;
     }

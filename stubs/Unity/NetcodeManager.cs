@@ -154,6 +154,8 @@ namespace Unity.Netcode
 
         public ulong LocalClientId => m_LocalClientId;
 
+        public NetworkClient LocalClient => m_Clients.TryGetValue(m_LocalClientId, out NetworkClient client) ? client : null;
+
         public IReadOnlyDictionary<ulong, NetworkClient> ConnectedClients => m_Clients;
 
         public IReadOnlyList<NetworkClient> ConnectedClientsList => m_ClientList;
