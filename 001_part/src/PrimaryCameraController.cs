@@ -192,7 +192,7 @@ public class PrimaryCameraController : MonoBehaviour
         airflowColor.a = airflowStartColorAlpha.Lerp01(speedProgress) * shootDampingInternal * boostFlaringInternal;
         // Assigning through the module struct updates the particle system itself. Only the alpha
         // follows speed.
-        airFlowMain.startColor = airflowColor;
+        if (hiSpeedAirflow) airFlowMain.startColor = airflowColor;
     }
 
     public void SetFollowTarget(Transform target)
