@@ -184,7 +184,14 @@ public sealed class PropPatchSpawnArea : MonoBehaviour
                 continue;
             }
 
-            Destroy(child.gameObject);
+            if (Application.isPlaying)
+            {
+                Destroy(child.gameObject);
+            }
+            else
+            {
+                DestroyImmediate(child.gameObject);
+            }
         }
     }
 
@@ -578,7 +585,7 @@ public sealed class PropPatchSpawnArea : MonoBehaviour
 
             // Target surface must be the closest hit along the ray; a non-target
             // collider in front would mean an object is floating above it.
-            if (!IsTargetSurfaceCollider(candidateHit.collider))
+            if (surfaceMeshFilter && !IsTargetSurfaceCollider(candidateHit.collider))
             {
                 return false;
             }
