@@ -102,7 +102,15 @@ public class RandomCubeSpawnerURP : MonoBehaviour
             Transform child = parentForCubes.GetChild(i);
             if (child != null && child.name.StartsWith("Cube_", System.StringComparison.Ordinal))
             {
-                Destroy(child.gameObject);
+                if (Application.isPlaying)
+                {
+                    child.gameObject.SetActive(false);
+                    Destroy(child.gameObject);
+                }
+                else
+                {
+                    DestroyImmediate(child.gameObject);
+                }
             }
         }
     }
@@ -180,6 +188,7 @@ public class RandomCubeSpawnerURP : MonoBehaviour
         // The Unity Cube primitive is 1x1x1 at scale 1. We treat “worldScale” as its world size.
         Vector3 halfExtents = 0.5f * worldScale + overlapPadding * Vector3.one;
 
+        Physics.SyncTransforms();
         int hits = Physics.OverlapBoxNonAlloc(
             worldPos,
             halfExtents,
