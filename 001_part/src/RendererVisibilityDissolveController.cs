@@ -84,19 +84,25 @@ public class RendererVisibilityDissolveController : MonoBehaviour
         // stopped first.
         if (activeTransitionRoutine != null)
             StopCoroutine(activeTransitionRoutine);
+        activeTransitionRoutine = null;
         SetCollidersEnabled(false);
         SetRenderersEnabled(true);
-        activeTransitionRoutine = StartCoroutine(TransitionRoutine(appearanceSettings, currentVisibility01, 1f, OnAppearanceStarted, OnAppearanceCompleted));
+        Coroutine routine = StartCoroutine(TransitionRoutine(appearanceSettings, currentVisibility01, 1f, OnAppearanceStarted, OnAppearanceCompleted));
+        if (activeTransitionRoutine == null)
+            activeTransitionRoutine = routine;
     }
 
     public void PlayDisappearance()
     {
         if (activeTransitionRoutine != null)
             StopCoroutine(activeTransitionRoutine);
+        activeTransitionRoutine = null;
         SetCollidersEnabled(false);
         // Renderers are left enabled here, so a finished disappearance leaves them drawing at
         // visibility 0.
-        activeTransitionRoutine = StartCoroutine(TransitionRoutine(disappearanceSettings, currentVisibility01, 0f, OnDisappearanceStarted, OnDisappearanceCompleted));
+        Coroutine routine = StartCoroutine(TransitionRoutine(disappearanceSettings, currentVisibility01, 0f, OnDisappearanceStarted, OnDisappearanceCompleted));
+        if (activeTransitionRoutine == null)
+            activeTransitionRoutine = routine;
     }
 
     public void SetVisibleImmediate()
