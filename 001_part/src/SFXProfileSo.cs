@@ -35,6 +35,11 @@ public sealed class SFXProfileSo : ScriptableObject
     // sequential-only cursor (initialized on first use)
     private int sequentialIndex = -1;
 
+    private void OnEnable()
+    {
+        OnValidate();
+    }
+
     private void OnValidate()
     {
         if (clipParams == null)
@@ -157,8 +162,8 @@ public sealed class SFXProfileSo : ScriptableObject
             {
                 throw new ArgumentNullException(nameof(source));
             }
-            // priorityWeight 0.5 gives 128 and 1 gives 256.
-            source.priority = Mathf.FloorToInt(Mathf.Lerp(0.0f, 256.0f, priorityWeight));
+            // priorityWeight 0.5 gives 128 and 1 gives 0.
+            source.priority = Mathf.FloorToInt(Mathf.Lerp(256.0f, 0.0f, priorityWeight));
 
             // Volume starts from 1 on every play before the randomised gain is applied.
             source.volume = 1;
@@ -170,7 +175,7 @@ public sealed class SFXProfileSo : ScriptableObject
             }
             AudioConversionUtility.ApplyFinalGain(source, volumeRandomised);
 
-            source.pitch = GetRandomScaleByCents(PitchRandomisingStrength, pitchCentsRange);
+            source.pitch = Mathf.Approximately(pitchRandomisingStrength, 0) ? 1f : GetRandomScaleByCents(PitchRandomisingStrength, pitchCentsRange);
         }
     }
 
