@@ -127,7 +127,7 @@ public class SRX_3 : PlaneAbilitySet, IStatModSource
 
             if (Physics.RaycastNonAlloc(origin, toTarget.normalized, raycastBuffer, toTarget.magnitude, controller.obstacleLayerMask) > 0) continue;
 
-            if (targetController.TryGetComponent(out HealthComponent health))
+            if (targetController.EntityTeam != controller.EntityTeam && targetController.TryGetComponent(out HealthComponent health))
                 health.ModifyHealth(HealthModificationType.Damage, skill1Damage, controller, sourceSkill1);
 
             if (targetController.EntityTeam != controller.EntityTeam)
@@ -199,7 +199,7 @@ public class SRX_3 : PlaneAbilitySet, IStatModSource
         Vector3 origin = transform.position;
         float rangeSqr = highlightRange * highlightRange;
         Controller closest = null;
-        float closestSqr = -1f;
+        float closestSqr = float.MaxValue;
 
         foreach (Controller targetController in SpawnManager.Instance.activeControllers)
         {
@@ -211,7 +211,7 @@ public class SRX_3 : PlaneAbilitySet, IStatModSource
             if (Physics.RaycastNonAlloc(origin, toTarget.normalized, raycastBuffer, toTarget.magnitude, controller.obstacleLayerMask) > 0) continue;
 
             float distSqr = toTarget.sqrMagnitude;
-            if (distSqr <= closestSqr) continue;
+            if (distSqr >= closestSqr) continue;
 
             closestSqr = distSqr;
             closest = targetController;

@@ -352,5 +352,21 @@ namespace Game.Tests.Jobs
             Assert.Equal(BotCombatState.Flee, Next(BotCombatState.Evade));
             Assert.Equal(BotCombatState.Flee, Next(BotCombatState.Flee));
         }
+
+        [Fact]
+        public void Srx3StaticFieldBuffsAnAllyInRange_WithoutDamagingIt()
+        {
+            Controller guest = StartAtCountdown();
+            Controller srx = SpawnManager.Instance.SpawnPlane(LoadoutItemSelectionManager.CreateDefaultLoadout("SRX-3"),
+                guest.EntityTeam, NetworkManager.ServerClientId, true, "Zephyr");
+            Engine.Step();
+            srx.transform.position = guest.transform.position + guest.transform.forward * 100f;
+            HealthComponent health = guest.HealthComponent;
+            Assert.Equal(health.MaxHP.Value, health.CurrentHP.Value);
+
+            Assert.True(srx.GetComponent<SRX_3>().UseSkill1());
+            Assert.Equal(health.MaxHP.Value, health.CurrentHP.Value);
+            Assert.True(guest.GetComponent<StatusHandler>().HasModifier("SRX_3_S1"));
+        }
     }
 }
