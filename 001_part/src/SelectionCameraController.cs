@@ -42,6 +42,7 @@ public class SelectionCameraController : MonoBehaviour
     private float idleTimer;
     private Coroutine idleReturnRoutine;
     private Coroutine transitionRoutine;
+    private SelectionCameraMode modeBeforeTransition = SelectionCameraMode.Orbit;
 
     private SelectionCameraMode mode = SelectionCameraMode.Orbit;
 
@@ -107,7 +108,16 @@ public class SelectionCameraController : MonoBehaviour
     {
         if (planeTargets.Length == 0) return;
 
-        if (transitionRoutine != null) StopCoroutine(transitionRoutine);
+        if (transitionRoutine != null)
+        {
+            StopCoroutine(transitionRoutine);
+            transitionRoutine = null;
+            if (isTransitioning)
+            {
+                mode = modeBeforeTransition;
+                isTransitioning = false;
+            }
+        }
         transitionRoutine = StartCoroutine(TransitionRoutine(planeIndex, transitionDuration));
     }
 
@@ -118,6 +128,7 @@ public class SelectionCameraController : MonoBehaviour
 
         isTransitioning = true;
         SelectionCameraMode previousMode = mode;
+        modeBeforeTransition = previousMode;
         mode = SelectionCameraMode.Transition;
 
         Transform previousTarget = planeTargets[currentPlaneIndex];
@@ -158,6 +169,12 @@ public class SelectionCameraController : MonoBehaviour
     {
         if (isPinchingZoom) return;
 
+        if (idleReturnRoutine != null)
+        {
+            StopCoroutine(idleReturnRoutine);
+            idleReturnRoutine = null;
+        }
+
         mode = SelectionCameraMode.FreeLook;
         isDragging = true;
         lastPointerPosition = pointerPosition;
@@ -177,7 +194,7 @@ public class SelectionCameraController : MonoBehaviour
 
     public void EndDrag()
     {
-        if (mode != SelectionCameraMode.FreeLook) return;
+        if (mode != SelectionCameraMode.FreeLook && mode != SelectionCameraMode.Transition) return;
         isDragging = false;
         lastPointerPosition = Vector2.zero;
         idleTimer = 0f;
@@ -195,7 +212,7 @@ public class SelectionCameraController : MonoBehaviour
         if (!isPinchingZoom || distance <= Mathf.Epsilon) return;
 
         float delta = distance - lastPinchDistance;
-        SetZoom(controlledCamera.fieldOfView + pinchZoomSensitivity * delta);
+        SetZoom(controlledCamera.fieldOfView - pinchZoomSensitivity * delta);
         lastPinchDistance = distance;
     }
     
