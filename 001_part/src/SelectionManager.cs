@@ -250,6 +250,7 @@ public class SelectionManager : MonoBehaviour
 		StopAllCoroutines();
 		isInputLocked = false;
 		menuInputLockRoutine = null;
+		smoothScroll = null;
 	}
 
 	private void Start()
@@ -557,7 +558,8 @@ public class SelectionManager : MonoBehaviour
 			 || isTransitioning
 			 || isDrag
 			 || isCycling
-			 || isLocked)
+			 || isLocked
+			 || pointerDownPosition == Vector2.zero)
 		{
 			pointerDownPosition = Vector2.zero;
 			return;
@@ -579,7 +581,7 @@ public class SelectionManager : MonoBehaviour
 
 	private void OnScrollChanged(Vector2 a)
 	{
-		if (isInputLocked) return;
+		if (isInputLocked || smoothScroll != null) return;
 		isScrollDragging = true;
 		ResetInteractionState();
 	}
@@ -705,6 +707,7 @@ public class SelectionManager : MonoBehaviour
 		}
 
 		if (smoothScroll != null) StopCoroutine(smoothScroll);
+		smoothScroll = null;
 
 		if (selectionScrollRect && thumbnails.Length > 1)
 			smoothScroll = StartCoroutine(SmoothScrollTo(Mathf.Clamp01((float) selectedPlaneIndex
@@ -731,6 +734,8 @@ public class SelectionManager : MonoBehaviour
 		}
 
 		selectionScrollRect.horizontalNormalizedPosition = target;
+		yield return null;
+		smoothScroll = null;
 	}
 
 	private void StopPointerHoldRoutine()
