@@ -307,7 +307,7 @@ public class ServerTime : NetworkBehaviour
         float speed = intensified ? 25f : 10f;
         float magnitude = intensified ? 10f : 5f;
 
-        while (currentState == TimerVisualState.FlashingYellow || currentState == TimerVisualState.FlashingRed || intensified)
+        while (currentState == TimerVisualState.FlashingYellow || currentState == TimerVisualState.FlashingRed || (intensified && currentState == TimerVisualState.SolidRed && IsRoundStarted.Value))
         {
             float angle = Mathf.Sin(Time.time * speed) * magnitude;
             timerVisual.transform.localRotation = Quaternion.Euler(0, 0, angle);
@@ -319,6 +319,8 @@ public class ServerTime : NetworkBehaviour
                 yield break;
             }
         }
+
+        if (intensified) StopShake();
     }
 
     private void StopShake()
