@@ -156,6 +156,7 @@ public sealed class SettingsPanelController : MonoBehaviour
 
     private UniversalAdditionalCameraData cachedCamData;
     private bool suppressGraphicsChangeHandlers;
+    private bool suppressClickSfx;
 
     private void Awake()
     {
@@ -281,7 +282,9 @@ public sealed class SettingsPanelController : MonoBehaviour
     {
         RaisePopupOpen();
 
+        suppressClickSfx = true;
         LoadAllFromPrefsIntoUI();
+        suppressClickSfx = false;
         ApplyUIMarginToSafeAreaTargetsFromPrefs();
 
         if (settingsPanel) settingsPanel.SetActive(true);
@@ -393,6 +396,8 @@ public sealed class SettingsPanelController : MonoBehaviour
 
         Vector2 startPos = underlineRect.anchoredPosition;
         Vector2 endPos = anchor.anchoredPosition;
+        Vector2 startSize = underlineRect.sizeDelta;
+        Vector2 endSize = new Vector2(anchor.rect.size.x, startSize.y);
 
         float t = 0f;
         while (t < 1f)
@@ -402,11 +407,13 @@ public sealed class SettingsPanelController : MonoBehaviour
 
             float eased = Mathf.SmoothStep(0f, 1f, t);
             underlineRect.anchoredPosition = Vector2.LerpUnclamped(startPos, endPos, eased);
+            underlineRect.sizeDelta = Vector2.LerpUnclamped(startSize, endSize, eased);
 
             yield return null;
         }
 
         underlineRect.anchoredPosition = endPos;
+        underlineRect.sizeDelta = endSize;
         underlineRoutine = null;
     }
 
@@ -1313,6 +1320,7 @@ public sealed class SettingsPanelController : MonoBehaviour
 
     private void RaiseClick()
     {
+        if (suppressClickSfx) return;
         if (clickEvent) clickEvent.RaiseEvent();
     }
 
