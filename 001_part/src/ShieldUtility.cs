@@ -79,10 +79,10 @@ public static class ShieldUtility
             if (!hit.collider.transform.parent || hit.collider.transform.parent == shooterObject.transform) continue; // skip the shooter itself
 
             // handle target
-            hit.collider.transform.parent.TryGetComponent(out result.TestHealthComponent);
+            if (!result.TestHealthComponent) hit.collider.transform.parent.TryGetComponent(out result.TestHealthComponent);
 
             // handle shield
-            hit.collider.TryGetComponent(out result.Shield);
+            if (!result.Shield) hit.collider.TryGetComponent(out result.Shield);
 
             // Early exit once both found
             if (result.TestHealthComponent && result.Shield) break;
