@@ -194,9 +194,9 @@ public static class SpawnUtility
         if (!prefab.transform.GetChild(0).TryGetComponent(out Renderer rend)) return 0f;
 
         float width = rend.bounds.size.x;
-        if (width < sectionWidth * 0.8f) return 0f;
+        if (width > sectionWidth * 0.8f) return 0f;
 
-        return Mathf.Clamp(width - sectionWidth, 0f, sectionWidth) / 2f;
+        return Mathf.Clamp(sectionWidth - width, 0f, sectionWidth) / 2f;
     }
 
     private static Vector3 GetRandomSectionedSpawn(Bounds bounds, int index, float sectionWidth, float wiggle)
