@@ -78,6 +78,7 @@ public sealed class SpearOfEternityChargerUnit : MonoBehaviour
     private bool spikeSub2Active;
     private float spikeSub1Elapsed;
     private float spikeSub2Elapsed;
+    private float spikeSub1StartY;
 
     private bool chargingJoined;
     private bool reboundJoined;
@@ -254,6 +255,7 @@ public sealed class SpearOfEternityChargerUnit : MonoBehaviour
                 spikeSub2Active = false;
                 spikeSub1Elapsed = 0f;
                 spikeSub2Elapsed = 0f;
+                spikeSub1StartY = localY;
 
                 PlayAllGroupParticles();
                 StopVfx(downHoldBurstVfx);
@@ -341,7 +343,7 @@ public sealed class SpearOfEternityChargerUnit : MonoBehaviour
             float d1 = 1.5f * (1f + Mathf.Clamp01(startPhase01));
             float t01 = d1 <= 0f ? 1f : Mathf.Clamp01(spikeSub1Elapsed / d1);
 
-            float y = Mathf.Lerp(localY, yUp, t01);
+            float y = Mathf.Lerp(spikeSub1StartY, yUp, t01);
             SetLocalY(y);
 
             if (t01 >= 1f)
