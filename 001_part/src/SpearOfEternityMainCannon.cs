@@ -121,6 +121,7 @@ public sealed class SpearOfEternityMainCannon : MonoBehaviour
     private MaterialPropertyBlock heatsinkGlowMpb;
     private int heatsinkEmissionColorPropertyId;
     private float heatsinkGlowPulseTime;
+    private Material[] heatsinkMaterialInstances;
 
     private void Awake()
     {
@@ -130,6 +131,18 @@ public sealed class SpearOfEternityMainCannon : MonoBehaviour
         overlapBuffer = new Collider[32];
         StopBeamVfx(clearLine: true);
         UpdateHeatsinkGlow(0f);
+    }
+
+    private void OnDestroy()
+    {
+        if (heatsinkMaterialInstances == null)
+            return;
+
+        foreach (Material mat in heatsinkMaterialInstances)
+        {
+            if (mat != null)
+                Destroy(mat);
+        }
     }
 
     private void Update()
@@ -342,7 +355,7 @@ public sealed class SpearOfEternityMainCannon : MonoBehaviour
         OnFired?.Invoke();
 
         if (firstTickImmediate)
-            DoBeamDamage();
+            tickTimer = damageTickSeconds;
     }
 
     private void TickBeam(float dt)
@@ -633,6 +646,7 @@ public sealed class SpearOfEternityMainCannon : MonoBehaviour
             return;
 
         Material[] materials = heatsinkRenderer.materials;
+        heatsinkMaterialInstances = materials;
         foreach (Material mat in materials)
         {
             if (mat == null)
