@@ -284,7 +284,7 @@ public sealed class SpearOfEternityOrbitBreaker : MonoBehaviour
         StateTimeRemaining -= dt;
         if (StateTimeRemaining < 0f) StateTimeRemaining = 0f;
 
-        float t = cooldownSeconds > 0f ? StateTimeRemaining / cooldownSeconds : 0f;
+        float t = lastLockedCooldown > 0f ? StateTimeRemaining / lastLockedCooldown : 0f;
         OnCooldown01?.Invoke(t);
     }
 
@@ -486,6 +486,12 @@ public sealed class SpearOfEternityOrbitBreaker : MonoBehaviour
             hitMask,
             triggerInteraction
         );
+
+        while (n == overlapBuffer.Length)
+        {
+            overlapBuffer = new Collider[overlapBuffer.Length * 2];
+            n = Physics.OverlapSphereNonAlloc(c, overlapRadius, overlapBuffer, hitMask, triggerInteraction);
+        }
 
         if (n <= 0) return;
 
