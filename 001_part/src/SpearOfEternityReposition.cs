@@ -87,6 +87,7 @@ public sealed class SpearOfEternityReposition : MonoBehaviour
     SpearOfEternityMobility mobility;
     Transform playerTarget;
     float lastLockedCooldownSeconds;
+    AudioClip loopAudioClip;
     
     float loopAudioGainProgress;
 
@@ -96,6 +97,7 @@ public sealed class SpearOfEternityReposition : MonoBehaviour
 
     void Awake()
     {
+        loopAudioClip = loopAudioSource != null ? loopAudioSource.clip : null;
         ConfigureAudioSource(oneShotAudioSource);
         ConfigureAudioSource(loopAudioSource);
     }
@@ -286,8 +288,8 @@ public sealed class SpearOfEternityReposition : MonoBehaviour
             StateTimeRemaining = 0f;
         }
 
-        float cooldownProgress = cooldownSeconds > 0f
-            ? StateTimeRemaining / cooldownSeconds
+        float cooldownProgress = lastLockedCooldownSeconds > 0f
+            ? StateTimeRemaining / lastLockedCooldownSeconds
             : 0f;
         OnCooldown01?.Invoke(Mathf.Clamp01(cooldownProgress));
 
@@ -679,6 +681,23 @@ public sealed class SpearOfEternityReposition : MonoBehaviour
         activeLoopGainRate = gainRate;
         loopAudioSource.volume = activeLoopVolume.min;
         loopAudioSource.pitch = activeLoopPitch.min;
+
+        if (loopAudioClip == null)
+        {
+            return;
+        }
+
+        if (loopAudioSource.clip != loopAudioClip)
+        {
+            loopAudioSource.clip = loopAudioClip;
+        }
+
+        loopAudioSource.loop = true;
+
+        if (!loopAudioSource.isPlaying)
+        {
+            loopAudioSource.Play();
+        }
     }
 
     void UpdateLoopAudio(float dt)
