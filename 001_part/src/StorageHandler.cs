@@ -51,6 +51,7 @@ public partial class StorageHandler : NetworkBehaviour
 
             if (statsHandler != null)
             {
+                statsHandler.OnBaseStorageChanged -= OnBaseStorageChanged;
                 statsHandler.OnBaseStorageChanged += OnBaseStorageChanged;
             }
 
@@ -65,7 +66,9 @@ public partial class StorageHandler : NetworkBehaviour
         }
 
         // Subscribe to the changes made to pickup containers
+        pickupsInStorage.OnListChanged -= HandlePickupListChanged;
         pickupsInStorage.OnListChanged += HandlePickupListChanged;
+        selectedItemIndex.OnValueChanged -= OnSelectedItemIndexChanged;
         selectedItemIndex.OnValueChanged += OnSelectedItemIndexChanged;
 
         // Set our best selected inital storage slot
@@ -184,7 +187,7 @@ public partial class StorageHandler : NetworkBehaviour
         if (nextIndex != -1 && nextIndex != selectedItemIndex.Value) RequestItemCycleServerRpc(nextIndex);
     }
 
-    [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Everyone)]
+    [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Owner)]
     private void RequestItemCycleServerRpc(int newIndex)
     {
         if (pickupsInStorage.Count > 0) selectedItemIndex.Value = Mathf.Clamp(newIndex, -1, pickupsInStorage.Count - 1);
@@ -203,7 +206,7 @@ public partial class StorageHandler : NetworkBehaviour
         RequestUseItemServerRpc(selectedItemIndex.Value);
     }
 
-    [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Everyone)]
+    [Rpc(SendTo.Server, InvokePermission = RpcInvokePermission.Owner)]
     private void RequestUseItemServerRpc(int index)
     {
         if (index < 0 || index >= pickupsInStorage.Count) return;
