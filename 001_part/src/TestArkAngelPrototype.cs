@@ -235,6 +235,7 @@ public partial class TestArkAngelPrototype : TestTurret
     protected override void OnDisable()
     {
         ResetBeamSequence();
+        UpdateBeamFireLights();
         ApplySearchingVisualState();
         base.OnDisable();
     }
@@ -1285,13 +1286,13 @@ public partial class TestArkAngelPrototype : TestTurret
 
     private void BeginBeamCancel()
     {
+        BeginBeamChargeCancelAudio();
         beamSequenceState = BeamSequenceState.Canceling;
-        beamSequenceTime = 0f;
+        beamSequenceTime = GetBeamChargeDuration() - Mathf.Min(beamSequenceTime, GetBeamChargeDuration());
         beamFireParticlesStarted = false;
         ResetBeamImpactState();
         ResetBeamDamageTicks();
         StopParticleSystem(beamChargeParticleSystem, false);
-        BeginBeamChargeCancelAudio();
     }
 
     private void BeginBeamFire()
@@ -1718,6 +1719,9 @@ public partial class TestArkAngelPrototype : TestTurret
         {
             return;
         }
+
+        float damageWindow = GetBeamFireParticleDuration() - impactArrivalTime;
+        travelAdjustedElapsedTime *= GetBeamFireParticleLifetime() / Mathf.Max(MotionEpsilon, damageWindow);
 
         while (nextBeamDamageTickIndex < beamDamageTicks.Length &&
                beamDamageTicks[nextBeamDamageTickIndex].Time <= travelAdjustedElapsedTime)
