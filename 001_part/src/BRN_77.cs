@@ -127,6 +127,7 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
         currentHeat = 0f;
         idleTimer = 0f;
         relentlessFiringTimer = 0f;
+        isFiring = false;
         applyBurnNextHit = false;
 
         if (storage != null && Unity.Netcode.NetworkManager.Singleton.IsServer && AssetUtility.ammoPackMap.TryGetValue(ammoClass, out var ammoPack))
@@ -179,7 +180,7 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
 
     void OnAnyHealthModified(HealthComponent comp, HealthModificationType type, int amount, int prevAmount, Controller source, string weaponName)
     {
-        if (type != HealthModificationType.Damage || source != controller) return;
+        if (type != HealthModificationType.Damage || source != controller || comp == health) return;
 
         if (ultimateActive)
         {
@@ -437,6 +438,7 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
 
     public override bool UseUltimate()
     {
+        ultimateActive = true;
         GainHeat(MaxHeat);
 
         int hitCount = Physics.OverlapSphereNonAlloc(transform.position, 4f, colliders, controller.destructibleLayerMask);
@@ -455,7 +457,6 @@ public class BRN_77 : PlaneAbilitySet, IStatModSource
             }
         }
 
-        ultimateActive = true;
         ultimateTimer = 6f;
         applyBurnNextHit = false;
 

@@ -176,6 +176,7 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
         oroinaStacks = 0;
         timeSinceLastOroinaGain = 0f;
         firingOroinaTickTimer = 0f;
+        isFiring = false;
         eruptionTriggerCount = 0;
         applyBurnNextHit = false;
         ultimateActive = false;
@@ -279,7 +280,8 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
     {
         if (request.Type != HealthModificationType.Damage ||
             request.SourceController != Controller ||
-            !target)
+            !target ||
+            target == Controller.HealthComponent)
             return;
 
         var shieldLost = Mathf.Max(0, previousShield - target.CurrentShield);
@@ -467,11 +469,11 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
 
     public override bool UseUltimate()
     {
+        ultimateActive = true;
         AddOroina(ultimateGrantedStacks);
         PlayCoreEruptionVfx();
         TriggerEruption(false, MaxOroinaStacks);
         timeSinceLastOroinaGain = 0f;
-        ultimateActive = true;
         ultimateTimer = ultimateDurationSeconds;
         applyBurnNextHit = false;
         return true;

@@ -134,6 +134,37 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void CoreEruption_WithAnEnemyInReach_KeepsItsGrantedStacks_AndIgnitionSurgeThenDoesNotBurnThePlaneItself()
+        {
+            TestPlayerController player = Fly("BRN-77", out ArcadeSceneManager manager);
+            var brn = Assert.IsType<TestBRN_77>(player.AbilityHandler);
+            try
+            {
+                // The ultimate, once its cooldown is over, with an enemy inside the eruption's radius (198):
+                // the eruption strikes it, and the ultimate runs with its 99 granted stacks (so the damage resistance).
+                Assert.True(ArcadeRun.StepUntil(() => brn.UltimateCooldownRemaining <= 0f && manager.ActiveEnemies.Any(e =>
+                    Vector3.Distance(e.transform.position, player.transform.position) < 180f), 3600));
+                brn.currentAether = 100f;
+                Press("Base/Ultimate");
+                Assert.Contains(hits, h => h.enemy && h.request.SourceController == player && h.request.WeaponKey == "TestBRN_77_Passive");
+                Assert.True((bool)Wire.Get(brn, "ultimateActive"));
+                Assert.Equal(99, (int)Wire.Get(brn, "oroinaStacks"));
+                Assert.True(player.StatusHandler.HasModifier("TestBRN_77_Passive_DR"));
+
+                // Ignition Surge at these stacks costs the plane some hull, but its own damage does not burn it.
+                brn.currentAether = 35f;
+                Press("Base/Skill2");
+                Assert.Contains(hits, h => h.health == player.HealthComponent && h.request.WeaponKey == "TestBRN_77_S2");
+                Assert.False(player.StatusHandler.HasStatusEffect<TestBurn>());
+            }
+            finally
+            {
+                // Shot down, the plane lets go of the world's hit event (an engine reset destroys nothing).
+                player.HealthComponent.Die();
+            }
+        }
+
+        [Fact]
         public void Passive_IsBackAfterADeathAndRespawn_AndAetherKeepsRegenerating()
         {
             TestPlayerController player = Fly("SRX-3", out ArcadeSceneManager manager);
