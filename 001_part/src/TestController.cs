@@ -327,7 +327,11 @@ public class TestController : MonoBehaviour, IWeaponUser
     {
         if (!other.TryGetComponent(out Shield shield)) return;
 
-        ShieldCurrentlyInside = shield;
+        if (shield != ShieldCurrentlyInside)
+        {
+            shield.OnShieldDeactivated -= HandleShieldDeactivated;
+            return;
+        }
         HandleShieldDeactivated();
     }
 
@@ -398,6 +402,7 @@ public class TestController : MonoBehaviour, IWeaponUser
         PlaneRigidbody.linearVelocity = Vector3.zero;
         PlaneRigidbody.angularVelocity = Vector3.zero;
         throttle = 0f;
+        currentSpeed = 0f;
         accumulatedPitch = 0f;
         accumulatedRoll = 0f;
         accumulatedYaw = 0f;
