@@ -313,6 +313,10 @@ public class TestHUDMarker : MonoBehaviour
 		{
             this.UpdateShield(this.targetHealth.CurrentShield, this.targetHealth.MaxShield);
 		}
+		else
+		{
+            UpdateSegments(this.shieldSegments, null, 0);
+		}
         
         this.UpdateHP(this.targetHealth.CurrentHP, this.targetHealth.MaxHP);
         this.lastDistanceText = string.Empty;
@@ -375,6 +379,7 @@ public class TestHUDMarker : MonoBehaviour
 	          this.angleLerpSpeed * Time.deltaTime);
 	  }
 	
+	  this.IsWithinViewCone = this.FilteredAngle <= this.focusAngle;
 	  this.IsVisible = true;
 	
 	  int quantizedDistance = MeasurementPrecisionUtility.Quantize((int)this.currentDistance);
@@ -718,6 +723,8 @@ public class TestHUDMarker : MonoBehaviour
         }
         else
         {
+            this.focusEnterTimer = 0.0f;
+
             if (this.focusLocked && Mathf.Approximately(this.focusExitTimer, 0.0f))
                 this.lastDefocusTime = Time.time;
 
@@ -753,6 +760,7 @@ public class TestHUDMarker : MonoBehaviour
 	
 	    if (Mathf.Abs(this.canvasGroup.alpha - alpha) < this.updateThreshold)
 	    {
+	        this.canvasGroup.alpha = alpha;
 	        return;
 	    }
 	
