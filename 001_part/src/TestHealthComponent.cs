@@ -84,14 +84,14 @@ public sealed class TestHealthComponent : MonoBehaviour
     {
         enemyOwner = owner;
         maxHP = owner.Archetype.MaxHP;
-        maxShield = owner.Archetype.MaxShield;
+        SetMaxShield(owner.Archetype.MaxShield);
         Initialise();
     }
 
     public void Initialise(int hp, int shield = 0)
     {
         maxHP = hp;
-        maxShield = shield;
+        SetMaxShield(shield);
         Initialise();
     }
 
@@ -165,7 +165,7 @@ public sealed class TestHealthComponent : MonoBehaviour
     public void ModifyHealth(HealthModificationType type, int amount, Vector3 modSourceLocation,
                              TestController modSource = null, string weaponModel = null, Sprite weaponIcon = null)
     {
-        if (modSourceLocation == Vector3.negativeInfinity)
+        if (modSourceLocation.Equals(Vector3.negativeInfinity))
             ModifyHealth(new TestHealthModificationRequest(type, amount, modSource, weaponModel, weaponIcon));
         else
             ModifyHealth(new TestHealthModificationRequest(type, amount, modSourceLocation, modSource, weaponModel, weaponIcon));
