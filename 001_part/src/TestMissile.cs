@@ -212,6 +212,7 @@ public class TestMissile : MonoBehaviour
         }
 
         HealthComponent.Initialise();
+        HealthComponent.OnDeath -= Explode;
         HealthComponent.OnDeath += Explode;
 
         if (launchRoutine != null)
