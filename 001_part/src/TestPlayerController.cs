@@ -177,6 +177,16 @@ public class TestPlayerController : TestController
     protected override void OnDisable()
     {
         CleanupEvents();
+        // Deactivation stops running coroutines, so release their handles and states here.
+        if (barrelRollCoroutine != null)
+        {
+            ResonanceHandler.EndBarrelRoll();
+            barrelRollCoroutine = null;
+        }
+        autoLevelCoroutine = null;
+        fovTransitionCoroutine = null;
+        if (planeState == PlaneState.BarrelRoll || planeState == PlaneState.AutoLevel)
+            planeState = PlaneState.Flight;
         base.OnDisable();
     }
 

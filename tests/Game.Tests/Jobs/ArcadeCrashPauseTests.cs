@@ -90,6 +90,43 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void G9_ACrashMidBarrelRoll_LeavesTheRespawnedPlaneFreeToRollAgain()
+        {
+            ArcadeSceneManager manager = ArcadeRun.Load();
+            TestPlayerController player = manager.player;
+            ResonanceHandler resonance = player.ResonanceHandler;
+            Assert.True(ArcadeRun.StepUntil(() => manager.CurrentRunPhase == RunPhase.TubeRun, 900));
+
+            // Headed for the wall, a double tap rolls just short of it (the wall is some 146 off the
+            // tube's centre line): the plane crashes still rolling.
+            Assert.True(ArcadeRun.StepUntil(() => resonance.CurrentCharge >= 25f, 1200));
+            VeerIntoTheWall(player);
+            float OffCentre()
+            {
+                manager.pathBuilder.GetTubeCenterAtDistance(player.tracker.PathDistance, out Vector3 centre, out _);
+                return Vector3.Distance(centre, player.transform.position);
+            }
+            Assert.True(ArcadeRun.StepUntil(() => OffCentre() > 135f, 900));
+            InputDriver.Tap("Base/BarrelRoll", 2);
+            Engine.Step();
+            bool rollingAtCrash = false;
+            Assert.True(ArcadeRun.StepUntil(() =>
+            {
+                if (player.gameObject.activeSelf) rollingAtCrash = resonance.IsRolling;
+                return !player.gameObject.activeSelf;
+            }, 900), "the plane crashes into the tube wall");
+            Assert.True(rollingAtCrash, "the plane was not rolling when it crashed");
+            Assert.Equal(0, player.HealthBar.LifeCount);
+
+            // Respawned and flying on, a double tap rolls again.
+            Assert.True(ArcadeRun.StepUntil(() => ArcadeRun.Flying(player), 900), "the plane respawns");
+            Assert.True(ArcadeRun.StepUntil(() => resonance.CurrentCharge >= 25f, 1200));
+            InputDriver.Tap("Base/BarrelRoll", 2);
+            Engine.Step();
+            Assert.True(resonance.IsRolling, "the respawned plane does not roll");
+        }
+
+        [Fact]
         public void ObstacleHit_DamagesByImpactSpeed_AndRunsTheHitStop_SlowThenStillThenBack()
         {
             ArcadeSceneManager manager = ArcadeRun.Load();
