@@ -5,8 +5,6 @@ using UnityEngine;
 /// </summary>
 public class TestProjectile : MonoBehaviour
 {
-    private static readonly RaycastHit[] sphereCastHits = new RaycastHit[1];
-
     private TestController owner;
     private Vector3 direction;
     private float speed;
@@ -54,6 +52,8 @@ public class TestProjectile : MonoBehaviour
             Destroy(gameObject);
             return;
         }
+        if (deltaTime <= 0f)
+            return;
         var travelDistance = speed * deltaTime;
         if (travelDistance <= 0f)
         {
@@ -69,25 +69,27 @@ public class TestProjectile : MonoBehaviour
         var startPosition = transform.position;
         var endPosition = startPosition + (direction * travelDistance);
         // SphereCast instead of Raycast to give projectiles a forgiving hit radius.
-        var hitCount = Physics.SphereCastNonAlloc(
+        var hits = Physics.SphereCastAll(
             startPosition,
             radius,
             direction,
-            sphereCastHits,
             travelDistance,
             hitMask,
             QueryTriggerInteraction.Collide);
+        var hitCount = hits.Length;
         if (hitCount > 0)
         {
-            var hit = sphereCastHits[0];
-            sphereCastHits[0] = default;
-
-            if (!IsFriendly(hit.transform))
+            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+            for (var i = 0; i < hitCount; i++)
             {
-                ApplyDamage(hit.transform);
-                transform.position = hit.point;
-                Destroy(gameObject);
-                return;
+                var hit = hits[i];
+                if (!IsFriendly(hit.transform))
+                {
+                    ApplyDamage(hit.transform);
+                    transform.position = hit.point;
+                    Destroy(gameObject);
+                    return;
+                }
             }
         }
         transform.position = endPosition;
