@@ -306,12 +306,12 @@ public class TestTurret : TestEmplacement, ITestWeaponFireGate
         if (currentTargetHealth)
             UpdateHunterRoamTarget();
 
+        roamTimer -= Time.deltaTime;
         var offset = roamTarget - GetMovementPosition();
         if (offset.sqrMagnitude <= 1f)
             return;
 
         MoveTowardsPosition(roamTarget, Mathf.Max(0f, TurretData.moveSpeed));
-        roamTimer -= Time.deltaTime;
     }
 
     private void PickRandomRoamPoint()
@@ -792,10 +792,14 @@ public class TestTurret : TestEmplacement, ITestWeaponFireGate
         if (!ShouldUseGridMovementModel())
             return;
 
-        if (!TryResolveHunterPathContext(out var pathBuilder, out _, out _))
+        if (!TryResolveHunterPathContext(out var pathBuilder, out var cellGrid, out _))
             return;
 
-        pathBuilder.GetTubeCenterAtDistance(hunterPathDistance, out _, out var tubeOrientation);
+        var idlePathDistance = hunterPathDistance;
+        if (!hasHunterCurrentCell && TryResolveHunterReferenceBand(pathBuilder, cellGrid, transform.position, out var idleBand))
+            idlePathDistance = cellGrid.GetCell(new PathCellCoord(idleBand, 0)).bandCenterDistance;
+
+        pathBuilder.GetTubeCenterAtDistance(idlePathDistance, out _, out var tubeOrientation);
         var turnSpeed = TurretData != null ? Mathf.Max(0f, TurretData.rotationSpeed) : 0f;
         transform.rotation = Quaternion.RotateTowards(transform.rotation, tubeOrientation, turnSpeed * Time.deltaTime);
     }

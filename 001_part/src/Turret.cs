@@ -302,6 +302,7 @@ public class Turret : Emplacement, IWeaponFireGate, IWeaponUser
 
     private void MoveTowardRoamTarget()
     {
+        roamTimer -= Time.deltaTime;
         Vector3 toTarget = roamTarget - transform.position;
         toTarget.y = 0;
 
@@ -309,7 +310,6 @@ public class Turret : Emplacement, IWeaponFireGate, IWeaponUser
             return;
 
         transform.position += moveSpeed * Time.deltaTime * toTarget.normalized;
-        roamTimer -= Time.deltaTime;
     }
 
     private void PickRandomRoamPoint()
