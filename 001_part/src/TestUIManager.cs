@@ -108,7 +108,7 @@ public class TestUIManager : MonoBehaviour
     public void Initialize(TestPlayerController player)
     {
         localPlayer = player;
-        playerRigidbody = player.PlaneRigidbody;
+        playerRigidbody = player ? player.PlaneRigidbody : null;
         playerTransform = player ? player.transform : null;
         // Squared once here, so later changes to detectionRadius apply only after Initialize runs
         // again.
@@ -122,7 +122,7 @@ public class TestUIManager : MonoBehaviour
 
         // Every pooled marker is released. Any activeMarkers entry left over then fails IsInUse
         // and is dropped on the next pass.
-        foreach (TestHUDMarker marker in markerPool) marker.Cleanup();
+        foreach (TestHUDMarker marker in markerPool) if (marker) marker.Cleanup();
 
         CollectTargets();
         // The interactive canvas shows only when no arcade scene manager exists.
