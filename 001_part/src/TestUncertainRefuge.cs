@@ -35,7 +35,7 @@ public class TestUncertainRefuge : TestUtilityStation, IStatModSource, IAreaTrig
     protected override void OnTick()
     {
         UtilityStationData data = UtilityData;
-        if (!data || CurrentSyncCharge <= 0f)
+        if (!data || (CurrentSyncCharge <= 0f && DestroyOnChargeDepletion))
         {
             ExpireStation();
             return;
