@@ -125,7 +125,7 @@ public class TestWeaponHandler : MonoBehaviour
 
         IsFiringWeapon = true;
         OnStartFiring?.Invoke();
-        if (SelectedWeapon.fireSFX != null)
+        if (SelectedWeapon.fireSFX != null && weaponAudio != null)
         {
             weaponAudio.clip = SelectedWeapon.fireSFX;
             PlayLoop();
@@ -253,7 +253,7 @@ public class TestWeaponHandler : MonoBehaviour
 
     void ResumeWeaponAudio()
     {
-        if (!IsFiringWeapon || isSwitchingWeapon || SelectedWeapon == null || SelectedWeapon.Readiness == WeaponReadiness.NotReady || SelectedWeapon.fireSFX == null)
+        if (!IsFiringWeapon || isSwitchingWeapon || SelectedWeapon == null || SelectedWeapon.Readiness == WeaponReadiness.NotReady || SelectedWeapon.fireSFX == null || weaponAudio == null)
             return;
 
         weaponAudio.clip = SelectedWeapon.fireSFX;
