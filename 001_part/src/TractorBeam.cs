@@ -38,6 +38,7 @@ public class TractorBeam : NetworkBehaviour
             Debug.Log("Still pulling");
             return;
         }
+        if (!abilityHandler.HasEnoughAether(10)) return;
         if (!controller.TryGetPickupTarget(out PickUp pickup))
             return;
         abilityHandler.SpendAether(10);
