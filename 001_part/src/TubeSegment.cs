@@ -261,16 +261,19 @@ public class TubeSegment : MonoBehaviour
     {
         if (string.IsNullOrEmpty(tagName)) return false;
 
+        GameObject probe = new GameObject("TagProbe_TMP");
         try
         {
-            GameObject probe = new GameObject("TagProbe_TMP");
             probe.tag = tagName;
-            DestroyImmediate(probe);
             return true;
         }
         catch
         {
             return false;
+        }
+        finally
+        {
+            DestroyImmediate(probe);
         }
     }
     
@@ -754,7 +757,7 @@ public class TubeSegment : MonoBehaviour
 
                 Vector3 worldPos = pathPos + pathRot * localOffset;
 
-                Gizmos.DrawSphere(worldPos, sphereRadius);
+                Gizmos.DrawSphere(worldPos, cellLayoutGizmoRadius);
             }
         }
 
