@@ -18,11 +18,8 @@ public class UIRawImageScroller : MonoBehaviour
     {
         if (!rawImage) return;
 
-        Material mat = rawImage.material;
-        if (!mat) return;
-
-        Vector2 offset = mat.GetTextureOffset("_MainTex");
-        offset += scrollSpeed * Time.deltaTime;
-        mat.SetTextureOffset("_MainTex", offset);
+        Rect uv = rawImage.uvRect;
+        uv.position += scrollSpeed * Time.deltaTime;
+        rawImage.uvRect = uv;
     }
 }

@@ -96,6 +96,8 @@ namespace UnityEngine.UI
 
     public class RawImage : MaskableGraphic
     {
+        /// <summary>The part of the texture shown, in texture coordinates.</summary>
+        public Rect uvRect { get; set; } = new Rect(0f, 0f, 1f, 1f);
     }
 
     public class Selectable : UIBehaviour
