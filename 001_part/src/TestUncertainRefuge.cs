@@ -198,7 +198,7 @@ public class TestUncertainRefuge : TestUtilityStation, IStatModSource, IAreaTrig
 
     private void UnregisterOccupant(TestHealthComponent target)
     {
-        if (!target)
+        if (ReferenceEquals(target, null))
             return;
 
         occupants.Remove(target);

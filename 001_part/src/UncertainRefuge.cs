@@ -160,7 +160,7 @@ public class UncertainRefuge : UtilityStation, IAreaTriggerReceiver
 
     private void UnregisterOccupant(HealthComponent target)
     {
-        if (!target)
+        if (ReferenceEquals(target, null))
             return;
 
         occupants.Remove(target);
