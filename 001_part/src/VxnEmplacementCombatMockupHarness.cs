@@ -123,6 +123,27 @@ public sealed class VxnEmplacementCombatMockupHarness : MonoBehaviour
         }
     }
 
+    private void OnEnable()
+    {
+        for (int index = 0; index < spawnedEmplacements.Count; index++)
+        {
+            SpawnedEmplacementRecord record = spawnedEmplacements[index];
+            if (record.dissolveController && record.onDisappearanceCompleted != null)
+            {
+                record.dissolveController.OnDisappearanceCompleted += record.onDisappearanceCompleted;
+            }
+        }
+
+        for (int index = 0; index < targets.Count; index++)
+        {
+            MockTargetRecord record = targets[index];
+            if (record.health && record.onDeath != null)
+            {
+                record.health.OnDeath += record.onDeath;
+            }
+        }
+    }
+
     private void OnDisable()
     {
         for (int index = 0; index < spawnedEmplacements.Count; index++)
