@@ -172,7 +172,13 @@ public partial class WeaponHandler : NetworkBehaviour
         weaponDataList.RemoveAt(indexToRemove);
 
         if (selectedWeaponIndex.Value == indexToRemove)
-            selectedWeaponIndex.Value = weapons.Count > 0 ? Mathf.Clamp(indexToRemove - 1, 0, weapons.Count - 1) : -1;
+        {
+            int newIndex = weapons.Count > 0 ? Mathf.Clamp(indexToRemove - 1, 0, weapons.Count - 1) : -1;
+            if (newIndex == selectedWeaponIndex.Value)
+                OnSelectedWeaponIndexChanged(-1, newIndex);
+            else
+                selectedWeaponIndex.Value = newIndex;
+        }
         else if (selectedWeaponIndex.Value > indexToRemove)
             selectedWeaponIndex.Value -= 1;
     }
@@ -214,7 +220,7 @@ public partial class WeaponHandler : NetworkBehaviour
 
     public Weapon GetSelectedWeapon()
     {
-        if (selectedWeaponIndex.Value >= weapons.Count)
+        if (selectedWeaponIndex.Value < 0 || selectedWeaponIndex.Value >= weapons.Count)
             return null;
 
         return weapons[selectedWeaponIndex.Value];
@@ -247,7 +253,7 @@ public partial class WeaponHandler : NetworkBehaviour
     private IEnumerator FiringRoutine(Weapon weapon)
     {
         // Aim down sights
-        yield return new WaitForSeconds(weapon.ADSTime);
+        yield return new WaitForSeconds(weapon != null ? weapon.ADSTime : 0f);
 
         while (true)
         {
