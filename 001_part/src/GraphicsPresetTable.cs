@@ -20,7 +20,7 @@ public static class GraphicsPresetTable
                 s.FilmGrainOn = false;
                 s.CloudTier = CloudTier.Off;
                 s.CloudShadowsOn = false;
-                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._64x64;
+                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.VeryLow64;
                 return s;
 
             case GraphicsPreset.Low:
@@ -37,7 +37,7 @@ public static class GraphicsPresetTable
                 s.FilmGrainOn = false;
                 s.CloudTier = CloudTier.Low;
                 s.CloudShadowsOn = false;
-                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._128x128;
+                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.Low128;
                 return s;
 
             case GraphicsPreset.Medium:
@@ -54,7 +54,7 @@ public static class GraphicsPresetTable
                 s.FilmGrainOn = false;
                 s.CloudTier = CloudTier.Medium;
                 s.CloudShadowsOn = true;
-                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._256x256;
+                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.Medium256;
                 return s;
 
             case GraphicsPreset.High:
@@ -71,7 +71,7 @@ public static class GraphicsPresetTable
                 s.FilmGrainOn = true;
                 s.CloudTier = CloudTier.High;
                 s.CloudShadowsOn = true;
-                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._512x512;
+                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.High512;
                 return s;
 
             case GraphicsPreset.VeryHigh:
@@ -88,7 +88,7 @@ public static class GraphicsPresetTable
                 s.FilmGrainOn = true;
                 s.CloudTier = CloudTier.High;
                 s.CloudShadowsOn = true;
-                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._512x512;
+                s.CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.High512;
                 return s;
 
             default:

@@ -36,6 +36,6 @@ public struct GraphicsResolvedSettings
 
         CloudTier = CloudTier.Medium,
         CloudShadowsOn = true,
-        CloudShadowsResolution = VolumetricClouds.CloudShadowResolution._128x128
+        CloudShadowsResolution = VolumetricClouds.CloudShadowResolution.Low128
     };
 }

@@ -524,7 +524,7 @@ public sealed class SettingsPanelController : MonoBehaviour
             SetToggleValue(colorAdjustmentsToggle, PlayerPrefs.GetInt("Settings_ColorAdjustments", 1) == 1);
             SetToggleValue(filmGrainToggle, PlayerPrefs.GetInt("Settings_FilmGrain", 0) == 1);
             SetDropdownValue(cloudTierDropdown, PlayerPrefs.GetInt("Settings_CloudTier", 2));
-            int savedCloudShadowResolution = PlayerPrefs.GetInt("Settings_CloudShadowsTier", CloudShadowResolutionToDropdownValue(VolumetricClouds.CloudShadowResolution.Res256));
+            int savedCloudShadowResolution = PlayerPrefs.GetInt("Settings_CloudShadowsTier", CloudShadowResolutionToDropdownValue(VolumetricClouds.CloudShadowResolution.Medium256));
             SetDropdownValue(cloudShadowsDropdown, Mathf.Clamp(savedCloudShadowResolution, 0, 5));
             return;
         }
@@ -982,11 +982,11 @@ public sealed class SettingsPanelController : MonoBehaviour
     {
         return resolution switch
         {
-            VolumetricClouds.CloudShadowResolution.Res64 => 1,
-            VolumetricClouds.CloudShadowResolution.Res128 => 2,
-            VolumetricClouds.CloudShadowResolution.Res256 => 3,
-            VolumetricClouds.CloudShadowResolution.Res512 => 4,
-            VolumetricClouds.CloudShadowResolution.Res1024 => 5,
+            VolumetricClouds.CloudShadowResolution.VeryLow64 => 1,
+            VolumetricClouds.CloudShadowResolution.Low128 => 2,
+            VolumetricClouds.CloudShadowResolution.Medium256 => 3,
+            VolumetricClouds.CloudShadowResolution.High512 => 4,
+            VolumetricClouds.CloudShadowResolution.Ultra1024 => 5,
             _ => 3,
         };
     }
@@ -995,11 +995,11 @@ public sealed class SettingsPanelController : MonoBehaviour
     {
         return dropdownValue switch
         {
-            <= 1 => VolumetricClouds.CloudShadowResolution.Res64,
-            2 => VolumetricClouds.CloudShadowResolution.Res128,
-            3 => VolumetricClouds.CloudShadowResolution.Res256,
-            4 => VolumetricClouds.CloudShadowResolution.Res512,
-            _ => VolumetricClouds.CloudShadowResolution.Res1024,
+            <= 1 => VolumetricClouds.CloudShadowResolution.VeryLow64,
+            2 => VolumetricClouds.CloudShadowResolution.Low128,
+            3 => VolumetricClouds.CloudShadowResolution.Medium256,
+            4 => VolumetricClouds.CloudShadowResolution.High512,
+            _ => VolumetricClouds.CloudShadowResolution.Ultra1024,
         };
     }
 
@@ -1047,7 +1047,7 @@ public sealed class SettingsPanelController : MonoBehaviour
         s.FilmGrainOn = PlayerPrefs.GetInt("Settings_FilmGrain", 0) == 1;
         s.CloudTier = (CloudTier)PlayerPrefs.GetInt("Settings_CloudTier", 2);
         int cloudShadowsTier = Mathf.Clamp(
-            PlayerPrefs.GetInt("Settings_CloudShadowsTier", CloudShadowResolutionToDropdownValue(VolumetricClouds.CloudShadowResolution.Res256)),
+            PlayerPrefs.GetInt("Settings_CloudShadowsTier", CloudShadowResolutionToDropdownValue(VolumetricClouds.CloudShadowResolution.Medium256)),
             0,
             5);
         s.CloudShadowsOn = cloudShadowsTier > 0;

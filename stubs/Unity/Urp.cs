@@ -345,20 +345,16 @@ public class VolumetricClouds : UnityEngine.Rendering.VolumeComponent
 {
     public enum CloudShadowResolution
     {
-        _64x64 = 64,
-        _128x128 = 128,
-        _256x256 = 256,
-        _512x512 = 512,
-        Res64 = 64,
-        Res128 = 128,
-        Res256 = 256,
-        Res512 = 512,
-        Res1024 = 1024,
+        VeryLow64 = 64,
+        Low128 = 128,
+        Medium256 = 256,
+        High512 = 512,
+        Ultra1024 = 1024,
     }
 
     public UnityEngine.Rendering.BoolParameter shadows = new UnityEngine.Rendering.BoolParameter(false);
     public UnityEngine.Rendering.VolumeParameter<CloudShadowResolution> shadowResolution
-        = new UnityEngine.Rendering.VolumeParameter<CloudShadowResolution>(CloudShadowResolution.Res256);
+        = new UnityEngine.Rendering.VolumeParameter<CloudShadowResolution>(CloudShadowResolution.Medium256);
     public UnityEngine.Rendering.IntParameter numPrimarySteps = new UnityEngine.Rendering.IntParameter(32);
     public UnityEngine.Rendering.IntParameter numLightSteps = new UnityEngine.Rendering.IntParameter(2);
     public UnityEngine.Rendering.FloatParameter temporalAccumulationFactor = new UnityEngine.Rendering.FloatParameter(0f);
