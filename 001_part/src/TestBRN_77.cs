@@ -567,7 +567,7 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
 
     void TriggerEruptionVfx(int eruptionStacks)
     {
-        float oroina01 = Mathf.Clamp01(eruptionStacks / 99f);
+        float oroina01 = Mathf.Clamp01((float)eruptionStacks / MaxOroinaStacks);
         float eruptionStartSpeedMultiplier = Mathf.Lerp(1f, 2f, oroina01);
 
         ApplyEruptionParticleState(eruptionVfx, eruptionStartSpeedMultiplier);
@@ -666,7 +666,7 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
         if (!auraVfx)
             return;
 
-        float oroina01 = Mathf.Clamp01(oroinaStacks / 99f);
+        float oroina01 = Mathf.Clamp01((float)oroinaStacks / MaxOroinaStacks);
         if (oroinaStacks <= 0)
         {
             StopSustainedVfx(auraVfx);
@@ -850,7 +850,7 @@ public class TestBRN_77 : TestPlaneAbilitySet, IStatModSource
             return;
         }
 
-        float oroina01 = Mathf.Clamp01(oroinaStacks / 99f);
+        float oroina01 = Mathf.Clamp01((float)oroinaStacks / MaxOroinaStacks);
         float vignetteIntensity = auraVignetteIntensityMax * oroina01;
         float saturationOffset = Mathf.Lerp(0f, auraSaturationOffsetMin, oroina01);
         cameraController.SetAbilityPostProcessing(vignetteIntensity, GetCurrentOroinaColor(), saturationOffset);
