@@ -225,7 +225,7 @@ public class PlanePartHandler : MonoBehaviour
     void UpdateSweepWingState(float velocity)
     {
         if (sweepWingRenderers == null || sweepWingRenderers.Length == 0) return;
-        bool isTransitionSpeed = velocity >= 68.6f;
+        bool isTransitionSpeed = velocity >= SpeedUtility.SonicBarrierThreshold;
         if (isTransitionSpeed == isInSupersonicState) return;
         isInSupersonicState = isTransitionSpeed;
         if (wingSweepRoutine != null) { StopCoroutine(wingSweepRoutine); wingSweepRoutine = null; }
