@@ -1451,7 +1451,7 @@ public sealed class ArcadeProgressionManager : MonoBehaviour
 	private int GetBandsPerSegment()
 	{
 		ArcadeLevelData levelData = arcadeSceneManager ? arcadeSceneManager.LevelData : null;
-		return levelData ? levelData.BandsPerSegment : 20;
+		return levelData ? levelData.BandsPerSegment : ArcadeLevelData.DefaultBandsPerSegment;
 	}
 
 	private int GetBaseCrashPenaltyScore()
