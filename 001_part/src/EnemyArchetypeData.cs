@@ -210,8 +210,8 @@ public class EnemyArchetypeData : ScriptableObject
     /// </summary>
     private void OnValidate()
     {
-        resonanceSpeed.min = Mathf.Clamp(resonanceSpeed.min, 0f, 200f);
-        resonanceSpeed.max = Mathf.Clamp(resonanceSpeed.max, 0f, 200f);
+        resonanceSpeed.min = Mathf.Clamp(resonanceSpeed.min, SpeedUtility.MinSpeed, SpeedUtility.MaxSpeed);
+        resonanceSpeed.max = Mathf.Clamp(resonanceSpeed.max, SpeedUtility.MinSpeed, SpeedUtility.MaxSpeed);
 
         if (string.IsNullOrWhiteSpace(modelName))
             Debug.LogError($"[{nameof(EnemyArchetypeData)}] '{name}' is missing a {nameof(ModelName)}.", this);

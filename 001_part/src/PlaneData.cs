@@ -68,7 +68,7 @@ public class PlaneData : ScriptableObject
 
     private void OnValidate()
     {
-        speed.min = Mathf.Clamp(speed.min, 0f, 200f);
-        speed.max = Mathf.Clamp(speed.max, 0f, 200f);
+        speed.min = Mathf.Clamp(speed.min, SpeedUtility.MinSpeed, SpeedUtility.MaxSpeed);
+        speed.max = Mathf.Clamp(speed.max, SpeedUtility.MinSpeed, SpeedUtility.MaxSpeed);
     }
 }
