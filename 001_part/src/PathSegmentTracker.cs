@@ -210,8 +210,7 @@ using UnityEngine;
                 ClosestPoint = start;
                 PathForward = transform.forward;
                 SegmentT = 0f;
-                Vector3 diffTemp = transform.position - start;
-                DistanceToPathSqr = diffTemp.sqrMagnitude;
+                DistanceToPathSqr = (transform.position - start).sqrMagnitude;
 
                 if (pathRotations != null && pathRotations.Count == pathPoints.Count && segmentIndex < pathRotations.Count)
                     PathRotation = pathRotations[segmentIndex];

@@ -282,8 +282,7 @@ public class TestBotController : TestController
 
             if (closeDistance > shieldCloseRangePreference)
             {
-                Vector3 toward = closeDistance > 0.0001f ? toDefendTarget / closeDistance : baseDirection.normalized;
-                return toward;
+                return closeDistance > 0.0001f ? toDefendTarget / closeDistance : baseDirection.normalized;
             }
 
             Vector3 toCenter = closeDistance > 0.0001f ? toDefendTarget / closeDistance : transform.forward;
