@@ -188,14 +188,14 @@ namespace Host
         sealed class Example
         {
             readonly StandInServer m_Server;
-            readonly Options m_O;
+            readonly Options m_Options;
             readonly ApiClient m_Client = new ApiClient();
             readonly string m_Player, m_Friend, m_Project;
 
             public Example(StandInServer server, Options o)
             {
                 m_Server = server;
-                m_O = o;
+                m_Options = o;
                 m_Player = o.Get("player", "alice");
                 m_Friend = o.Get("friend", "bob");
                 m_Project = o.Get("project", "example-project");
@@ -228,13 +228,13 @@ namespace Host
             async Task CloudSave()
             {
                 var data = new CS.CloudSaveDataApi(m_Client, As(m_Player));
-                var key = m_O.Get("key", "loadout");
-                var value = JsonOrText(m_O.Get("value", "{\"plane\":\"BRN-77\",\"weapon\":\"Railgun\"}"));
+                var key = m_Options.Get("key", "loadout");
+                var value = JsonOrText(m_Options.Get("value", "{\"plane\":\"BRN-77\",\"weapon\":\"Railgun\"}"));
                 var set = await data.SetItem(m_Project, m_Player, new CS.SetItemBody(key, value));
                 Show("set " + key, set, () => "writeLock " + set.Data.WriteLock);
                 var batch = await data.SetItemBatch(m_Project, m_Player, new CS.SetItemBatchBody(new List<CS.SetItemBody>
                 {
-                    new CS.SetItemBody("level", m_O.Int("score", 120) / 10),
+                    new CS.SetItemBody("level", m_Options.Int("score", 120) / 10),
                     new CS.SetItemBody("name", m_Player)
                 }));
                 Show("set batch", batch, () => string.Join(", ", batch.Data.Results.Select(r => r.Key)));
@@ -243,12 +243,12 @@ namespace Host
                 var keys = await data.GetKeys(m_Project, m_Player);
                 Show("keys", keys, () => string.Join(", ", keys.Data.Results.Select(k => k.Key)));
 
-                foreach (var (who, score) in new[] { (m_Player, m_O.Int("score", 120)), (m_Friend, m_O.Int("score", 120) - 25) })
+                foreach (var (who, score) in new[] { (m_Player, m_Options.Int("score", 120)), (m_Friend, m_Options.Int("score", 120) - 25) })
                     await new CS.CloudSaveDataApi(m_Client, As(who)).SetPublicItem(m_Project, who, new CS.SetItemBody("bestScore", score));
                 var query = await data.QueryPublicPlayerData(m_Project, new CS.QueryIndexBody(
-                    new List<CS.FieldFilter> { new CS.FieldFilter("bestScore", m_O.Int("score", 120) - 10, CS.FieldFilter.OpEnum.GE, false) },
+                    new List<CS.FieldFilter> { new CS.FieldFilter("bestScore", m_Options.Int("score", 120) - 10, CS.FieldFilter.OpEnum.GE, false) },
                     new List<string> { "bestScore" }));
-                Show("query bestScore >= " + (m_O.Int("score", 120) - 10), query,
+                Show("query bestScore >= " + (m_Options.Int("score", 120) - 10), query,
                     () => string.Join(", ", query.Data.Results.Select(r => r.Id + " " + J(r.Data.First().Value))));
 
                 var stale = await data.DeleteItem(key, m_Project, m_Player, writeLock: "not-the-lock");
@@ -284,9 +284,9 @@ namespace Host
                 var config = await new Eco.EconomyConfigurationApi(m_Client, As(m_Player)).GetPlayerConfiguration(m_Project, m_Player);
                 Show("configuration", config, () => string.Join(", ", config.Data.Results.Select(r => (string)JObject.Parse(r.ToJson())["id"] + ":" + (string)JObject.Parse(r.ToJson())["type"])));
                 var currencies = new Eco.EconomyCurrenciesApi(m_Client, As(m_Player));
-                var currency = m_O.Get("currency", "COINS");
-                int amount = m_O.Int("amount", 25);
-                var set = await currencies.SetPlayerCurrencyBalance(m_Project, m_Player, currency, new Eco.CurrencyBalanceRequest(currency, m_O.Int("balance", 200)));
+                var currency = m_Options.Get("currency", "COINS");
+                int amount = m_Options.Int("amount", 25);
+                var set = await currencies.SetPlayerCurrencyBalance(m_Project, m_Player, currency, new Eco.CurrencyBalanceRequest(currency, m_Options.Int("balance", 200)));
                 Show("set " + currency, set, () => set.Data.Balance.ToString());
                 var up = await currencies.IncrementPlayerCurrencyBalance(m_Project, m_Player, currency, new Eco.CurrencyModifyBalanceRequest(currency, amount));
                 Show("increment by " + amount, up, () => up.Data.Balance.ToString());
@@ -317,9 +317,9 @@ namespace Host
 
             async Task Leaderboards()
             {
-                var board = m_O.Get("leaderboard", "high-scores");
-                var scores = new List<(string Player, double Score)> { (m_Player, m_O.Number("score", 120)) };
-                foreach (var pair in m_O.Get("others", "bob=95,carol=130").Split(',', StringSplitOptions.RemoveEmptyEntries))
+                var board = m_Options.Get("leaderboard", "high-scores");
+                var scores = new List<(string Player, double Score)> { (m_Player, m_Options.Number("score", 120)) };
+                foreach (var pair in m_Options.Get("others", "bob=95,carol=130").Split(',', StringSplitOptions.RemoveEmptyEntries))
                 {
                     var parts = pair.Split('=');
                     scores.Add((parts[0], double.Parse(parts[1], CultureInfo.InvariantCulture)));
@@ -347,8 +347,8 @@ namespace Host
             {
                 var host = new Lob.LobbyApi(m_Client, As(m_Player, m_Server.LobbyBasePath));
                 var guest = new Lob.LobbyApi(m_Client, As(m_Friend, m_Server.LobbyBasePath));
-                var mode = m_O.Get("mode", "team-deathmatch");
-                var created = await host.CreateLobby(createRequest: new Lob.CreateRequest(m_O.Get("lobby", "Evening Dogfight"), m_O.Int("max-players", 4),
+                var mode = m_Options.Get("mode", "team-deathmatch");
+                var created = await host.CreateLobby(createRequest: new Lob.CreateRequest(m_Options.Get("lobby", "Evening Dogfight"), m_Options.Int("max-players", 4),
                     data: new Dictionary<string, Lob.DataObject> { ["mode"] = new Lob.DataObject(mode, Lob.DataObject.VisibilityEnum.Public, Lob.DataObject.IndexEnum.S1) }));
                 if (!Show("create", created, () => created.Data.Name + " id " + created.Data.Id + " code " + created.Data.LobbyCode))
                     return;
@@ -373,12 +373,12 @@ namespace Host
             async Task CloudSaveInternal()
             {
                 var sender = new CloudSaveInternalSender(m_Server.BaseUrl, StandInServer.TokenFor(m_Player));
-                var key = m_O.Get("key", "loadout");
-                var value = JsonOrText(m_O.Get("value", "{\"plane\":\"BRN-77\",\"weapon\":\"Railgun\"}"));
+                var key = m_Options.Get("key", "loadout");
+                var value = JsonOrText(m_Options.Get("value", "{\"plane\":\"BRN-77\",\"weapon\":\"Railgun\"}"));
                 var set = new SetCustomItemRequest(m_Project, "season", new CSI.SetItemBody(key, value));
                 var setReply = await sender.Send("POST", set.ConstructUrl, set.ConstructBody, set.ConstructHeaders);
                 Show("SetCustomItemRequest", setReply, () => "writeLock " + JsonConvert.DeserializeObject<CSI.SetItemResponse>(setReply.Text).WriteLock);
-                var batch = new SetCustomItemBatchRequest(m_Project, "season", new CSI.SetItemBatchBody(new List<CSI.SetItemBody> { new CSI.SetItemBody("round", m_O.Int("score", 120) / 40) }));
+                var batch = new SetCustomItemBatchRequest(m_Project, "season", new CSI.SetItemBatchBody(new List<CSI.SetItemBody> { new CSI.SetItemBody("round", m_Options.Int("score", 120) / 40) }));
                 var batchReply = await sender.Send("POST", batch.ConstructUrl, batch.ConstructBody, batch.ConstructHeaders);
                 Show("SetCustomItemBatchRequest", batchReply, () => string.Join(", ", JsonConvert.DeserializeObject<CSI.SetItemBatchResponse>(batchReply.Text).Results.Select(r => r.Key)));
                 var query = new QueryDefaultCustomDataRequest(m_Project, new CSI.QueryIndexBody(new List<CSI.FieldFilter> { new CSI.FieldFilter("round", 0, "GT", true) }, new List<string> { key }));
@@ -396,15 +396,15 @@ namespace Host
 
             async Task Matchmaker()
             {
-                var queue = m_O.Get("queue", "ranked");
-                bool multiplay = m_O.Get("hosting", "multiplay") != "matchid";
-                m_Server.Matchmaker.ConfigureQueue(queue, m_O.Int("queue-size", 2), multiplay);
+                var queue = m_Options.Get("queue", "ranked");
+                bool multiplay = m_Options.Get("hosting", "multiplay") != "matchid";
+                m_Server.Matchmaker.ConfigureQueue(queue, m_Options.Int("queue-size", 2), multiplay);
                 var tickets = new Dictionary<string, string>();
                 foreach (var player in new[] { m_Player, m_Friend })
                 {
                     var api = new MM.MatchmakerTicketsApi(m_Client, As(player));
                     var created = await api.CreateTicket(createTicketRequest: new MM.CreateTicketRequest(queue, players: new List<MM.Player>
-                        { new MM.Player(player, qosResults: new List<MM.QosResult> { new MM.QosResult(m_O.Get("region", "europe-west4"), 0, 30) }) }));
+                        { new MM.Player(player, qosResults: new List<MM.QosResult> { new MM.QosResult(m_Options.Get("region", "europe-west4"), 0, 30) }) }));
                     Show(player + " ticket", created, () => created.Data.Id);
                     tickets[player] = created.Data.Id;
                     var status = await api.GetTicketStatus(created.Data.Id);
@@ -429,14 +429,14 @@ namespace Host
 
             async Task Multiplay()
             {
-                var fleet = m_O.Get("fleet", "fleet-1");
+                var fleet = m_Options.Get("fleet", "fleet-1");
                 var fleets = new MP.MultiplayFleetsApi(m_Client, As(m_Player));
                 var regions = await fleets.ListFleetQoSRegions(fleet);
                 Show("fleet regions", regions, () => string.Join(", ", regions.Data.Select(r => r.QosRegionID + "=" + r.MultiplayRegionID)));
-                var wanted = m_O.Get("region", "europe-west4");
+                var wanted = m_Options.Get("region", "europe-west4");
                 var api = new MP.MultiplayAllocationsApi(m_Client, As(m_Player));
                 var id = Guid.NewGuid().ToString();
-                var allocated = await api.ProcessAllocation(m_Project, "production", fleet, new MP.MultiplayAllocationsAllocateRequest(id, m_O.Int("build", 1), regionId: regions.Data.FirstOrDefault(r => r.QosRegionID == wanted)?.MultiplayRegionID ?? wanted));
+                var allocated = await api.ProcessAllocation(m_Project, "production", fleet, new MP.MultiplayAllocationsAllocateRequest(id, m_Options.Int("build", 1), regionId: regions.Data.FirstOrDefault(r => r.QosRegionID == wanted)?.MultiplayRegionID ?? wanted));
                 if (!Show("allocate in " + wanted, allocated, () => allocated.Data.Href))
                     return;
                 var list = await api.ListAllocations(m_Project, "production", fleet);
@@ -458,7 +458,7 @@ namespace Host
                 var host = new Relay.RelayAllocationsApi(m_Client, As(m_Player));
                 var regions = await host.ListRegions();
                 Show("regions", regions, () => string.Join(", ", regions.Data.Data.Regions.Select(r => r.Id)));
-                var allocation = await host.CreateAllocation(new Relay.AllocationRequest(m_O.Int("max-connections", 4), m_O.Get("region", "europe-west4")));
+                var allocation = await host.CreateAllocation(new Relay.AllocationRequest(m_Options.Int("max-connections", 4), m_Options.Get("region", "europe-west4")));
                 if (!Show("allocate", allocation, () => allocation.Data.Data.Allocation.AllocationId + " in " + allocation.Data.Data.Allocation.Region))
                     return;
                 var code = await host.CreateJoincode(new Relay.JoinCodeRequest(allocation.Data.Data.Allocation.AllocationId.ToString()));
@@ -481,12 +481,12 @@ namespace Host
                 }
                 var accept = await theirs.CreateRelationship(addRelationshipRequest: new Fr.AddRelationshipRequest(Fr.RelationshipType.FRIEND, new List<Fr.MemberIdentity> { new Fr.MemberIdentity(id: m_Player) }));
                 Show(m_Friend + " accepts", accept, () => accept.Data.Type.ToString());
-                var availability = Enum.Parse<Fr.PresenceRequest.AvailabilityEnum>(m_O.Get("presence", "ONLINE"), true);
-                var presence = await new Fr.FriendsPresenceApi(m_Client, As(m_Friend)).SetPresence(new Fr.PresenceRequest(availability, new JObject { ["status"] = m_O.Get("activity", "in the hangar") }));
+                var availability = Enum.Parse<Fr.PresenceRequest.AvailabilityEnum>(m_Options.Get("presence", "ONLINE"), true);
+                var presence = await new Fr.FriendsPresenceApi(m_Client, As(m_Friend)).SetPresence(new Fr.PresenceRequest(availability, new JObject { ["status"] = m_Options.Get("activity", "in the hangar") }));
                 Show(m_Friend + " sets presence", presence, () => presence.Data.Availability + " " + J(presence.Data.Activity));
                 var seen = await new Fr.FriendsPresenceApi(m_Client, As(m_Player)).GetPresence(m_Friend);
                 Show(m_Player + " reads it", seen, () => seen.Data.Availability + " " + J(seen.Data.Activity));
-                Show("message", await new Fr.FriendsMessagingApi(m_Client, As(m_Player)).Message(new Fr.MessageRequest(m_Friend, new JObject { ["text"] = m_O.Get("message", "Ready for a match?") })));
+                Show("message", await new Fr.FriendsMessagingApi(m_Client, As(m_Player)).Message(new Fr.MessageRequest(m_Friend, new JObject { ["text"] = m_Options.Get("message", "Ready for a match?") })));
                 Line(m_Friend + "'s inbox: " + string.Join(", ", m_Server.Friends.Inbox(m_Friend).Select(m => m.From + ": " + J(m.Message))));
                 var auth = await new Fr.FriendsNotificationsApi(m_Client, As(m_Player)).GetNotificationsAuth();
                 Show("notifications auth", auth, () => "channel " + auth.Data.Channel);
@@ -494,7 +494,7 @@ namespace Host
 
             async Task RemoteConfig()
             {
-                foreach (var setting in m_O.All("setting", "difficulty=string:normal", "maxLives=int:3", "spawnRate=float:1.5"))
+                foreach (var setting in m_Options.All("setting", "difficulty=string:normal", "maxLives=int:3", "spawnRate=float:1.5"))
                 {
                     int eq = setting.IndexOf('='), colon = setting.IndexOf(':', eq + 1);
                     try
@@ -506,7 +506,7 @@ namespace Host
                         Line("setting " + setting + ": " + e.Message);
                     }
                 }
-                foreach (var rule in m_O.All("rule", "user.tier=gold:maxLives=5"))
+                foreach (var rule in m_Options.All("rule", "user.tier=gold:maxLives=5"))
                 {
                     int dot = rule.IndexOf('.'), eq = rule.IndexOf('='), colon = rule.IndexOf(':'), eq2 = rule.IndexOf('=', colon);
                     m_Server.RemoteConfig.AddRule(m_Project, rule.Substring(0, dot), rule.Substring(dot + 1, eq - dot - 1), rule.Substring(eq + 1, colon - eq - 1),
@@ -517,7 +517,7 @@ namespace Host
                 Show("all settings", all, () => J(all.Data.Configs.Settings));
                 var ints = await api.AssignSettingsGet(m_Project, type: new List<string> { "int" });
                 Show("int settings", ints, () => J(ints.Data.Configs.Settings));
-                var attributes = m_O.All("attr", "tier=gold").ToDictionary(a => a.Split('=')[0], a => a.Split('=')[1]);
+                var attributes = m_Options.All("attr", "tier=gold").ToDictionary(a => a.Split('=')[0], a => a.Split('=')[1]);
                 var keys = all.Data.Configs.Settings.Keys.Take(2).ToList();
                 var assigned = await api.AssignSettings(new RC.SettingsDeliveryRequest(m_Project, m_Player, key: keys, attributes: new RC.RequestAttributes(user: attributes)));
                 Show("assigned for " + J(attributes) + ", keys " + string.Join(",", keys), assigned, () => J(assigned.Data.Configs.Settings) + " hash " + assigned.Data.Metadata.ConfigAssignmentHash);
@@ -527,14 +527,14 @@ namespace Host
             {
                 var api = new CC.CloudCodeApi(m_Client, As(m_Player));
                 var parameters = new JObject();
-                foreach (var p in m_O.All("param", "a=2", "b=3"))
+                foreach (var p in m_Options.All("param", "a=2", "b=3"))
                     parameters[p.Split('=')[0]] = JsonOrText(p.Substring(p.IndexOf('=') + 1));
-                var script = m_O.Get("script", "add");
+                var script = m_Options.Get("script", "add");
                 var run = await api.RunScript(m_Project, script, new CC.RunScriptArguments(parameters));
                 Show("script " + script + " " + J(parameters), run, () => J(run.Data.Output));
                 var echo = await api.RunScript(m_Project, "echo", new CC.RunScriptArguments(parameters));
                 Show("script echo", echo, () => J(echo.Data.Output));
-                var hello = await api.RunModule(m_Project, "GameModule", "SayHello", new CC.RunModuleArguments(new JObject { ["name"] = m_O.Get("name", "Ace") }));
+                var hello = await api.RunModule(m_Project, "GameModule", "SayHello", new CC.RunModuleArguments(new JObject { ["name"] = m_Options.Get("name", "Ace") }));
                 Show("module GameModule.SayHello", hello, () => J(hello.Data.Output));
                 var missing = await api.RunScript(m_Project, script, new CC.RunScriptArguments(new JObject()));
                 Show("script " + script + " without params", missing);
@@ -549,13 +549,13 @@ namespace Host
                 var api = new An.AnalyticsApi(m_Client, As(m_Player));
                 var uuid = await api.GenerateUuid();
                 Show("uuid", uuid, () => uuid.Data.UserID);
-                var name = m_O.Get("event", "matchEnded");
+                var name = m_Options.Get("event", "matchEnded");
                 An.EventRequest Event(int i) => new An.EventRequest(name, uuid.Data.UserID, eventUUID: Guid.NewGuid().ToString(),
-                    eventVersion: 1, eventParams: new JObject { ["score"] = m_O.Int("score", 120) + i });
+                    eventVersion: 1, eventParams: new JObject { ["score"] = m_Options.Int("score", 120) + i });
                 var single = await api.SubmitEvent(m_Project, "production", submitEventRequest: new An.SubmitEventRequest(Event(0)));
                 Show("submit one " + name, single, () => single.Content);
                 var list = await api.SubmitEvent(m_Project, "production", submitEventRequest: new An.SubmitEventRequest(
-                    new An.EventListRequest(Enumerable.Range(1, m_O.Int("events", 3)).Select(Event).ToList())));
+                    new An.EventListRequest(Enumerable.Range(1, m_Options.Int("events", 3)).Select(Event).ToList())));
                 Show("submit a list", list, () => list.Content);
                 Line("stored: " + m_Server.Analytics.Events(m_Project, "production").Count + " event(s)");
             }
@@ -567,7 +567,7 @@ namespace Host
                 Line("MetricObserverFactory.Construct(): " + observer.GetType().FullName + " (an IMetricObserver: " + (observer is Unity.Multiplayer.Tools.NetStats.IMetricObserver) + ")");
                 var provider = new PlayAssetDeliveryAssetBundleProvider();
                 provider.Initialize("PlayAssetDelivery", "");
-                int updates = m_O.Int("updates", 3);
+                int updates = m_Options.Int("updates", 3);
                 for (int i = 0; i < updates; i++)
                     provider.Update(1f / 60f);
                 Line("PlayAssetDeliveryAssetBundleProvider " + provider.ProviderId + ": an AssetBundleProvider ("

@@ -24,13 +24,13 @@ namespace Game.Tests.Services
     public class StandInOnlineServicesTests : IClassFixture<StandInFixture>
     {
         const string Project = "test-project";
-        readonly StandInFixture m_F;
+        readonly StandInFixture m_Fixture;
 
-        public StandInOnlineServicesTests(StandInFixture fixture) => m_F = fixture;
+        public StandInOnlineServicesTests(StandInFixture fixture) => m_Fixture = fixture;
 
         async Task<(string Id, MM.TicketStatusResponse Status)> Ticket(string queue, string player)
         {
-            var api = new MM.MatchmakerTicketsApi(m_F.Client, m_F.As(player));
+            var api = new MM.MatchmakerTicketsApi(m_Fixture.Client, m_Fixture.As(player));
             var id = (await api.CreateTicket(createTicketRequest: new MM.CreateTicketRequest(queue, players: new List<MM.Player> { new MM.Player(player) }))).Data.Id;
             return (id, (await api.GetTicketStatus(id)).Data);
         }
@@ -39,7 +39,7 @@ namespace Game.Tests.Services
         public async Task S5_TicketCreatedStatusReadDeleted()
         {
             var (id, status) = await Ticket("s5", "s5-a");
-            var api = new MM.MatchmakerTicketsApi(m_F.Client, m_F.As("s5-a"));
+            var api = new MM.MatchmakerTicketsApi(m_Fixture.Client, m_Fixture.As("s5-a"));
 
             Assert.Equal(MM.MatchIdAssignment.StatusEnum.Found, status.GetMatchIdAssignment().Status);
             Assert.True((await api.DeleteTicket(id)).IsSuccessful);
@@ -49,8 +49,8 @@ namespace Game.Tests.Services
         [Fact]
         public async Task S6_AllocateListGetDeallocateAndQos()
         {
-            var api = new MP.MultiplayAllocationsApi(m_F.Client, m_F.As("s6"));
-            var region = (await new MP.MultiplayFleetsApi(m_F.Client, m_F.As("s6")).ListFleetQoSRegions("f")).Data[1];
+            var api = new MP.MultiplayAllocationsApi(m_Fixture.Client, m_Fixture.As("s6"));
+            var region = (await new MP.MultiplayFleetsApi(m_Fixture.Client, m_Fixture.As("s6")).ListFleetQoSRegions("f")).Data[1];
 
             await api.ProcessAllocation(Project, "env", "f", new MP.MultiplayAllocationsAllocateRequest("alloc-1", 7, regionId: region.MultiplayRegionID));
             var listed = await api.ListAllocations(Project, "env", "f");
@@ -60,19 +60,19 @@ namespace Game.Tests.Services
             Assert.Equal("alloc-1", listed.Data.Allocations.Single().AllocationId);
             Assert.Equal((7L, region.MultiplayRegionID), (one.Data.BuildConfigurationId, one.Data.RegionId));
             Assert.Empty((await api.ListAllocations(Project, "env", "f")).Data.Allocations);
-            var qos = await new Qos.QosDiscoveryApi(m_F.Client, m_F.As("s6")).GetServers(new List<string> { region.QosRegionID });
+            var qos = await new Qos.QosDiscoveryApi(m_Fixture.Client, m_Fixture.As("s6")).GetServers(new List<string> { region.QosRegionID });
             Assert.Equal(region.QosRegionID, qos.Data.Data.Servers.Single().Region);
         }
 
         [Fact]
         public async Task S7_JoinCodeJoinsTheAllocation()
         {
-            var host = new Relay.RelayAllocationsApi(m_F.Client, m_F.As("s7-host"));
+            var host = new Relay.RelayAllocationsApi(m_Fixture.Client, m_Fixture.As("s7-host"));
             var allocation = (await host.CreateAllocation(new Relay.AllocationRequest(1, "us-east1"))).Data.Data.Allocation;
             var code = (await host.CreateJoincode(new Relay.JoinCodeRequest(allocation.AllocationId.ToString()))).Data.Data.JoinCode;
 
-            var joined = await new Relay.RelayAllocationsApi(m_F.Client, m_F.As("s7-a")).JoinRelay(new Relay.JoinRequest(code));
-            var second = await new Relay.RelayAllocationsApi(m_F.Client, m_F.As("s7-b")).JoinRelay(new Relay.JoinRequest(code));
+            var joined = await new Relay.RelayAllocationsApi(m_Fixture.Client, m_Fixture.As("s7-a")).JoinRelay(new Relay.JoinRequest(code));
+            var second = await new Relay.RelayAllocationsApi(m_Fixture.Client, m_Fixture.As("s7-b")).JoinRelay(new Relay.JoinRequest(code));
 
             Assert.Equal(allocation.ConnectionData, joined.Data.Data.Allocation.HostConnectionData);
             Assert.Equal("us-east1", joined.Data.Data.Allocation.Region);
@@ -82,32 +82,32 @@ namespace Game.Tests.Services
         [Fact]
         public async Task S8_FriendRequestShowsForBothAndPresenceIsReadBack()
         {
-            var a = new Fr.FriendsRelationshipsApi(m_F.Client, m_F.As("s8-a"));
-            var b = new Fr.FriendsRelationshipsApi(m_F.Client, m_F.As("s8-b"));
+            var a = new Fr.FriendsRelationshipsApi(m_Fixture.Client, m_Fixture.As("s8-a"));
+            var b = new Fr.FriendsRelationshipsApi(m_Fixture.Client, m_Fixture.As("s8-b"));
             await a.CreateRelationship(addRelationshipRequest: new Fr.AddRelationshipRequest(Fr.RelationshipType.FRIENDREQUEST, new List<Fr.MemberIdentity> { new Fr.MemberIdentity(id: "s8-b") }));
 
             Assert.Equal(Fr.Role.TARGET, (await a.GetRelationships()).Data.Single().Members.Single().Role);
             Assert.Equal(Fr.Role.SOURCE, (await b.GetRelationships()).Data.Single().Members.Single().Role);
-            Assert.Equal(403, (await new Fr.FriendsPresenceApi(m_F.Client, m_F.As("s8-a")).GetPresence("s8-b")).StatusCode);
+            Assert.Equal(403, (await new Fr.FriendsPresenceApi(m_Fixture.Client, m_Fixture.As("s8-a")).GetPresence("s8-b")).StatusCode);
 
             await b.CreateRelationship(addRelationshipRequest: new Fr.AddRelationshipRequest(Fr.RelationshipType.FRIEND, new List<Fr.MemberIdentity> { new Fr.MemberIdentity(id: "s8-a") }));
-            await new Fr.FriendsPresenceApi(m_F.Client, m_F.As("s8-b")).SetPresence(new Fr.PresenceRequest(Fr.PresenceRequest.AvailabilityEnum.BUSY, "racing"));
-            var presence = await new Fr.FriendsPresenceApi(m_F.Client, m_F.As("s8-a")).GetPresence("s8-b");
-            await new Fr.FriendsMessagingApi(m_F.Client, m_F.As("s8-a")).Message(new Fr.MessageRequest("s8-b", "gg"));
+            await new Fr.FriendsPresenceApi(m_Fixture.Client, m_Fixture.As("s8-b")).SetPresence(new Fr.PresenceRequest(Fr.PresenceRequest.AvailabilityEnum.BUSY, "racing"));
+            var presence = await new Fr.FriendsPresenceApi(m_Fixture.Client, m_Fixture.As("s8-a")).GetPresence("s8-b");
+            await new Fr.FriendsMessagingApi(m_Fixture.Client, m_Fixture.As("s8-a")).Message(new Fr.MessageRequest("s8-b", "gg"));
 
             Assert.Equal(Fr.RelationshipType.FRIEND, (await a.GetRelationships()).Data.Single().Type);
             Assert.Equal((Fr.UserPresence.AvailabilityEnum.BUSY, "racing"), (presence.Data.Availability, presence.Data.Activity.ToString()));
-            Assert.Equal("s8-a", m_F.Server.Friends.Inbox("s8-b").Single().From);
-            Assert.Equal("friends:s8-a", (await new Fr.FriendsNotificationsApi(m_F.Client, m_F.As("s8-a")).GetNotificationsAuth()).Data.Channel);
+            Assert.Equal("s8-a", m_Fixture.Server.Friends.Inbox("s8-b").Single().From);
+            Assert.Equal("friends:s8-a", (await new Fr.FriendsNotificationsApi(m_Fixture.Client, m_Fixture.As("s8-a")).GetNotificationsAuth()).Data.Channel);
         }
 
         [Fact]
         public async Task S9_SettingsComeBackFilteredByKeyAndType()
         {
-            m_F.Server.RemoteConfig.SetSetting("rc", "lives", "int", 3);
-            m_F.Server.RemoteConfig.SetSetting("rc", "mode", "string", "arcade");
-            m_F.Server.RemoteConfig.AddRule("rc", "user", "tier", "gold", "lives", 5);
-            var api = new RC.RemoteConfigSettingsApi(m_F.Client, m_F.As("s9"));
+            m_Fixture.Server.RemoteConfig.SetSetting("rc", "lives", "int", 3);
+            m_Fixture.Server.RemoteConfig.SetSetting("rc", "mode", "string", "arcade");
+            m_Fixture.Server.RemoteConfig.AddRule("rc", "user", "tier", "gold", "lives", 5);
+            var api = new RC.RemoteConfigSettingsApi(m_Fixture.Client, m_Fixture.As("s9"));
 
             var byKey = await api.AssignSettingsGet("rc", key: new List<string> { "mode" });
             var byType = await api.AssignSettingsGet("rc", type: new List<string> { "int" });
@@ -121,7 +121,7 @@ namespace Game.Tests.Services
         [Fact]
         public async Task S10_RunOutputIsBuiltFromTheParams()
         {
-            var api = new CC.CloudCodeApi(m_F.Client, m_F.As("s10"));
+            var api = new CC.CloudCodeApi(m_Fixture.Client, m_Fixture.As("s10"));
 
             var sum = await api.RunScript(Project, "add", new CC.RunScriptArguments(new JObject { ["a"] = 4, ["b"] = 5 }));
             var hello = await api.RunModule(Project, "GameModule", "SayHello", new CC.RunModuleArguments(new JObject { ["name"] = "Kit" }));
@@ -135,7 +135,7 @@ namespace Game.Tests.Services
         [Fact]
         public async Task S11_EventsSingleAndListAreAcceptedAndUuidComesBack()
         {
-            var api = new An.AnalyticsApi(m_F.Client, m_F.As("s11"));
+            var api = new An.AnalyticsApi(m_Fixture.Client, m_Fixture.As("s11"));
             var user = (await api.GenerateUuid()).Data.UserID;
             An.EventRequest Event(string uuid) => new An.EventRequest("levelDone", user, eventUUID: uuid, eventParams: new JObject { ["level"] = 2 });
             var single = new An.SubmitEventRequest(Event("e1"));
@@ -148,7 +148,7 @@ namespace Game.Tests.Services
             Assert.IsType<An.EventRequest>(An.SubmitEventRequest.FromJson(single.ToJson()).ActualInstance);
             Assert.IsType<An.EventListRequest>(An.SubmitEventRequest.FromJson(list.ToJson()).ActualInstance);
             Assert.Equal((1, 2), ((int)JObject.Parse(one.Content)["accepted"], (int)JObject.Parse(many.Content)["accepted"]));
-            Assert.Equal(new[] { "e1", "e2", "e3" }, m_F.Server.Analytics.Events(Project, "dev").Select(e => (string)e["eventUUID"]));
+            Assert.Equal(new[] { "e1", "e2", "e3" }, m_Fixture.Server.Analytics.Events(Project, "dev").Select(e => (string)e["eventUUID"]));
         }
 
         [Fact]
