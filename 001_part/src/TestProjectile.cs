@@ -5,6 +5,10 @@ using UnityEngine;
 /// </summary>
 public class TestProjectile : MonoBehaviour
 {
+    private static readonly RaycastHit[] sphereCastHits = new RaycastHit[32];
+    private static readonly System.Collections.Generic.IComparer<RaycastHit> nearestFirst =
+        System.Collections.Generic.Comparer<RaycastHit>.Create((a, b) => a.distance.CompareTo(b.distance));
+
     private TestController owner;
     private Vector3 direction;
     private float speed;
@@ -69,20 +73,20 @@ public class TestProjectile : MonoBehaviour
         var startPosition = transform.position;
         var endPosition = startPosition + (direction * travelDistance);
         // SphereCast instead of Raycast to give projectiles a forgiving hit radius.
-        var hits = Physics.SphereCastAll(
+        var hitCount = Physics.SphereCastNonAlloc(
             startPosition,
             radius,
             direction,
+            sphereCastHits,
             travelDistance,
             hitMask,
             QueryTriggerInteraction.Collide);
-        var hitCount = hits.Length;
         if (hitCount > 0)
         {
-            System.Array.Sort(hits, (a, b) => a.distance.CompareTo(b.distance));
+            System.Array.Sort(sphereCastHits, 0, hitCount, nearestFirst);
             for (var i = 0; i < hitCount; i++)
             {
-                var hit = hits[i];
+                var hit = sphereCastHits[i];
                 if (!IsFriendly(hit.transform))
                 {
                     ApplyDamage(hit.transform);

@@ -224,13 +224,13 @@ namespace UnityEngine
         }
 
         /// <summary>
-        /// All hits of a sphere sweep, nearest first. Colliders overlapping the sphere at its start
-        /// are reported with distance 0, point zero and normal opposite to direction.
+        /// Hits of a sphere sweep written to results, nearest first. Colliders overlapping the sphere
+        /// at its start are reported with distance 0, point zero and normal opposite to direction.
         /// </summary>
-        public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction,
+        public static int SphereCastNonAlloc(Vector3 origin, float radius, Vector3 direction, RaycastHit[] results,
             float maxDistance = Mathf.Infinity, int layerMask = DefaultRaycastLayers,
             QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-            => Cast(origin, Math.Max(radius, 0f), direction, maxDistance, layerMask, queryTriggerInteraction, true).ToArray();
+            => Fill(Cast(origin, Math.Max(radius, 0f), direction, maxDistance, layerMask, queryTriggerInteraction, true), results);
 
         // ---- Overlap / Check -----------------------------------------------------------------
 
