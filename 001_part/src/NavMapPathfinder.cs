@@ -535,6 +535,16 @@ public class NavMapPathfinder : MonoBehaviour
             }
         }
 
+        // A coarse-layer leaf has no layer 0 node beneath it: the position may lie in one of those.
+        for (int candidate = 0; candidate < aggregatedNodeLocations.Length; candidate++)
+        {
+            if (aggregatedNodeLocations[candidate].LayerIndex > 0 && IsPositionWithinNode(candidate, position))
+            {
+                nodeIndex = candidate;
+                return true;
+            }
+        }
+
         if (additiveNodes.Count > 0)
         {
             for (int i = 0; i < additiveNodes.Count; i++)

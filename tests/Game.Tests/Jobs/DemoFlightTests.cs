@@ -122,6 +122,39 @@ namespace Game.Tests.Jobs
             Assert.False(walled.TryFindPath(new Vector3(5f, 5f, 5f), new Vector3(45f, 5f, 5f), path));
         }
 
+        [Fact]
+        public void NavMapPathfinder_LocatesAndPathsIntoACoarseCellWithNoFineCellsBeneath()
+        {
+            // Layer 1 has two 20 m cells: the first split into eight 10 m cells of layer 0, the second a leaf of its own.
+            var fine = new List<NavNode>();
+            for (int x = 0; x < 2; x++)
+                for (int y = 0; y < 2; y++)
+                    for (int z = 0; z < 2; z++)
+                        fine.Add(new NavNode { id = fine.Count, position = new Vector3(x * 10f + 5f, y * 10f + 5f, z * 10f + 5f), gridCoord = new Vector3Int(x, y, z), status = (byte)CellStatus.Free, childStartIndex = -1 });
+            var coarse = new[]
+            {
+                new NavNode { id = 0, position = new Vector3(10f, 10f, 10f), gridCoord = Vector3Int.zero, status = (byte)CellStatus.Free, hasChildren = true, childStartIndex = 0, childCount = 8 },
+                new NavNode { id = 1, position = new Vector3(30f, 10f, 10f), gridCoord = new Vector3Int(1, 0, 0), status = (byte)CellStatus.Free, childStartIndex = -1 },
+            };
+            var asset = ScriptableObject.CreateInstance<NavMapAsset>();
+            asset.centre = new Vector3(20f, 10f, 10f);
+            asset.size = new Vector3(40f, 20f, 20f);
+            asset.layers = new[]
+            {
+                new NavMapAsset.LodLayer { cellSize = 10f, dimensions = new Vector3Int(4, 2, 2), nodes = fine.ToArray() },
+                new NavMapAsset.LodLayer { cellSize = 20f, dimensions = new Vector3Int(2, 1, 1), nodes = coarse },
+            };
+            var pathfinder = new GameObject("Nav").AddComponent<NavMapPathfinder>();
+            pathfinder.NavMapAsset = asset;
+
+            Assert.True(pathfinder.TryLocateNode(new Vector3(35f, 12f, 8f), -1, out int leaf), "a point in the coarse leaf has no node");
+            Assert.True(pathfinder.TryGetAggregatedNode(leaf, out NavNode node, out _, out _, out int layer, out _));
+            Assert.Equal((1, new Vector3(30f, 10f, 10f)), (layer, node.position));
+            var path = new List<Vector3>();
+            Assert.True(pathfinder.TryFindPath(new Vector3(5f, 5f, 5f), new Vector3(35f, 12f, 8f), path));
+            Assert.Contains(new Vector3(30f, 10f, 10f), path);
+        }
+
         // ---------------------------------------------------------------- bots
 
         /// <summary>A bot of the demo flight at <paramref name="position"/>, facing +z.</summary>
