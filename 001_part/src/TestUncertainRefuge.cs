@@ -48,20 +48,21 @@ public class TestUncertainRefuge : TestUtilityStation, IStatModSource, IAreaTrig
             if (!occupant || occupant == HealthComponent)
                 continue;
 
+            // An occupant at full health is not healed, but still gets the zone's protection.
             int missingHP = Mathf.Max(0, occupant.MaxHP - occupant.CurrentHP);
-            if (missingHP <= 0)
-                continue;
+            if (missingHP > 0)
+            {
+                int healToApply = Mathf.Min(healAmount, missingHP, Mathf.FloorToInt(CurrentSyncCharge));
+                if (healToApply <= 0 || !TryConsumeSyncCharge(healToApply))
+                    return;
 
-            int healToApply = Mathf.Min(healAmount, missingHP, Mathf.FloorToInt(CurrentSyncCharge));
-            if (healToApply <= 0 || !TryConsumeSyncCharge(healToApply))
-                return;
-
-            occupant.ModifyHealth(
-                HealthModificationType.Heal,
-                healToApply,
-                transform.position,
-                Owner,
-                data.emplacementName);
+                occupant.ModifyHealth(
+                    HealthModificationType.Heal,
+                    healToApply,
+                    transform.position,
+                    Owner,
+                    data.emplacementName);
+            }
 
             if (!occupant.TryGetComponent(out StatusHandler statusHandler))
                 continue;

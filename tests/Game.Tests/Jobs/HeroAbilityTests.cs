@@ -254,8 +254,16 @@ namespace Game.Tests.Jobs
             for (int i = 0; i < 60; i++) Engine.Step();
             InputDriver.Release("<Gamepad>/leftStick/up");
 
-            // It expires after its duration: the ally inside gets the exit shield, and the refuge dies back into the pool.
-            Assert.True(ArcadeRun.StepUntil(() => !refuge.gameObject.activeSelf, 900));
+            // While it stands the ally inside, at full health, has its damage reduction; it expires after
+            // its duration: the ally gets the exit shield, and the refuge dies back into the pool.
+            TestHealthComponent hull = player.HealthComponent;
+            bool protectedAtFullHealth = false;
+            Assert.True(ArcadeRun.StepUntil(() =>
+            {
+                protectedAtFullHealth |= hull.CurrentHP == hull.MaxHP && player.StatusHandler.HasModifier("TestUncertainRefuge_DamageReduction");
+                return !refuge.gameObject.activeSelf;
+            }, 900));
+            Assert.True(protectedAtFullHealth, "the refuge never protected the ally at full health");
             Assert.Contains(hits, h => h.health == player.HealthComponent && h.request.Type == HealthModificationType.ShieldRegen
                 && h.request.WeaponKey == HarnessContent.UncertainRefuge);
             Assert.Equal(player.HealthComponent.MaxShield, player.HealthComponent.CurrentShield);
