@@ -10,6 +10,9 @@ public static class LoadoutUtility
 {
     private const string SaveKey = "SavedLoadouts";
 
+    // Set while the last load failed: the loadouts in hand are not the stored ones, so no save may replace them.
+    private static bool lastLoadFailed;
+
     // ---------------------------
     //  Public API
     // ---------------------------
@@ -19,6 +22,12 @@ public static class LoadoutUtility
         if (!AuthenticationService.Instance.IsSignedIn)
         {
             Debug.LogError("Player not signed in — cannot save to cloud.");
+            return;
+        }
+
+        if (lastLoadFailed)
+        {
+            Debug.LogError("Loadouts failed to load — not saving over the stored ones.");
             return;
         }
 
@@ -51,6 +60,7 @@ public static class LoadoutUtility
         try
         {
             string json = await LoadJsonFromCloud();
+            lastLoadFailed = false;
             if (string.IsNullOrEmpty(json))
             {
                 Debug.Log("No saved loadouts found.");
@@ -61,6 +71,7 @@ public static class LoadoutUtility
         }
         catch (Exception ex)
         {
+            lastLoadFailed = true;
             Debug.LogError($"Cloud load failed: {ex.Message}");
         }
 

@@ -12,6 +12,9 @@ public static class PlayerDataUtility
     private const string ProfilePictureKey = "ProfilePicture";
     private const string OwnedPlanesKey = "OwnedPlanes";
 
+    // Set while the last load failed: the planes in hand are not the stored ones, so no save may replace them.
+    private static bool lastLoadFailed;
+
     /// <summary>
     /// Loads player info fields (name, level, profile picture, owned planes).
     /// </summary>
@@ -59,6 +62,12 @@ public static class PlayerDataUtility
         if (!AuthenticationService.Instance.IsSignedIn)
         {
             Debug.LogError("Player not signed in  cannot save owned planes.");
+            return;
+        }
+
+        if (lastLoadFailed)
+        {
+            Debug.LogError("Owned planes failed to load — not saving over the stored ones.");
             return;
         }
 
@@ -173,10 +182,13 @@ public static class PlayerDataUtility
                 OwnedPlanesKey
             };
 
-            return await CloudSaveService.Instance.Data.Player.LoadAsync(requestedKeys);
+            var loaded = await CloudSaveService.Instance.Data.Player.LoadAsync(requestedKeys);
+            lastLoadFailed = false;
+            return loaded;
         }
         catch (System.Exception e)
         {
+            lastLoadFailed = true;
             Debug.LogWarning($"Error loading player data: {e.Message}");
             return new Dictionary<string, Unity.Services.CloudSave.Models.Item>();
         }

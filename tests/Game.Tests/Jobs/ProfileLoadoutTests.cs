@@ -182,6 +182,30 @@ namespace Game.Tests.Jobs
         }
 
         [Fact]
+        public void AfterAFailedLoadNoSaveReplacesTheStoredLoadoutsOrPlanes()
+        {
+            SceneHost.Setup();
+            Await(AuthenticationService.Instance.SignInAnonymouslyAsync().ContinueWith(_ => 0));
+            Await(LoadoutUtility.SaveLoadoutsToCloud(new List<LoadoutData> { Loadout("BRN-77") }));
+            Await(PlayerDataUtility.SaveOwnedPlanes(new List<string> { "VXN-09", "BRN-77" }));
+
+            // Cloud Save is down for the loads: the player has neither in hand, so the next saves are refused.
+            scene.Server.Dispose();
+            Assert.Empty(Await(LoadoutUtility.LoadLoadoutsFromCloud()));
+            List<string> planes = Await(PlayerDataUtility.LoadPlayerData()).planes;
+            StartServer();
+            AuthenticationService.Instance.SignOut();
+            Await(AuthenticationService.Instance.SignInAnonymouslyAsync().ContinueWith(_ => 0));
+            Await(LoadoutUtility.SaveLoadoutsToCloud(new List<LoadoutData> { Loadout("VXN-09") }));
+            Await(PlayerDataUtility.EnsureDefaultsExist(planes));
+            Assert.Equal(new[] { "VXN-09" }, planes);
+
+            Assert.Equal("BRN-77", Assert.Single(Await(LoadoutUtility.LoadLoadoutsFromCloud())).planeModel.ToString());
+            Assert.Equal(new[] { "VXN-09", "BRN-77" }, Await(PlayerDataUtility.LoadPlayerData()).planes);
+            Assert.Contains("Loadouts failed to load — not saving over the stored ones.", log);
+        }
+
+        [Fact]
         public void EnsureDefaultsGivesTheStarterPlaneOnlyToAPlayerWithoutPlanes()
         {
             SceneHost.Setup();
