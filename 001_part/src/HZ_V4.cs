@@ -94,11 +94,11 @@ public class HZ_V4 : PlaneAbilitySet, IStatModSource
     {
         if (controller == null) return;
 
-        // Find new mines
+        // Find this plane's new mines
         Mine[] currentMines = Object.FindObjectsByType<Mine>();
         foreach (Mine mine in currentMines)
         {
-            if (!trackedMines.ContainsKey(mine)) trackedMines[mine] = 0f;
+            if (mine.owner == controller && !trackedMines.ContainsKey(mine)) trackedMines[mine] = 0f;
         }
 
         List<Mine> keys = new(trackedMines.Keys);
@@ -114,6 +114,8 @@ public class HZ_V4 : PlaneAbilitySet, IStatModSource
 
             if (newTime >= buffDelay && trackedMines[mine] < buffDelay)
             {
+                // The mine's own copy: the MineData asset is shared by every mine of its type.
+                mine.mineData = Instantiate(mine.mineData);
                 mine.mineData.explosionRadius *= (1 + radiusBonus);
                 mine.mineData.damage = Mathf.RoundToInt(mine.mineData.damage * (1 + damageBonus));
             }

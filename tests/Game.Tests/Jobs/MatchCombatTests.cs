@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Host;
+using Host.Content;
 using Host.Scenes;
 using Unity.Netcode;
 using UnityEngine;
@@ -367,6 +368,29 @@ namespace Game.Tests.Jobs
             Assert.True(srx.GetComponent<SRX_3>().UseSkill1());
             Assert.Equal(health.MaxHP.Value, health.CurrentHP.Value);
             Assert.True(guest.GetComponent<StatusHandler>().HasModifier("SRX_3_S1"));
+        }
+
+        [Fact]
+        public void Hzv4TargetedSolutionBuffsOnlyItsOwnMines_EachOnItsOwnCopyOfTheMineData()
+        {
+            Controller guest = StartAtCountdown();
+            Controller hz = SpawnManager.Instance.SpawnPlane(LoadoutItemSelectionManager.CreateDefaultLoadout("HZ-V4"),
+                guest.EntityTeam, NetworkManager.ServerClientId, true, "Zephyr");
+            Controller enemy = SpawnManager.Instance.activeControllers.First(c => c.EntityTeam != guest.EntityTeam);
+            Mine Lay(Controller owner)
+            {
+                var mine = UnityEngine.Object.Instantiate(MatchContent.MinePrefab, new Vector3(0f, 2000f, 0f), Quaternion.identity).GetComponent<Mine>();
+                mine.owner = owner;
+                return mine;
+            }
+            Mine own = Lay(hz), theirs = Lay(enemy);
+            hz.GetComponent<HZ_V4>().buffDelay = 0.5f;
+            Step(1f);
+
+            // Only the plane's own mine grows, and the MineData all mines of the type share stays as it was.
+            Assert.Equal(45f * 1.1f, own.mineData.explosionRadius, 3);
+            Assert.Same(MatchContent.Mine, theirs.mineData);
+            Assert.Equal((45f, 35), (MatchContent.Mine.explosionRadius, MatchContent.Mine.damage));
         }
     }
 }
