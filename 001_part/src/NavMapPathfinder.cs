@@ -536,12 +536,15 @@ public class NavMapPathfinder : MonoBehaviour
         }
 
         // A coarse-layer leaf has no layer 0 node beneath it: the position may lie in one of those.
-        for (int candidate = 0; candidate < aggregatedNodeLocations.Length; candidate++)
+        for (int layerIndex = 1; layerIndex < layerCaches.Length; layerIndex++)
         {
-            if (aggregatedNodeLocations[candidate].LayerIndex > 0 && IsPositionWithinNode(candidate, position))
+            foreach (int candidate in layerCaches[layerIndex].AggregatedIndices)
             {
-                nodeIndex = candidate;
-                return true;
+                if (IsPositionWithinNode(candidate, position))
+                {
+                    nodeIndex = candidate;
+                    return true;
+                }
             }
         }
 
